@@ -1,0 +1,11 @@
+using System;
+
+namespace Families.Core.Models
+{
+    public class EventCreate : DialogPayload
+    {
+        public string Name { get; set; }
+        public DateTime Date { get; set; }
+        public bool EnableQrCode { get; set; }
+    }
+}

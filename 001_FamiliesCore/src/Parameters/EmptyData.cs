@@ -1,0 +1,9 @@
+namespace Families.Core.Parameters
+{
+    public class EmptyData
+    {
+        public EmptyData()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Families.Core.Parameters
+{
+    public class FamilyAddMemberData
+    {
+        public int FamilyId { get; set; }
+    }
+}

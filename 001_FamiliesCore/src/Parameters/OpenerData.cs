@@ -1,0 +1,7 @@
+namespace Families.Core.Parameters
+{
+    public class OpenerData
+    {
+        public OpeningType OpeningType { get; set; }
+    }
+}

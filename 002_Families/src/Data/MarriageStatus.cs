@@ -1,0 +1,22 @@
+using System;
+using SQLite;
+
+namespace Families.Data
+{
+	/// <summary>
+	/// Lookup row mapping IDMS to its status text.
+	/// </summary>
+	[Serializable]
+	[Table("tblMS")]
+	public class MarriageStatus
+	{
+		[PrimaryKey]
+		public int IDMS { get; set; }
+
+		public string MarStatus { get;  set;}
+
+		public MarriageStatus()
+		{
+		}
+	}
+}

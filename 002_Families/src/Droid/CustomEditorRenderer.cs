@@ -1,0 +1,50 @@
+using Android.Content;
+using Android.Text;
+using Android.Widget;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace Families.Droid {
+	public class CustomEditorRenderer : EditorRenderer {
+		public CustomEditorRenderer(Context context) : base(context) { }
+
+		/// <summary>
+		/// Maps the shared element's capitalization and read-only settings onto the native input
+		/// type.
+		/// </summary>
+		protected override void OnElementChanged(ElementChangedEventArgs<Editor> e) {
+			base.OnElementChanged(e);
+
+			if (Control == null)
+				return;
+
+			var nativeEditText = Control;
+			if (nativeEditText == null)
+				return;
+
+			var customEditor = Element as CustomEditor;
+			if (customEditor == null)
+				return;
+			
+			// Each later assignment replaces the earlier one, so ReadOnly is checked last and wins
+			// over any capitalization.
+			if (customEditor.Capitalization == CapitalizationType.AllCharacters) {
+				nativeEditText.InputType = InputTypes.TextFlagCapCharacters;
+			} else if (customEditor.Capitalization == CapitalizationType.Words) {
+				nativeEditText.InputType = InputTypes.TextFlagCapWords;
+			}
+
+			if (customEditor.Capitalization == CapitalizationType.Sentences) {
+				nativeEditText.InputType = InputTypes.TextFlagCapSentences;
+			}
+
+			if (customEditor.ReadOnly) {
+				nativeEditText.InputType = InputTypes.Null;
+			}
+
+			// Keeps the editor multi-line, because the input type flags alone may leave it
+			// single-line.
+			nativeEditText.SetSingleLine (false);
+		}
+	}
+}

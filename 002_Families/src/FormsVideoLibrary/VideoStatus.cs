@@ -1,0 +1,12 @@
+namespace FormsVideoLibrary
+{
+    /// <summary>
+    /// Playback states exchanged through IVideoPlayerController.Status.
+    /// </summary>
+    public enum VideoStatus
+    {
+        NotReady,
+        Playing,
+        Paused
+    }
+}
