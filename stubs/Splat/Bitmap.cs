@@ -1,0 +1,24 @@
+// Stand-in for Splat's bitmap abstraction (IBitmap, BitmapLoader), which the served Splat versions no longer hold.
+using System;
+using System.Threading.Tasks;
+
+namespace Splat
+{
+    /// <summary>A platform bitmap, known to the portable code only through its size.</summary>
+    public interface IBitmap : IDisposable
+    {
+        float Width { get; }
+        float Height { get; }
+    }
+
+    /// <summary>Loads bitmaps; a platform sets <see cref="BitmapLoader.Current"/>.</summary>
+    public interface IBitmapLoader
+    {
+        Task<IBitmap> LoadFromResource(string source, float? desiredWidth, float? desiredHeight);
+    }
+
+    public static class BitmapLoader
+    {
+        public static IBitmapLoader Current { get; set; }
+    }
+}
