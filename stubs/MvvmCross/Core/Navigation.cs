@@ -1,0 +1,156 @@
+// Stand-in for MvvmCross 5's navigation service (MvvmCross.Core.Navigation). It builds the view model
+// through the IoC container, runs its lifecycle (Init from the bundle, Prepare, Prepare(parameter),
+// Start, Initialize), keeps the shown view models in order, and tells a presenter through its events;
+// a view model opened for a result hands it back when it is closed.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+
+namespace MvvmCross.Core.Navigation
+{
+    public class MvxNavigateEventArgs : EventArgs
+    {
+        public MvxNavigateEventArgs(IMvxViewModel viewModel, IMvxBundle presentationBundle = null)
+        {
+            ViewModel = viewModel;
+            PresentationBundle = presentationBundle;
+        }
+
+        public IMvxViewModel ViewModel { get; }
+        public IMvxBundle PresentationBundle { get; }
+    }
+
+    public interface IMvxNavigationService
+    {
+        event EventHandler<MvxNavigateEventArgs> AfterNavigate;
+        event EventHandler<MvxNavigateEventArgs> AfterClose;
+
+        Task Navigate(IMvxViewModel viewModel, IMvxBundle presentationBundle = null);
+        Task Navigate<TParameter>(IMvxViewModel<TParameter> viewModel, TParameter param, IMvxBundle presentationBundle = null);
+        Task Navigate(Type viewModelType, IMvxBundle presentationBundle = null);
+        Task Navigate<TParameter>(Type viewModelType, TParameter param, IMvxBundle presentationBundle = null);
+        Task Navigate<TViewModel>(IMvxBundle presentationBundle = null) where TViewModel : IMvxViewModel;
+        Task Navigate<TViewModel, TParameter>(TParameter param, IMvxBundle presentationBundle = null) where TViewModel : IMvxViewModel<TParameter>;
+        Task<TResult> Navigate<TViewModel, TResult>(IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default(CancellationToken))
+            where TViewModel : IMvxViewModelResult<TResult>;
+        Task<TResult> Navigate<TViewModel, TParameter, TResult>(TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default(CancellationToken))
+            where TViewModel : IMvxViewModel<TParameter, TResult>;
+
+        Task<bool> Close(IMvxViewModel viewModel);
+        Task<bool> Close<TResult>(IMvxViewModelResult<TResult> viewModel, TResult result);
+    }
+
+    public class MvxNavigationService : IMvxNavigationService
+    {
+        private readonly List<IMvxViewModel> _shown = new List<IMvxViewModel>();
+
+        public event EventHandler<MvxNavigateEventArgs> AfterNavigate;
+        public event EventHandler<MvxNavigateEventArgs> AfterClose;
+
+        /// <summary>The view models shown and not closed, the current one last.</summary>
+        public IReadOnlyList<IMvxViewModel> ViewModels { get { lock (_shown) return _shown.ToArray(); } }
+
+        public Task Navigate(IMvxViewModel viewModel, IMvxBundle presentationBundle = null)
+        {
+            return Show(viewModel, null, presentationBundle);
+        }
+
+        public Task Navigate<TParameter>(IMvxViewModel<TParameter> viewModel, TParameter param, IMvxBundle presentationBundle = null)
+        {
+            return Show(viewModel, () => viewModel.Prepare(param), presentationBundle);
+        }
+
+        public Task Navigate(Type viewModelType, IMvxBundle presentationBundle = null)
+        {
+            return Navigate(Create(viewModelType), presentationBundle);
+        }
+
+        public Task Navigate<TParameter>(Type viewModelType, TParameter param, IMvxBundle presentationBundle = null)
+        {
+            return Navigate((IMvxViewModel<TParameter>)Create(viewModelType), param, presentationBundle);
+        }
+
+        public Task Navigate<TViewModel>(IMvxBundle presentationBundle = null) where TViewModel : IMvxViewModel
+        {
+            return Navigate(typeof(TViewModel), presentationBundle);
+        }
+
+        public Task Navigate<TViewModel, TParameter>(TParameter param, IMvxBundle presentationBundle = null) where TViewModel : IMvxViewModel<TParameter>
+        {
+            return Navigate(typeof(TViewModel), param, presentationBundle);
+        }
+
+        public async Task<TResult> Navigate<TViewModel, TResult>(IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default(CancellationToken))
+            where TViewModel : IMvxViewModelResult<TResult>
+        {
+            var viewModel = (TViewModel)Create(typeof(TViewModel));
+            var result = Expect(viewModel, cancellationToken);
+            await Show(viewModel, null, presentationBundle);
+            return await result;
+        }
+
+        public async Task<TResult> Navigate<TViewModel, TParameter, TResult>(TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default(CancellationToken))
+            where TViewModel : IMvxViewModel<TParameter, TResult>
+        {
+            var viewModel = (TViewModel)Create(typeof(TViewModel));
+            var result = Expect(viewModel, cancellationToken);
+            await Show(viewModel, () => viewModel.Prepare(param), presentationBundle);
+            return await result;
+        }
+
+        /// <summary>Closes the view model; one opened for a result gives back the default result.</summary>
+        public Task<bool> Close(IMvxViewModel viewModel)
+        {
+            bool removed;
+            lock (_shown) removed = _shown.Remove(viewModel);
+            viewModel.ViewDisappearing();
+            viewModel.ViewDisappeared();
+            viewModel.ViewDestroy();
+            var completion = viewModel.GetType().GetProperty("CloseCompletionSource")?.GetValue(viewModel) as TaskCompletionSource<object>;
+            completion?.TrySetResult(null);
+            if (removed)
+                AfterClose?.Invoke(this, new MvxNavigateEventArgs(viewModel));
+            return Task.FromResult(removed);
+        }
+
+        public Task<bool> Close<TResult>(IMvxViewModelResult<TResult> viewModel, TResult result)
+        {
+            viewModel.CloseCompletionSource?.TrySetResult(result);
+            return Close(viewModel);
+        }
+
+        protected virtual IMvxViewModel Create(Type viewModelType)
+        {
+            return (IMvxViewModel)Mvx.IocConstruct(viewModelType);
+        }
+
+        private static async Task<TResult> Expect<TResult>(IMvxViewModelResult<TResult> viewModel, CancellationToken cancellationToken)
+        {
+            var completion = new TaskCompletionSource<object>(TaskCreationOptions.RunContinuationsAsynchronously);
+            viewModel.CloseCompletionSource = completion;
+            using (cancellationToken.Register(() => completion.TrySetCanceled()))
+            {
+                var result = await completion.Task;
+                return result is TResult typed ? typed : default(TResult);
+            }
+        }
+
+        /// <summary>Runs the view model's lifecycle, then shows it: the presenter hears of it through AfterNavigate.</summary>
+        protected virtual async Task Show(IMvxViewModel viewModel, Action prepareWithParameter, IMvxBundle presentationBundle)
+        {
+            viewModel.Init(presentationBundle ?? new MvxBundle());
+            viewModel.Prepare();
+            prepareWithParameter?.Invoke();
+            viewModel.Start();
+            await viewModel.Initialize();
+            lock (_shown) _shown.Add(viewModel);
+            viewModel.ViewCreated();
+            viewModel.ViewAppearing();
+            AfterNavigate?.Invoke(this, new MvxNavigateEventArgs(viewModel, presentationBundle));
+            viewModel.ViewAppeared();
+        }
+    }
+}

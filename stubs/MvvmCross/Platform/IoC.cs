@@ -1,0 +1,175 @@
+// Stand-in for MvvmCross 5's IoC container (MvvmCross.Platform.IoC) and its static front door `Mvx`:
+// singletons, lazy singletons, per-resolve types and constructor injection with optional parameters.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using MvvmCross.Platform.IoC;
+
+namespace MvvmCross.Platform.IoC
+{
+    public interface IMvxIoCProvider
+    {
+        bool CanResolve(Type type);
+        bool TryResolve(Type type, out object resolved);
+        object Resolve(Type type);
+        object IoCConstruct(Type type);
+        void RegisterSingleton(Type type, object theObject);
+        void RegisterSingleton(Type type, Func<object> theConstructor);
+        void RegisterType(Type type, Func<object> constructor);
+        void RegisterType(Type from, Type to);
+    }
+
+    /// <summary>A container keeping, for each registered type, how to get its instance.</summary>
+    public class MvxSimpleIoCContainer : IMvxIoCProvider
+    {
+        private static IMvxIoCProvider _instance;
+        private readonly Dictionary<Type, Func<object>> _resolvers = new Dictionary<Type, Func<object>>();
+        private readonly object _lock = new object();
+
+        /// <summary>The container <see cref="Mvx"/> uses; made on first use.</summary>
+        public static IMvxIoCProvider Instance
+        {
+            get { return _instance ?? Initialize(); }
+        }
+
+        /// <summary>Starts a new, empty container (as a setup does first).</summary>
+        public static IMvxIoCProvider Initialize()
+        {
+            _instance = new MvxSimpleIoCContainer();
+            return _instance;
+        }
+
+        public bool CanResolve(Type type)
+        {
+            lock (_lock) return _resolvers.ContainsKey(type);
+        }
+
+        public bool TryResolve(Type type, out object resolved)
+        {
+            Func<object> resolver;
+            lock (_lock) _resolvers.TryGetValue(type, out resolver);
+            resolved = resolver?.Invoke();
+            return resolver != null;
+        }
+
+        public object Resolve(Type type)
+        {
+            object resolved;
+            if (!TryResolve(type, out resolved))
+                throw new InvalidOperationException($"Failed to resolve type {type.FullName}: nothing is registered for it");
+            return resolved;
+        }
+
+        /// <summary>Builds <paramref name="type"/> through its public constructor with the most parameters,
+        /// each resolved from the container; an optional parameter that can't be resolved takes its default.</summary>
+        public object IoCConstruct(Type type)
+        {
+            var constructor = type.GetConstructors(BindingFlags.Public | BindingFlags.Instance)
+                .OrderByDescending(c => c.GetParameters().Length).FirstOrDefault();
+            if (constructor == null)
+                throw new InvalidOperationException($"Failed to construct {type.FullName}: it has no public constructor");
+            var arguments = constructor.GetParameters().Select(parameter =>
+            {
+                object argument;
+                if (TryResolve(parameter.ParameterType, out argument))
+                    return argument;
+                if (parameter.IsOptional)
+                    return parameter.DefaultValue is DBNull ? null : parameter.DefaultValue;
+                throw new InvalidOperationException($"Failed to construct {type.FullName}: parameter {parameter.Name} of type {parameter.ParameterType.Name} is not registered");
+            }).ToArray();
+            return constructor.Invoke(arguments);
+        }
+
+        public void RegisterSingleton(Type type, object theObject)
+        {
+            Register(type, () => theObject);
+        }
+
+        public void RegisterSingleton(Type type, Func<object> theConstructor)
+        {
+            // Built on first resolve, then kept; a constructor that throws is tried again next time.
+            object instance = null;
+            var gate = new object();
+            Register(type, () => { lock (gate) return instance ?? (instance = theConstructor()); });
+        }
+
+        public void RegisterType(Type type, Func<object> constructor)
+        {
+            Register(type, constructor);
+        }
+
+        public void RegisterType(Type from, Type to)
+        {
+            Register(from, () => IoCConstruct(to));
+        }
+
+        private void Register(Type type, Func<object> resolver)
+        {
+            lock (_lock) _resolvers[type] = resolver;
+        }
+    }
+}
+
+namespace MvvmCross.Platform
+{
+    public static class Mvx
+    {
+        private static IMvxIoCProvider Container { get { return MvxSimpleIoCContainer.Instance; } }
+
+        public static bool CanResolve<T>() where T : class { return Container.CanResolve(typeof(T)); }
+
+        public static T Resolve<T>() where T : class { return (T)Container.Resolve(typeof(T)); }
+
+        public static object Resolve(Type type) { return Container.Resolve(type); }
+
+        public static bool TryResolve<T>(out T resolved) where T : class
+        {
+            object found;
+            var ok = Container.TryResolve(typeof(T), out found);
+            resolved = (T)found;
+            return ok;
+        }
+
+        public static void RegisterSingleton<TInterface>(TInterface theObject) where TInterface : class
+        {
+            Container.RegisterSingleton(typeof(TInterface), theObject);
+        }
+
+        public static void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class
+        {
+            Container.RegisterSingleton(typeof(TInterface), () => theConstructor());
+        }
+
+        public static void ConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
+        {
+            RegisterSingleton<TInterface>(IocConstruct<TType>());
+        }
+
+        public static void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
+        {
+            Container.RegisterSingleton(typeof(TInterface), () => Container.IoCConstruct(typeof(TType)));
+        }
+
+        public static void LazyConstructAndRegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class
+        {
+            RegisterSingleton(theConstructor);
+        }
+
+        public static void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
+        {
+            Container.RegisterType(typeof(TFrom), typeof(TTo));
+        }
+
+        public static void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class
+        {
+            Container.RegisterType(typeof(TInterface), () => constructor());
+        }
+
+        public static void RegisterType(Type from, Type to) { Container.RegisterType(from, to); }
+
+        public static T IocConstruct<T>() where T : class { return (T)Container.IoCConstruct(typeof(T)); }
+
+        public static object IocConstruct(Type type) { return Container.IoCConstruct(type); }
+    }
+}
