@@ -8,7 +8,7 @@ namespace Families.Core.Helpers
         /// <summary>
         /// The key is looked up under the runtime type name of context.
         /// </summary>
-        public static string GetLocalizedText(object context, string key)
+        public static string GetLocalizedText(this object context, string key)
         {
             return GetLocalizedText(context.GetType(), key);
         }

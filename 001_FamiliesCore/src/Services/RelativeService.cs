@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Families.Core.Exceptions;
 using Families.Core.Models;
-using Families.Plugins.DomainMapper;
 using Families.Plugins.Scrolling.Models;
 using MvvmCross.Platform.Logging;
 using Newtonsoft.Json;

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Families.Core.Exceptions;
 using Families.Plugins.Authentication;
-using Families.Plugins.DomainMapper;
 using Families.Plugins.Scrolling.Models;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Logging;

@@ -14,7 +14,7 @@ namespace Families.Core.ViewModels
         private readonly IContactService _contactService;
         private string _object;
         private string _message;
-        private readonly ReactiveCommand _sendMessageToContactCommand;
+        private readonly ReactiveCommand<System.Reactive.Unit, System.Reactive.Unit> _sendMessageToContactCommand;
 
         public ContactViewModel(IContactService contactService)
         {

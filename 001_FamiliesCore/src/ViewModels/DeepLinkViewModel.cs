@@ -31,7 +31,7 @@ namespace Families.Core.ViewModels
 
         private void NavigateToEvent(string code)
         {
-            var qrCode = new QrCode(QrCodeType.Event, code);
+            var qrCode = new QrCode(QrCodeType.FamilyAlbum, code);
             NavigateToPage(qrCode);
         }
 

@@ -85,7 +85,7 @@ namespace Families.Core.ViewModels
                 var qrCode = JsonConvert.DeserializeObject<QrCode>(deepLinkData.Data);
                 switch (qrCode.Type)
                 {
-                    case QrCodeType.Event:
+                    case QrCodeType.FamilyAlbum:
                         await RegisterAndNavigateToEventAsync(qrCode.Code);
                         break;
 
@@ -221,7 +221,7 @@ namespace Families.Core.ViewModels
         {
             try
             {
-                var qrCode = await _scanService.ScanInvitationCodeAsync();
+                var qrCode = await _scanService.ScanInvitationCodeAsync(null);
                 // Null means the scan returned no code, so there is nothing to do.
                 if (qrCode == null)
                 {
@@ -229,7 +229,7 @@ namespace Families.Core.ViewModels
                 }
                 switch (qrCode.Type)
                 {
-                    case QrCodeType.Event:
+                    case QrCodeType.FamilyAlbum:
                         await RegisterAndNavigateToEventAsync(qrCode.Code);
                         break;
 

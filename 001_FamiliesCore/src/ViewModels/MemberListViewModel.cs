@@ -58,7 +58,7 @@ namespace Families.Core.ViewModels
         /// </summary>
         protected override Task<PaginationResult<Member>> GetItemsAsync(int pageIndex, int pageSize)
         {
-            Task<PaginationResult<Member>> task = _relativeService.GetMembersAsync<Member>(pageIndex: pageIndex, pageSize: pageSize);
+            Task<PaginationResult<Member>> task = _relativeService.GetMembersAsync<Member>(null, pageIndex: pageIndex, pageSize: pageSize);
             task.ContinueWith(OnGetItemsFailed, TaskContinuationOptions.OnlyOnFaulted);
             return task;
         }
@@ -116,14 +116,14 @@ namespace Families.Core.ViewModels
             {
                 // A null result means the scan produced no code, so the flow ends quietly with no
                 // error shown.
-                code = await _scanService.ScanInvitationCodeAsync();
+                code = await _scanService.ScanInvitationCodeAsync(null);
 
                 if(code == null)
                     return;
 
                 // Only person codes can invite a member; any other QR type is rejected before any
                 // service call.
-                if (code.Type != Plugins.BarCodeScanner.Models.QrCodeType.Person)
+                if (code.Type != Plugins.BarCodeScanner.Models.QrCodeType.Member)
                 {
                     await ShowError(TextSource.GetText("InviteByScan_InvalidCode"));
                     return;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Families.Core.Exceptions;
 using Families.Core.Services.Authentication;
-using Families.Localization.Resources;
 using MvvmCross.Core.ViewModels;
 
 namespace Families.Core.ViewModels

@@ -1,4 +1,3 @@
-using Families.Core.Json.JsonCustomAttributes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -133,7 +133,7 @@ namespace Families.Core.ViewModels.Event
 
                 // A QR code of any other type is turned into a ScannerException so it goes through
                 // the same error handling as a failed scan.
-                if (qrCode.Type != QrCodeType.Invitation)
+                if (qrCode.Type != QrCodeType.FamilyAlbum)
                 {
                     throw new ScannerException();
                 }
