@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Families.Plugins.Scrolling.Factories;
+using Families.Plugins.Scrolling.Models;
+using Xunit;
+
+namespace FamiliesCore.Tests
+{
+    /// <summary>
+    /// Paging as the list screens get it from the factory: pages numbered from 1, large requests
+    /// split into calls of 100, nothing asked once the last page has come.
+    /// </summary>
+    public class IncrementalCollectionTests
+    {
+        private readonly List<(int Page, int Size)> _requests = new List<(int Page, int Size)>();
+
+        /// <summary>A source of <paramref name="total"/> numbered items.</summary>
+        private IListSupportIncrementalLoading<int> Collection(int total, int pageSize)
+        {
+            return new IncrementalCollectionFactory().GetCollection<int>((page, size) =>
+            {
+                _requests.Add((page, size));
+                var items = Enumerable.Range((page - 1) * size, size).Where(i => i < total).ToList();
+                return Task.FromResult(new PaginationResult<int>(items, page * size >= total));
+            }, pageSize);
+        }
+
+        [Fact]
+        public async Task RequestsOverAHundredAreSplitIntoCallsOfAHundred()
+        {
+            var items = Collection(250, 25);
+
+            Assert.Equal(250, await items.InitialLoadingAsync(250));
+            // The third call brought the last page, so nothing more is asked.
+            Assert.Equal(0, await items.LoadMoreItemsAsync());
+
+            Assert.Equal(new[] { (1, 100), (2, 100), (3, 100) }, _requests);
+            Assert.Equal(Enumerable.Range(0, 250), items);
+        }
+
+        [Fact]
+        public async Task NothingIsAskedAfterTheLastPage()
+        {
+            var items = Collection(15, 10);
+
+            Assert.Equal(10, await items.LoadMoreItemsAsync());
+            Assert.Equal(5, await items.LoadMoreItemsAsync());
+            Assert.Equal(0, await items.LoadMoreItemsAsync());
+
+            Assert.Equal(2, _requests.Count);
+            Assert.Equal(Enumerable.Range(0, 15), items);
+        }
+    }
+}
