@@ -1,0 +1,113 @@
+// Stand-in for MR.Gestures: Xamarin.Forms elements that carry gesture events. No touch screen
+// recognises gestures here; the host's screen (or a test) raises them through Gestures.Raise.
+using System;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using Xamarin.Forms;
+
+namespace MR.Gestures
+{
+    public class BaseGestureEventArgs : EventArgs
+    {
+        public bool Cancelled { get; set; }
+    }
+
+    public class DownUpEventArgs : BaseGestureEventArgs
+    {
+    }
+
+    public class TapEventArgs : BaseGestureEventArgs
+    {
+    }
+
+    public class LongPressEventArgs : TapEventArgs
+    {
+    }
+
+    public class PinchEventArgs : BaseGestureEventArgs
+    {
+        public PinchEventArgs(double deltaScale) { DeltaScale = deltaScale; }
+
+        /// <summary>The change of scale since the previous event.</summary>
+        public double DeltaScale { get; }
+    }
+
+    public class PanEventArgs : BaseGestureEventArgs
+    {
+        public PanEventArgs(Point deltaDistance) { DeltaDistance = deltaDistance; }
+
+        /// <summary>The distance moved since the previous event.</summary>
+        public Point DeltaDistance { get; }
+    }
+
+    /// <summary>Raises gesture events, as the platform's recognisers do when the user touches an element.</summary>
+    public static class Gestures
+    {
+        /// <summary>
+        /// Raises the event named <paramref name="gesture"/> (Down, Up, Tapping, Tapped,
+        /// DoubleTapped, LongPressing, Pinching, Pinched, Panning) on the element; false when the
+        /// element has no such event.
+        /// </summary>
+        public static bool Raise(BindableObject element, string gesture, EventArgs args)
+        {
+            for (var type = element.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(gesture, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (field == null || !typeof(Delegate).IsAssignableFrom(field.FieldType))
+                    continue;
+                try
+                {
+                    ((Delegate)field.GetValue(element))?.DynamicInvoke(element, args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
+                return true;
+            }
+            return false;
+        }
+    }
+
+    public class ViewCell : Xamarin.Forms.ViewCell
+    {
+        public new event EventHandler<TapEventArgs> Tapped;
+        public event EventHandler<TapEventArgs> Tapping;
+        public event EventHandler<LongPressEventArgs> LongPressing;
+    }
+
+    public class Button : Xamarin.Forms.Button
+    {
+        public event EventHandler<DownUpEventArgs> Down;
+        public event EventHandler<DownUpEventArgs> Up;
+        public event EventHandler<TapEventArgs> Tapped;
+        public event EventHandler<LongPressEventArgs> LongPressing;
+    }
+
+    public class Image : Xamarin.Forms.Image
+    {
+        public event EventHandler<DownUpEventArgs> Down;
+        public event EventHandler<DownUpEventArgs> Up;
+        public event EventHandler<TapEventArgs> Tapping;
+        public event EventHandler<TapEventArgs> Tapped;
+    }
+
+    public class StackLayout : Xamarin.Forms.StackLayout
+    {
+        public event EventHandler<DownUpEventArgs> Up;
+        public event EventHandler<TapEventArgs> Tapping;
+        public event EventHandler<TapEventArgs> Tapped;
+    }
+
+    public class ContentView : Xamarin.Forms.ContentView
+    {
+        public event EventHandler<TapEventArgs> DoubleTapped;
+        public event EventHandler<PinchEventArgs> Pinching;
+        public event EventHandler<PinchEventArgs> Pinched;
+        public event EventHandler<PanEventArgs> Panning;
+    }
+
+    public class Picker : Xamarin.Forms.Picker
+    {
+    }
+}

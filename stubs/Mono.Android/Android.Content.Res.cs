@@ -1,0 +1,111 @@
+// Stand-in for Android.Content.Res of Mono.Android: the app's assets (a folder of the stand-in
+// device), its string resources (Resources/values/strings.xml beside the app's assembly, found by
+// the ids of the app's generated Resource.String class) and the screen's metrics.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Xml.Linq;
+using Android.App;
+using Android.Util;
+
+namespace Android.Content.Res
+{
+    public enum Orientation
+    {
+        Undefined = 0,
+        Portrait = 1,
+        Landscape = 2,
+    }
+
+    public class Configuration : Java.Lang.Object
+    {
+        public Orientation Orientation { get; set; } = Orientation.Portrait;
+    }
+
+    /// <summary>The app's assets: the files under DEVICE/assets.</summary>
+    public class AssetManager : Java.Lang.Object
+    {
+        public Stream Open(string fileName)
+        {
+            return File.OpenRead(Path.Combine(Application.Folder("assets"), fileName));
+        }
+    }
+
+    public class Resources : Java.Lang.Object
+    {
+        private static Dictionary<int, string> names;
+        private static Dictionary<string, string> strings;
+
+        public AssetManager Assets { get; } = new AssetManager();
+
+        /// <summary>A 720 x 1280 pixel phone screen at density 2 (360 x 640 dp).</summary>
+        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics { WidthPixels = 720, HeightPixels = 1280, Density = 2f };
+
+        public string GetString(int id)
+        {
+            Load();
+            string name, value;
+            if (!names.TryGetValue(id, out name) || !strings.TryGetValue(name, out value))
+                throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
+            return value;
+        }
+
+        private static void Load()
+        {
+            if (strings != null)
+                return;
+            var app = Application.AppAssembly ?? Assembly.GetEntryAssembly();
+            // The ids, as the build gave them to the app's Resource.String class.
+            var ids = new Dictionary<int, string>();
+            foreach (var type in app.GetTypes().Where(t => t.Name == "String" && t.DeclaringType?.Name == "Resource"))
+                foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.IsLiteral && f.FieldType == typeof(int)))
+                    ids[(int)field.GetRawConstantValue()] = field.Name;
+            var values = new Dictionary<string, string>();
+            var file = Path.Combine(Path.GetDirectoryName(app.Location), "Resources", "values", "strings.xml");
+            if (File.Exists(file))
+                foreach (var element in XDocument.Load(file).Root.Elements("string"))
+                    values[(string)element.Attribute("name")] = Unescape(element.Value);
+            names = ids;
+            strings = values;
+        }
+
+        /// <summary>
+        /// Reads a value as Android does: runs of white space outside double quotes become one
+        /// space, the quotes are dropped, and \n, \t, \', \", \\ and \@ are unescaped.
+        /// </summary>
+        private static string Unescape(string text)
+        {
+            var result = new StringBuilder();
+            bool quoted = false, space = false;
+            for (int i = 0; i < text.Length; i++)
+            {
+                char c = text[i];
+                if (c == '"')
+                    quoted = !quoted;
+                else if (char.IsWhiteSpace(c) && !quoted)
+                    space = true;
+                else
+                {
+                    if (space && result.Length > 0)
+                        result.Append(' ');
+                    space = false;
+                    if (c == '\\' && i + 1 < text.Length)
+                    {
+                        c = text[++i];
+                        c = c == 'n' ? '\n' : c == 't' ? '\t' : c;
+                    }
+                    result.Append(c);
+                }
+            }
+            return result.ToString();
+        }
+
+        public class NotFoundException : Exception
+        {
+            public NotFoundException(string message) : base(message) { }
+        }
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for Xam.Plugin.Geolocator: the stand-in device has no location provider, so asking for
+// the position fails as with location services off.
+using System;
+using System.Threading.Tasks;
+using Plugin.Geolocator.Abstractions;
+
+namespace Plugin.Geolocator.Abstractions
+{
+    public enum GeolocationError
+    {
+        PositionUnavailable,
+        Unauthorized,
+    }
+
+    public class GeolocationException : Exception
+    {
+        public GeolocationException(GeolocationError error) : base("A geolocation error occurred: " + error) { Error = error; }
+
+        public GeolocationError Error { get; }
+    }
+
+    public class Position
+    {
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+    }
+
+    public interface IGeolocator
+    {
+        double DesiredAccuracy { get; set; }
+        Task<Position> GetPositionAsync(TimeSpan? timeout = null);
+    }
+}
+
+namespace Plugin.Geolocator
+{
+    public static class CrossGeolocator
+    {
+        public static IGeolocator Current { get; } = new GeolocatorImplementation();
+
+        private sealed class GeolocatorImplementation : IGeolocator
+        {
+            public double DesiredAccuracy { get; set; } = 100;
+
+            public Task<Position> GetPositionAsync(TimeSpan? timeout = null)
+            {
+                return Task.FromException<Position>(new GeolocationException(GeolocationError.PositionUnavailable));
+            }
+        }
+    }
+}
