@@ -1,4 +1,3 @@
-using SyleVio.Utilities;
 using Families.Data;
 using System;
 using System.IO;

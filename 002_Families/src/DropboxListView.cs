@@ -8,10 +8,8 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using FFImageLoading.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
-using fonts = Families.Fonts;
 using System.Threading;
 using db = Dropbox.Api;
-using dbu = Dropbox.Api.Users;
 using dbf = Dropbox.Api.Files;
 using System.IO;
 

@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using FFImageLoading.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
-using fonts = Families.Fonts;
 
 namespace Families
 {

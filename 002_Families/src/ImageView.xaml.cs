@@ -3,7 +3,6 @@ using Families.Data;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
-using PinchZoomImage;
 
 using static Families.App;
 using static Families.Util;

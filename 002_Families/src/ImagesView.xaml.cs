@@ -8,7 +8,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using CarouselView.FormsPlugin.Abstractions;
 using FFImageLoading.Forms;
-using PinchZoomImage;
 using static Families.App;
 using static Families.Util;
 using static Families.ImageMatrixView;

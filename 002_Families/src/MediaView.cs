@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using MR.Gestures;
 using FFImageLoading.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
-using fonts = Families.Fonts;
 using FormsVideoLibrary;
 
 namespace Families

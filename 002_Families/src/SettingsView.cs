@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
-using SyleVio.Controls;
 using Families.Data;
-using SyleVio.Utilities;
 using Acr.UserDialogs;
 using System;
 using System.IO;
 
 using Rg.Plugins.Popup.Extensions;
-using static Families.Data.Tree;
 using MR.Gestures;
 using Android.OS;
 using Android.Content;

@@ -15,13 +15,8 @@ using static Families.Util;
 using DeviceOrientation.Forms.Plugin.Abstractions;
 using Xamarin.Forms.Xaml;
 using CustomExtensions;
-using WebDAV;
 using Acr.UserDialogs;
 using Microsoft.AppCenter.Analytics;
-using DocGen.Renderers;
-using DocGen.Drawing;
-using static Families.Tabs.Details.EmailContact;
-using static Families.DropboxWindow;
 
 namespace Families
 {

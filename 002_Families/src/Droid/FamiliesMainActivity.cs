@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
-using Android.Test;
 using Android.Views;
 using Android.Widget;
 using Xamarin.Forms;
