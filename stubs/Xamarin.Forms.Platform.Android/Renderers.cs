@@ -49,10 +49,20 @@ namespace Xamarin.Forms.Platform.Android
 
         public TNativeView Control { get; private set; }
 
+        protected abstract TNativeView CreateNativeControl();
+
         protected void SetNativeControl(TNativeView control)
         {
             Control = control;
             AddView(control);
+        }
+
+        /// <summary>The native control is made when the renderer gets its first element.</summary>
+        protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
+        {
+            if (e.NewElement != null && Control == null)
+                SetNativeControl(CreateNativeControl());
+            base.OnElementChanged(e);
         }
     }
 
@@ -65,13 +75,13 @@ namespace Xamarin.Forms.Platform.Android
     {
         public ButtonRenderer(Context context) : base(context) { }
 
+        protected override global::Android.Widget.Button CreateNativeControl() { return new global::Android.Widget.Button(Context); }
+
         protected override void OnElementChanged(ElementChangedEventArgs<Button> e)
         {
-            if (e.NewElement != null && Control == null)
-                SetNativeControl(new global::Android.Widget.Button(Context));
+            base.OnElementChanged(e);
             if (Control != null && e.NewElement != null)
                 Control.Text = e.NewElement.Text;
-            base.OnElementChanged(e);
         }
     }
 
@@ -79,36 +89,21 @@ namespace Xamarin.Forms.Platform.Android
     {
         public EditorRenderer(Context context) : base(context) { }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<Editor> e)
-        {
-            if (e.NewElement != null && Control == null)
-                SetNativeControl(new FormsEditText(Context));
-            base.OnElementChanged(e);
-        }
+        protected override FormsEditText CreateNativeControl() { return new FormsEditText(Context); }
     }
 
     public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
     {
         public EntryRenderer(Context context) : base(context) { }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
-        {
-            if (e.NewElement != null && Control == null)
-                SetNativeControl(new FormsEditText(Context));
-            base.OnElementChanged(e);
-        }
+        protected override FormsEditText CreateNativeControl() { return new FormsEditText(Context); }
     }
 
     public class SearchBarRenderer : ViewRenderer<SearchBar, global::Android.Widget.SearchView>
     {
         public SearchBarRenderer(Context context) : base(context) { }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<SearchBar> e)
-        {
-            if (e.NewElement != null && Control == null)
-                SetNativeControl(new global::Android.Widget.SearchView(Context));
-            base.OnElementChanged(e);
-        }
+        protected override global::Android.Widget.SearchView CreateNativeControl() { return new global::Android.Widget.SearchView(Context); }
     }
 
     public class TableViewModelRenderer : Java.Lang.Object
@@ -120,6 +115,8 @@ namespace Xamarin.Forms.Platform.Android
     {
         public TableViewRenderer(Context context) : base(context) { }
 
+        protected override global::Android.Widget.ListView CreateNativeControl() { return new global::Android.Widget.ListView(Context); }
+
         protected virtual TableViewModelRenderer GetModelRenderer(global::Android.Widget.ListView listView, TableView view)
         {
             return new TableViewModelRenderer(Context, listView, view);
@@ -127,12 +124,9 @@ namespace Xamarin.Forms.Platform.Android
 
         protected override void OnElementChanged(ElementChangedEventArgs<TableView> e)
         {
-            if (e.NewElement != null && Control == null)
-            {
-                SetNativeControl(new global::Android.Widget.ListView(Context));
-                GetModelRenderer(Control, e.NewElement);
-            }
             base.OnElementChanged(e);
+            if (e.NewElement != null)
+                GetModelRenderer(Control, e.NewElement);
         }
     }
 
