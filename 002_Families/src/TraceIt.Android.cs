@@ -232,6 +232,11 @@ namespace Families
             };
             Crashes.TrackError(ex, properties);
         }
+
+        public static void TrackError(Exception ex, string category)
+        {
+            TrackError(ex, category, "", "");
+        }
         #endregion
     }
 }

@@ -13,6 +13,7 @@ namespace Families.Data
 	public class Person
 	{
 		public enum GenderType { Male, Female, Unknown };
+		public const byte MALE = (byte)GenderType.Male, FEMALE = (byte)GenderType.Female, NO_GENDER = (byte)GenderType.Unknown;
 		public enum Action { Select, Edit, AddHusband, AddWife, AddFatherToHusband, AddMotherToHusband, AddFatherToWife, AddMotherToWife, AddChild, AddUnlinked, AddSon, AddDaughter, AddName };
 		public enum Privacy { NotPrivate, Private, Invisible };
 		/// <summary>

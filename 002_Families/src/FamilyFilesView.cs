@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Families.Data;
+using Rg.Plugins.Popup.Extensions;
+using Xamarin.Forms;
+
+namespace Families
+{
+	/// <summary>
+	/// The start page: the family files in DocumentsRoot, each with its context actions (see
+	/// FamilyFileCell), the one open last in bold. Tapping a file opens it in the current view.
+	/// </summary>
+	public class FamilyFilesView : FamiliesContentPage
+	{
+		const string helpTitle = "FamilyFilesView";
+
+		public FamilyFilesView()
+		{
+			Title = AppContext.AppName;
+			AddHelp(helpTitle);
+			Layout();
+		}
+
+		public override void Layout()
+		{
+			var files = new List<FamilyFileInfo>();
+			if (Directory.Exists(AppContext.DocumentsRoot))
+			{
+				foreach (string path in Directory.GetFiles(AppContext.DocumentsRoot, "*.sqlite").OrderBy(p => p))
+				{
+					FamilyFileInfo info = Database.GetFileStatus(path);
+					if (info == null)
+						continue;
+					info.FontAttributes = info.DisplayName == AppContext.DatabaseName ? FontAttributes.Bold : FontAttributes.None;
+					info.EnableText = SR.Get(info.ReadOnly ? "EnableUpdates" : "DisableUpdates");
+					files.Add(info);
+				}
+			}
+			var listView = new ListView
+			{
+				ItemTemplate = new DataTemplate(typeof(FamilyFileCell)),
+				ItemsSource = files,
+				BackgroundColor = Color.White
+			};
+			listView.ItemTapped += (sender, e) => Open((FamilyFileInfo)e.Item);
+			Content = listView;
+		}
+
+		void Open(FamilyFileInfo info)
+		{
+			AppContext.DB = new Database(info.Filename, false);
+			AppContext.DatabaseName = info.DisplayName;
+			AppContext.Initialize();
+			DisplayView(false);
+		}
+
+		public void DeleteFamilyFile(FamilyFileInfo info)
+		{
+			File.Delete(info.Filename);
+			AppContext.AppSettings.ReadOnlyFiles.Remove(info.DisplayName);
+			Settings.Write(AppContext.AppSettings);
+			Layout();
+		}
+
+		/// <summary>
+		/// Asks for the new name; a name another file has already is refused.
+		/// </summary>
+		public async Task RenameFamilyFile(FamilyFileInfo info)
+		{
+			await Navigation.PushPopupAsync(new EntryPopup(SR.Get("RenameFamilyFile"), info.DisplayName, EntryPopup.EditType.Default, 1, 100, CapitalizationType.None,
+				async (text, action) =>
+				{
+					string name = ((string)text).Trim();
+					string path = Path.Combine(Path.GetDirectoryName(info.Filename), name + Path.GetExtension(info.Filename));
+					if (name == info.DisplayName)
+						return;
+					if (File.Exists(path))
+					{
+						await DisplayAlert(SR.Get("DuplicateFilename"), SR.Get("FilenameExists"), SR.Get("OK"));
+						return;
+					}
+					File.Move(info.Filename, path);
+					if (AppContext.AppSettings.ReadOnlyFiles.Remove(info.DisplayName))
+						AppContext.AppSettings.ReadOnlyFiles.Add(name);
+					Settings.Write(AppContext.AppSettings);
+					Layout();
+				}));
+		}
+
+		/// <summary>
+		/// Marks the file read-only in the settings, or lets it be changed again.
+		/// </summary>
+		public void ToggleReadonly(FamilyFileInfo info)
+		{
+			if (!AppContext.AppSettings.ReadOnlyFiles.Remove(info.DisplayName))
+				AppContext.AppSettings.ReadOnlyFiles.Add(info.DisplayName);
+			Settings.Write(AppContext.AppSettings);
+			Layout();
+		}
+	}
+}
