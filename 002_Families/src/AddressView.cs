@@ -246,7 +246,7 @@ namespace Families
 
 					if (b || imageInfoList.Count > 0)
 					{
-						AddLabelPicturesEditor(section, address.ToString(), address.IDAR, Database.MediaIdType.Address, imageInfoList);
+						AddLabelPicturesEditor(section, address.ToString(), address.IDAR, Database.MediaIdType.Address, imageInfoList, null);
 					}
 				}
 
@@ -260,7 +260,7 @@ namespace Families
 
 					documentsCell.Tapped += async delegate
 					{
-						await PushPageAsync(new MediaListView(Database.MediaType.Document, SR.Get("Documents"), address.AddrName, address.IDAR, Database.MediaIdType.Address, documentInfoList));
+						await PushPageAsync(new MediaListView(Database.MediaType.Document, SR.Get("Documents"), address.AddrName, address.IDAR, Database.MediaIdType.Address, documentInfoList, null));
 					};
 
 					section.Add(documentsCell);
@@ -274,7 +274,7 @@ namespace Families
 
 					audioCell.Tapped += async delegate
 					{
-						await PushPageAsync(new MediaListView(Database.MediaType.Audio, SR.Get("Audio"), address.AddrName, address.IDAR, Database.MediaIdType.Address, audioInfoList));
+						await PushPageAsync(new MediaListView(Database.MediaType.Audio, SR.Get("Audio"), address.AddrName, address.IDAR, Database.MediaIdType.Address, audioInfoList, null));
 					};
 
 					section.Add(audioCell);
@@ -288,7 +288,7 @@ namespace Families
 
 					videoCell.Tapped += async delegate
 					{
-						await PushPageAsync(new MediaListView(Database.MediaType.Video, SR.Get("Video"), address.AddrName, address.IDAR, Database.MediaIdType.Address, videoInfoList));
+						await PushPageAsync(new MediaListView(Database.MediaType.Video, SR.Get("Video"), address.AddrName, address.IDAR, Database.MediaIdType.Address, videoInfoList, null));
 					};
 
 					section.Add(videoCell);
@@ -323,7 +323,7 @@ namespace Families
 				// In view mode, tapping the address opens the map. Changes to the position are
 				// written straight to the database, without Save, so no new row is made and update
 				// is not called.
-				LabelValueCell cell = new LabelValueCell(this, SR.Get("Address"), addr, Color.Black, 0, string.IsNullOrEmpty(addr) ? "" : "mail");
+				LabelValueCell cell = new LabelValueCell(this, SR.Get("Address"), addr, Color.Black, 0, string.IsNullOrEmpty(addr) ? "" : "mail", 0);
 
 				cell.Tapped += async delegate
 				{
@@ -341,7 +341,7 @@ namespace Families
 
 				section.Add(cell);
 
-				LabelValueCell phone1Cell = new LabelValueCell(this, SR.Get("Phone1"), address.Phone1, Color.Black, 0, string.IsNullOrEmpty(address.Phone1) ? "" : "phone");
+				LabelValueCell phone1Cell = new LabelValueCell(this, SR.Get("Phone1"), address.Phone1, Color.Black, 0, string.IsNullOrEmpty(address.Phone1) ? "" : "phone", 0);
 
 				phone1Cell.Tapped += async delegate
 				{
@@ -355,7 +355,7 @@ namespace Families
 
 				section.Add(phone1Cell);
 
-				LabelValueCell phone2Cell = new LabelValueCell(this, SR.Get("Phone2"), address.Phone2, Color.Black, 0, string.IsNullOrEmpty(address.Phone2) ? "" : "phone");
+				LabelValueCell phone2Cell = new LabelValueCell(this, SR.Get("Phone2"), address.Phone2, Color.Black, 0, string.IsNullOrEmpty(address.Phone2) ? "" : "phone", 0);
 
 				phone2Cell.Tapped += async delegate
 				{
@@ -367,7 +367,7 @@ namespace Families
 
 				section.Add(phone2Cell);
 
-				LabelValueCell emailCell = new LabelValueCell(this, SR.Get("Email"), address.Email, Color.Black, 0, string.IsNullOrEmpty(address.Email) ? "" : "email");
+				LabelValueCell emailCell = new LabelValueCell(this, SR.Get("Email"), address.Email, Color.Black, 0, string.IsNullOrEmpty(address.Email) ? "" : "email", 0);
 
 				emailCell.Tapped += async delegate
 				{
@@ -379,7 +379,7 @@ namespace Families
 
 				section.Add(emailCell);
 
-				LabelValueCell urlCell = new LabelValueCell(this, SR.Get("HomePage"), address.HomePage, Color.Black, 0, string.IsNullOrEmpty(address.HomePage) ? "" : "browser");
+				LabelValueCell urlCell = new LabelValueCell(this, SR.Get("HomePage"), address.HomePage, Color.Black, 0, string.IsNullOrEmpty(address.HomePage) ? "" : "browser", 0);
 
 				urlCell.Tapped += async delegate
 				{
@@ -399,7 +399,7 @@ namespace Families
 
 				if (b || imageInfoList.Count > 0)
 				{
-					AddLabelPicturesEditor(section, address.ToString(), address.IDAR, Database.MediaIdType.Address, imageInfoList);
+					AddLabelPicturesEditor(section, address.ToString(), address.IDAR, Database.MediaIdType.Address, imageInfoList, null);
 				}
 
 				List<ImageInfo> documentInfoList = db.GetMedia((int)Database.MediaType.Document, address.IDAR, Database.MediaIdType.Address);
@@ -410,7 +410,7 @@ namespace Families
 
 					documentsCell.Tapped += async delegate
 					{
-						await PushPageAsync(new MediaListView(Database.MediaType.Document, SR.Get("Documents"), address.AddrName, address.IDAR, Database.MediaIdType.Address, documentInfoList));
+						await PushPageAsync(new MediaListView(Database.MediaType.Document, SR.Get("Documents"), address.AddrName, address.IDAR, Database.MediaIdType.Address, documentInfoList, null));
 					};
 
 					section.Add(documentsCell);
@@ -424,7 +424,7 @@ namespace Families
 
 					audioCell.Tapped += async delegate
 					{
-						await PushPageAsync(new MediaListView(Database.MediaType.Audio, SR.Get("Audio"), address.AddrName, address.IDAR, Database.MediaIdType.Address, audioInfoList));
+						await PushPageAsync(new MediaListView(Database.MediaType.Audio, SR.Get("Audio"), address.AddrName, address.IDAR, Database.MediaIdType.Address, audioInfoList, null));
 					};
 
 					section.Add(audioCell);
@@ -438,7 +438,7 @@ namespace Families
 
 					videoCell.Tapped += async delegate
 					{
-						await PushPageAsync(new MediaListView(Database.MediaType.Video, SR.Get("Video"), address.AddrName, address.IDAR, Database.MediaIdType.Address, videoInfoList));
+						await PushPageAsync(new MediaListView(Database.MediaType.Video, SR.Get("Video"), address.AddrName, address.IDAR, Database.MediaIdType.Address, videoInfoList, null));
 					};
 
 					section.Add(videoCell);

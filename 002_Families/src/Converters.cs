@@ -39,9 +39,9 @@ namespace Families
             if (person == null)
                 return Color.FromHex("#AAAAAA");
             int color;
-            if (person.Gender == Gender.Male)
+            if (person.Gender == Person.MALE)
                 color = AppContext.AppSettings.MaleColor;
-            else if (person.Gender == Gender.Female)
+            else if (person.Gender == Person.FEMALE)
                 color = AppContext.AppSettings.FemaleColor;
             else
                 color = AppContext.AppSettings.UnknownColor;

@@ -840,11 +840,11 @@ namespace Families
             List<Person> people = null;
             // Address kinds are referenced from different columns: plain addresses through IDAR,
             // locations through the four vital-event address columns.
-            if (address.Kind == (int)Address.AddressKind.Address)
+            if (address.Kind == (int)Address.AddressKind.Mailing)
             {
                 people = Query<Person>("SELECT * FROM tblIR WHERE IDAR = ?", idar).ToList();
             }
-            else if (address.Kind == (int)Address.AddressKind.Location)
+            else if (address.Kind == (int)Address.AddressKind.Event)
             {
                 people = Query<Person>("SELECT * FROM tblIR WHERE IDARBirth = ? OR IDARChris = ? OR IDARDeath = ? OR IDARBuried = ?", idar, idar, idar, idar).ToList();
             }
@@ -859,7 +859,7 @@ namespace Families
                 }
             }
 
-            if (address.Kind == (int)Address.AddressKind.Location)
+            if (address.Kind == (int)Address.AddressKind.Event)
             {
                 // This will find people whose attributes are at this location
                 var allEvents = Query<Event>("SELECT * FROM tblER WHERE IDAR = ?", idar).ToList();
@@ -2050,7 +2050,7 @@ namespace Families
                 settingsDictionary = new Dictionary<string, string>();
                 // Settings are loaded once and cached. SetSetting clears the cache to force a
                 // reload.
-                var settings = Query<HRSettingItem>("SELECT * FROM tblHR", 1000);
+                var settings = Query<HRSettingItem>("SELECT * FROM tblHR");
                 foreach (HRSettingItem entry in settings)
                 {
                     settingsDictionary[entry.Item] = entry.Setting;

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using CustomExtensions;
 using MR.Gestures;
 using Xamarin.Forms;
+using StackLayout = Xamarin.Forms.StackLayout;
 
 
 namespace Families
@@ -118,7 +119,7 @@ namespace Families
                         type += string.Format(" ({0})", name.ToString());
                     }
                 }
-                else if (ds.Type == (byte)Database.IdType.Event)
+                else if (ds.Type == (byte)Database.IdType.IndividualEvent || ds.Type == (byte)Database.IdType.MarriageEvent)
                 {
                     // For an event row the label is the event's type name alone, replacing the
                     // localized IdType text.

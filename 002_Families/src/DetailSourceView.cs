@@ -148,7 +148,7 @@ namespace Families
                 if (name != null)
                     eventName = eventName + string.Format(" ({0})", name.ToString());
             }
-            if (detailSource.Type == (int)IdType.Event)
+            if (detailSource.Type == (int)IdType.IndividualEvent || detailSource.Type == (int)IdType.MarriageEvent)
             {
                 Event evt = db.GetEvent(detailSource.IDIME);
                 eventName = evt.EventType.EventType;

@@ -534,7 +534,7 @@ namespace Families
 
 				if (index > 0)
 				{
-					LabelValueCell actionCell = new LabelValueCell(this, SR.Get("Action"), SR.Get(this.searchConditions[index].Action.ToString()), indent: 10);
+					LabelValueCell actionCell = new LabelValueCell(this, SR.Get("Action"), SR.Get(this.searchConditions[index].Action.ToString()), inset: 10);
 					actionCell.Tapped += async delegate (Object sender, TapEventArgs e)
 					{
 						await this.Navigation.PushPopupAsync(new SelectionListPopup(SR.Get("Action"), GetStrings(Enum.GetNames(typeof(SearchCondition.ActionType))), (int)this.searchConditions[index].Action, delegate (int s)
@@ -572,7 +572,7 @@ namespace Families
 					fieldnameText += " " + SR.Get(subfieldName);
 				}
 
-				var fieldCell = new LabelValueCell(this, SR.Get("Field"), fieldnameText, indent: 10);
+				var fieldCell = new LabelValueCell(this, SR.Get("Field"), fieldnameText, inset: 10);
 				fieldCell.Tapped += async delegate (Object sender, TapEventArgs e)
 				{
 					await this.Navigation.PushPopupAsync(new SelectionListPopup2(SR.Get("Field"), displayFieldnames.ToArray(), fieldIndex, subfieldIndex, delegate (string name)
@@ -627,7 +627,7 @@ namespace Families
 				tableSection.Add(fieldCell);
 				this.conditionValues = this.GetConditionValues(comparison);
 				var conditionValues = GetStrings(this.conditionValues);
-				var comparisonCell = new LabelValueCell(this, SR.Get("Condition"), conditionValues[this.searchConditions[index].ComparisonIndex], Color.Black, 0, conditionValues.Length > 1 ? "forward" : null, indent: 10);
+				var comparisonCell = new LabelValueCell(this, SR.Get("Condition"), conditionValues[this.searchConditions[index].ComparisonIndex], Color.Black, 0, conditionValues.Length > 1 ? "forward" : null, inset: 10);
 				if (conditionValues.Length > 1)
 				{
 					comparisonCell.Tapped += async delegate (Object sender, TapEventArgs e)
@@ -652,7 +652,7 @@ namespace Families
 					}
 
 					this.searchConditions[index].ValueText = values[valueIndex];
-					var valueCell = new LabelValueCell(this, SR.Get("Value"), values[valueIndex], indent: 10);
+					var valueCell = new LabelValueCell(this, SR.Get("Value"), values[valueIndex], inset: 10);
 					valueCell.Tapped += async delegate (Object sender, TapEventArgs e)
 					{
 						await this.Navigation.PushPopupAsync(new SelectionListPopup(SR.Get("Value"), values, valueIndex, delegate (int s)
@@ -666,7 +666,7 @@ namespace Families
 				}
 				else if (comparison == SearchData.ComparisonType.DateComparison)
 				{
-					LabelEntryCell3 dateCell = new LabelEntryCell3(this, SR.Get("Date"), this.searchConditions[index].SelectedDate, 120, CapitalizationType.Words, LabelEntryCell3.EditType.Date, indent: 10);
+					LabelEntryCell3 dateCell = new LabelEntryCell3(this, SR.Get("Date"), this.searchConditions[index].SelectedDate, 120, CapitalizationType.Words, LabelEntryCell3.EditType.Date, inset: 10);
 					dateCell.Selected = delegate
 					{
 						this.searchConditions[index].SelectedDate = dateCell.CellValue.Trim();
@@ -680,7 +680,7 @@ namespace Families
 						this.searchConditions[index].ValueText = "0";
 					}
 
-					LabelEntryCell3 valueCell = new LabelEntryCell3(this, SR.Get("Value"), this.searchConditions[index].ValueText, maximumLength, CapitalizationType.Words, comparison == SearchData.ComparisonType.NumberComparison ? LabelEntryCell3.EditType.Number : LabelEntryCell3.EditType.Text, indent: 10);
+					LabelEntryCell3 valueCell = new LabelEntryCell3(this, SR.Get("Value"), this.searchConditions[index].ValueText, maximumLength, CapitalizationType.Words, comparison == SearchData.ComparisonType.NumberComparison ? LabelEntryCell3.EditType.Numeric : LabelEntryCell3.EditType.Default, inset: 10);
 					valueCell.Selected = delegate
 					{
 						this.searchConditions[index].ValueText = valueCell.CellValue.Trim();

@@ -8,6 +8,8 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using FFImageLoading.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
+using ListView = Xamarin.Forms.ListView;
+using ViewCell = Xamarin.Forms.ViewCell;
 using System.Threading;
 using db = Dropbox.Api;
 using dbf = Dropbox.Api.Files;

@@ -2,6 +2,7 @@ using System;
 using Xamarin.Forms;
 using FFImageLoading.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
+using WebView = Xamarin.Forms.WebView;
 
 namespace Families
 {

@@ -698,7 +698,7 @@ namespace Families
 			{
 				StringBuilder sharedWithString = new StringBuilder();
 
-				List<Data.EventLink> eventLinks = db.GetEventSharerLinks(evt, (idType == Database.IdType.MarriageEvent) ? Database.EventIdType.MarriageEvent : Database.EventIdType.IndividualEvent);
+				List<Data.EventLink> eventLinks = db.GetEventSharerLinks(evt, (idType == Database.IdType.MarriageEvent) ? Database.EventIdType.Marriage : Database.EventIdType.Individual);
 				foreach (Data.EventLink eventLink in eventLinks)
 				{
 					// Links to stored people take the current names from the person record so the

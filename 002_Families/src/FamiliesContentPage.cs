@@ -624,12 +624,12 @@ namespace Families {
 			UpdateDelegate update) {
 			// The stored date string is shown formatted. The callback receives both date values
 			// from the popup and passes them to update.
-			LabelValueCell cell = new LabelValueCell (this, heading, Date.FormatDate (value), 0, canEdit);
+			LabelValueCell cell = new LabelValueCell (this, heading, Date.FormatDate (value, false), 0, canEdit);
 			if (canEdit) {
 				cell.Tapped += async (a, c) => {
-					EntryPopup popup = new EntryPopup (heading, Date.FormatDate (value), EntryPopup.EditType.Date, minLength, maxLength,
+					EntryPopup popup = new EntryPopup (heading, Date.FormatDate (value, false), EntryPopup.EditType.Date, minLength, maxLength,
 						(dateD, dateSD) => {
-							cell.SetText (Date.FormatDate ((string)dateD));
+							cell.SetText (Date.FormatDate ((string)dateD, false));
 							update (dateD, dateSD);
 							value = (string)dateD;
 						});
@@ -724,7 +724,7 @@ namespace Families {
 				string result = await DisplayActionSheet("Address", SR.Get("Cancel"), null, buttons);
 				if (result == SR.Get("SelectMasterAddress")) {
 					await PushPageAsync (new AddressListView (kind, address => {
-						update (address.IDAR);
+						update (address.IDAR, 1);
 						tableSection.Remove (cell);
 						cell = new LabelValueCell (this, heading, address.ToString ());
 						cell.Tapped += (a, c) => {
@@ -739,7 +739,7 @@ namespace Families {
 			} 
 			AddressView addressView = new AddressView (idar, kind, idir, (address, action) => {
 				string addressText = ((Data.Address)address).ToString ();
-				update (((Data.Address)address).IDAR);
+				update (((Data.Address)address).IDAR, action);
 				tableSection.Remove (cell);
 				cell = new LabelValueCell (this, heading, addressText);
 				cell.Tapped += (a, c) => {
@@ -778,7 +778,7 @@ namespace Families {
 				string result = await DisplayActionSheet("Location", SR.Get("Cancel"), null, buttons);
 				if (result == SR.Get("SelectMasterLocation")) {
 					await PushPageAsync (new LocationListView (locationInfo => {
-						update (locationInfo.IDLR);
+						update (locationInfo.IDLR, 1);
 						tableSection.Remove (cell);
 						cell = new LabelValueCell (this, heading, locationInfo.Location);
 						cell.Tapped += async (a, c) => {
@@ -794,7 +794,7 @@ namespace Families {
 			LocationView locationView = new LocationView (idlr, false, (i, a) => {
 				Data.LocationInfo locationInfo = AppContext.DB.GetLocationInfo ((int)i);
 				string locationValue = locationInfo.Location;
-				update (locationInfo.IDLR);
+				update (locationInfo.IDLR, a);
 				tableSection.Remove (cell);
 				cell = new LabelValueCell (this, heading, locationValue);
 				cell.Tapped += async (e, c) => {
@@ -845,7 +845,7 @@ namespace Families {
 			if (!AppContext.AppSettings.ShowIdAfterName) {
 				return "";
 			}
-			if (AppContext.AppSettings.DisplayIdType == Settings.IdType.Internal) {
+			if (AppContext.AppSettings.DisplayIdType == Settings.IdType.Rin) {
 				return idir.ToString ();
 			}
 			Data.Person person = AppContext.DB.GetPerson (idir);

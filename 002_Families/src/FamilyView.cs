@@ -991,7 +991,7 @@ namespace Families
                 else
                 {
                     bool isHusband = tapButton.AutomationId == "HusbandsFather";
-                    Person.Action action = isHusband ? Person.Action.AddFather : Person.Action.AddMother;
+                    Person.Action action = isHusband ? Person.Action.AddFatherToHusband : Person.Action.AddMotherToHusband;
                     string gender = SR.GetForGender("XAddParent", isHusband);
                     string result = await DisplayActionSheet(gender, SR.Get("Cancel"), null, Util.GetAddButtons());
                     if (result == SR.Get("AddNewPerson"))
@@ -1035,7 +1035,7 @@ namespace Families
                     // True for the father slot, false for the mother slot, which picks the gender
                     // of the add action and prompt.
                     bool isHusband = tapButton.AutomationId == "WifesFather";
-                    Person.Action action = isHusband ? Person.Action.AddWifesFather : Person.Action.AddWifesMother;
+                    Person.Action action = isHusband ? Person.Action.AddFatherToWife : Person.Action.AddMotherToWife;
                     string gender = SR.GetForGender("XAddParent", isHusband);
                     string result = await DisplayActionSheet(gender, SR.Get("Cancel"), null, Util.GetAddButtons());
                     if (result == SR.Get("AddNewPerson"))

@@ -83,7 +83,7 @@ namespace Families {
                     else {
                         var item = (LocationItemValue)e.Item;
                         var personList = db.GetPersonLocationReferences(item.Info.IDLR);
-                        db.WriteSearchList(personList, showList:true);
+                        db.WriteSearchList(personList, clearFirst:true);
                         string listMesssage = string.Format("{0} {1}\n'{2}'", SR.Get("using"), SR.Get("Location"), item.Info.Location);
                         await PushPageAsync(new SearchListView(listMesssage, personList, typeof(TopView), personSelected));
                     }
@@ -473,7 +473,7 @@ namespace Families {
             foreach (LocationItemValue li in listItems) {
                 if (li.Name == itemName) {
                     var personList = db.GetPersonLocationReferences(li.Info.IDLR);
-                    db.WriteSearchList(personList, showList:true);
+                    db.WriteSearchList(personList, clearFirst:true);
                     string listMesssage = string.Format("{0} {1} '{2}'", SR.Get("Using"), SR.Get("Location"), li.Name);
                     await PushPageAsync(new SearchListView(listMesssage, personList, typeof(TopView), personSelected));
                     break;

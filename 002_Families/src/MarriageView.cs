@@ -273,7 +273,7 @@ namespace Families
 					db.UpdateMarriage(couple);
 				});
 			}
-			List<ImageInfo> documentInfoList = db.GetMedia(Database.MediaType.Document, couple.IDMR, Database.MediaIdType.Marriage);
+			List<ImageInfo> documentInfoList = db.GetMedia((int)Database.MediaType.Document, couple.IDMR, Database.MediaIdType.Marriage);
 			if (documentInfoList.Count > 0)
 			{
 				var cell3 = new LabelValueCell(this, SR.Get("Documents"), "", documentInfoList.Count, true);
@@ -284,7 +284,7 @@ namespace Families
 				};
 				section.Add(cell3);
 			}
-			List<ImageInfo> audioInfoList = db.GetMedia(Database.MediaType.Audio, couple.IDMR, Database.MediaIdType.Marriage);
+			List<ImageInfo> audioInfoList = db.GetMedia((int)Database.MediaType.Audio, couple.IDMR, Database.MediaIdType.Marriage);
 			if (audioInfoList.Count > 0)
 			{
 				var cell3 = new LabelValueCell(this, SR.Get("Audio"), "", audioInfoList.Count, true);
@@ -295,7 +295,7 @@ namespace Families
 				};
 				section.Add(cell3);
 			}
-			List<ImageInfo> videoInfoList = db.GetMedia(Database.MediaType.Video, couple.IDMR, Database.MediaIdType.Marriage);
+			List<ImageInfo> videoInfoList = db.GetMedia((int)Database.MediaType.Video, couple.IDMR, Database.MediaIdType.Marriage);
 			if (videoInfoList.Count > 0)
 			{
 				var cell3 = new LabelValueCell(this, SR.Get("Video"), "", videoInfoList.Count, true);

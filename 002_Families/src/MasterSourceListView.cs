@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using Xamarin.Forms;
+using Families.Data;
 
 namespace Families
 {

@@ -467,7 +467,7 @@ namespace Families
 			// number shown is the 1-based HusbOrder or WifeOrder for the person's gender.
 			if (couples.Count > 1)
 			{
-				var order = (currentPerson.Gender == (int)Sex.Male) ? AppContext.CurrentCouple.HusbOrder + 1 : AppContext.CurrentCouple.WifeOrder + 1;
+				var order = (currentPerson.Gender == (int)Person.GenderType.Male) ? AppContext.CurrentCouple.HusbOrder + 1 : AppContext.CurrentCouple.WifeOrder + 1;
 
 				CustomButton switchSpousesButton = new CustomButton
 				{
@@ -706,8 +706,8 @@ namespace Families
 			int index = 0;
 			for (; index < (couples.Count); index++)
 			{
-				if ((currentPerson.Gender == (int)Sex.Male && AppContext.CurrentCouple.HusbOrder == couples[index].HusbOrder) ||
-					(currentPerson.Gender == (int)Sex.Female && AppContext.CurrentCouple.WifeOrder == couples[index].WifeOrder))
+				if ((currentPerson.Gender == (int)Person.GenderType.Male && AppContext.CurrentCouple.HusbOrder == couples[index].HusbOrder) ||
+					(currentPerson.Gender == (int)Person.GenderType.Female && AppContext.CurrentCouple.WifeOrder == couples[index].WifeOrder))
 				{
 					break;
 				}
@@ -737,7 +737,7 @@ namespace Families
 				for (var i = 0; i < couples.Count; i++)
 				{
 					var marriage = couples[i];
-					if (currentPerson.Gender == (int)Sex.Male)
+					if (currentPerson.Gender == (int)Person.GenderType.Male)
 					{
 						if (AppContext.CurrentCouple.HusbOrder == marriage.HusbOrder)
 							selectedItem = i;
@@ -883,8 +883,8 @@ namespace Families
 						Person.Action action;
 						// The action is chosen from the child's gender together with the father or
 						// mother side of the slot.
-						if (treeNode.ChildNode.NodePerson.Gender == (int)Sex.Male)
-							action = (treeNode.IsFatherNode) ? Person.Action.AddFather : Person.Action.AddMother;
+						if (treeNode.ChildNode.NodePerson.Gender == (int)Person.GenderType.Male)
+							action = (treeNode.IsFatherNode) ? Person.Action.AddFatherToHusband : Person.Action.AddMotherToHusband;
 						else
 							action = (treeNode.IsFatherNode) ? Person.Action.AddHusband : Person.Action.AddWife;
 

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Rg.Plugins.Popup.Extensions;
 using MR.Gestures;
 using Xamarin.Forms;
+using StackLayout = Xamarin.Forms.StackLayout;
 using Xamarin.Essentials;
 using Acr.UserDialogs;
 using Families.Data;
@@ -235,8 +236,8 @@ namespace Families
 
             // Living is stored inverted: 0 means living and 1 means not living, and the switch
             // maps to that.
-            LabelSwitchCell livingCell = new LabelSwitchCell(SR.Get("Living"), on: person.Living == 0, disabled: false,
-            updateFunc: (cell, on) =>
+            LabelSwitchCell livingCell = new LabelSwitchCell(SR.Get("Living"), on: person.Living == 0, disabledIfOn: false,
+            toggled: (cell, on) =>
             {
                 person.Living = on ? (byte)0 : (byte)1;
                 db.UpdatePerson(person);
@@ -268,8 +269,8 @@ namespace Families
                 {
                     if (editing || person.NeverMarried == 1)
                     {
-                        LabelSwitchCell neverMarriedCell = new LabelSwitchCell(SR.Get("NeverMarried"), on: person.NeverMarried == 1, disabled: false,
-                        updateFunc: (cell, on) =>
+                        LabelSwitchCell neverMarriedCell = new LabelSwitchCell(SR.Get("NeverMarried"), on: person.NeverMarried == 1, disabledIfOn: false,
+                        toggled: (cell, on) =>
                         {
                             person.NeverMarried = on ? (byte)1 : (byte)0;
                             db.UpdatePerson(person);
@@ -342,7 +343,7 @@ namespace Families
                 documentsCell.Tapped += async (object sender, TapEventArgs e) =>
                 {
                     await PushPageAsync(new MediaListView(Database.MediaType.Document, SR.Get("Documents"), person.ToString(true),
-                                                          person.IDIR, Database.MediaIdType.Person, documentInfoList));
+                                                          person.IDIR, Database.MediaIdType.Person, documentInfoList, null));
                 };
                 ts.Add(documentsCell);
             }
@@ -354,7 +355,7 @@ namespace Families
                 audioCell.Tapped += async (object sender, TapEventArgs e) =>
                 {
                     await PushPageAsync(new MediaListView(Database.MediaType.Audio, SR.Get("Audio"), person.ToString(true),
-                                                          person.IDIR, Database.MediaIdType.Person, audioInfoList));
+                                                          person.IDIR, Database.MediaIdType.Person, audioInfoList, null));
                 };
                 ts.Add(audioCell);
             }
@@ -366,7 +367,7 @@ namespace Families
                 videoCell.Tapped += async (object sender, TapEventArgs e) =>
                 {
                     await PushPageAsync(new MediaListView(Database.MediaType.Video, SR.Get("Video"), person.ToString(true),
-                                                          person.IDIR, Database.MediaIdType.Person, videoInfoList));
+                                                          person.IDIR, Database.MediaIdType.Person, videoInfoList, null));
                 };
                 ts.Add(videoCell);
             }

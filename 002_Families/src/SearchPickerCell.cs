@@ -13,7 +13,7 @@ namespace Families
 			BindableProperty.Create (
 			"SelectedIndex", 
 			typeof (int),
-			typeof (PickerCell), 
+			typeof (SearchPickerCell), 
 			-1);
 
 		Label headingLabel;

@@ -12,7 +12,7 @@ namespace Families
 			BindableProperty.Create (
 			"SelectedIndex", 
 			typeof (int),
-			typeof (PickerCell), 
+			typeof (SettingDatePickerCell), 
 			-1);
 
 		Label headingLabel;

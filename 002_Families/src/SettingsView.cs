@@ -114,7 +114,7 @@ namespace Families
 
                 }
 
-                EditorView helpView = new EditorView(SR.Get("Credits"), text, true);
+                EditorView helpView = new EditorView(SR.Get("Credits"), text, true, CapitalizationType.None, 0, 0, null);
                 await PushPageAsync(helpView);
             };
 
@@ -142,14 +142,14 @@ namespace Families
             {
                 Text = SR.Get("SurnamesInUppercase")
             };
-            switchCell.SetBinding(SettingSwitchCell.OnProperty, "SurnameInUppercase");
+            switchCell.SetBinding(SettingSwitchCell.ValueProperty, "SurnameInUppercase");
             dataSection.Add(switchCell);
 
             switchCell = new SettingSwitchCell
             {
                 Text = SR.Get("SurnamesWithinSlashes")
             };
-            switchCell.SetBinding(SettingSwitchCell.OnProperty, "SurnameInSlashes");
+            switchCell.SetBinding(SettingSwitchCell.ValueProperty, "SurnameInSlashes");
             dataSection.Add(switchCell);
 
             string temp = SR.Get("IncludeIDWithName");
@@ -176,7 +176,7 @@ namespace Families
             // Read before the binding is set, so this starts from the cell's default rather than
             // the stored setting; the first toggle compares against that.
             showIdAfterName = showIdSwitchCell.CellValue;
-            showIdSwitchCell.SetBinding(SettingSwitchCell.OnProperty, "ShowIdAfterName");
+            showIdSwitchCell.SetBinding(SettingSwitchCell.ValueProperty, "ShowIdAfterName");
             dataSection.Add(showIdSwitchCell);
 
             // The ID type row exists only while IDs are shown, which is why toggling the switch
@@ -202,14 +202,14 @@ namespace Families
             {
                 Text = SR.Get("ShowHalfChildren")
             };
-            switchCell.SetBinding(SettingSwitchCell.OnProperty, "ShowHalfKids");
+            switchCell.SetBinding(SettingSwitchCell.ValueProperty, "ShowHalfKids");
             optionsSection.Add(switchCell);
 
             switchCell = new SettingSwitchCell
             {
                 Text = SR.Get("ShowShortLocations")
             };
-            switchCell.SetBinding(SettingSwitchCell.OnProperty, "ShowShortLocations");
+            switchCell.SetBinding(SettingSwitchCell.ValueProperty, "ShowShortLocations");
             optionsSection.Add(switchCell);
 
             valueCell = new SettingValueCell
@@ -270,7 +270,7 @@ namespace Families
             // Handler is attached before the binding so the stored value's initial push also runs
             // through ExternalStorageToggled.
             useExternalStorageSwitchCell.Toggled = ExternalStorageToggled;
-            useExternalStorageSwitchCell.SetBinding(SettingSwitchCell.OnProperty, "UseExternalStorage");
+            useExternalStorageSwitchCell.SetBinding(SettingSwitchCell.ValueProperty, "UseExternalStorage");
             optionsSection.Add(useExternalStorageSwitchCell);
 
             baseFolderLabelValueCell = new SettingValueCell

@@ -281,7 +281,7 @@ namespace Families
             if (addAllowed || imageInfoList.Count > 0)
                 AddLabelPicturesEditor(section, title, imageIdInfo.ID, imageIdInfo.IDType, imageInfoList, null);
 
-			List<ImageInfo> documentInfoList = db.GetMedia(Database.MediaType.Document, imageIdInfo.ID, imageIdInfo.IDType);
+			List<ImageInfo> documentInfoList = db.GetMedia((int)Database.MediaType.Document, imageIdInfo.ID, imageIdInfo.IDType);
 			if (documentInfoList.Count > 0)
 			{
 				LabelValueCell cell = new LabelValueCell(this, SR.Get("Documents"), "", documentInfoList.Count, true);
@@ -293,7 +293,7 @@ namespace Families
 				section.Add(cell);
 			}
 
-			List<ImageInfo> audioInfoList = db.GetMedia(Database.MediaType.Audio, imageIdInfo.ID, imageIdInfo.IDType);
+			List<ImageInfo> audioInfoList = db.GetMedia((int)Database.MediaType.Audio, imageIdInfo.ID, imageIdInfo.IDType);
 			if (audioInfoList.Count > 0)
 			{
 				LabelValueCell cell = new LabelValueCell(this, SR.Get("Audio"), "", audioInfoList.Count, true);
@@ -305,7 +305,7 @@ namespace Families
 				section.Add(cell);
 			}
 
-			List<ImageInfo> videoInfoList = db.GetMedia(Database.MediaType.Video, imageIdInfo.ID, imageIdInfo.IDType);
+			List<ImageInfo> videoInfoList = db.GetMedia((int)Database.MediaType.Video, imageIdInfo.ID, imageIdInfo.IDType);
 			if (videoInfoList.Count > 0)
 			{
 				LabelValueCell cell = new LabelValueCell(this, SR.Get("Video"), "", videoInfoList.Count, true);

@@ -5,6 +5,7 @@ using CustomExtensions;
 using MR.Gestures;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
+using StackLayout = Xamarin.Forms.StackLayout;
 
 namespace Families
 {

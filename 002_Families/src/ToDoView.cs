@@ -242,7 +242,7 @@ namespace Families
             // audio and video have no editor and are listed only when present.
             if (enabled || (toDoImageInfoList.Count > 0))
             {
-                AddLabelPicturesEditor(section, title, toDo.IDTD, Database.MediaIdType.ToDo, toDoImageInfoList);
+                AddLabelPicturesEditor(section, title, toDo.IDTD, Database.MediaIdType.ToDo, toDoImageInfoList, null);
             }
             List<ImageInfo> documentInfoList = db.GetMedia((int)Database.MediaType.Document, toDo.IDTD, Database.MediaIdType.ToDo);
             if (documentInfoList.Count > 0)
@@ -252,7 +252,7 @@ namespace Families
                 LabelValueCell docCell = new LabelValueCell(this, SR.Get("Documents"), "", documentInfoList.Count, true);
                 docCell.Tapped += async (a, c) =>
                 {
-                    await PushPageAsync(new MediaListView(Database.MediaType.Document, SR.Get("Documents"), title, toDo.IDTD, Database.MediaIdType.ToDo, documentInfoList));
+                    await PushPageAsync(new MediaListView(Database.MediaType.Document, SR.Get("Documents"), title, toDo.IDTD, Database.MediaIdType.ToDo, documentInfoList, null));
                 };
                 section.Add(docCell);
             }
@@ -262,7 +262,7 @@ namespace Families
                 LabelValueCell audioCell = new LabelValueCell(this, SR.Get("Audio"), "", audioInfoList.Count, true);
                 audioCell.Tapped += async (a, c) =>
                 {
-                    await PushPageAsync(new MediaListView(Database.MediaType.Audio, SR.Get("Audio"), title, toDo.IDTD, Database.MediaIdType.ToDo, audioInfoList));
+                    await PushPageAsync(new MediaListView(Database.MediaType.Audio, SR.Get("Audio"), title, toDo.IDTD, Database.MediaIdType.ToDo, audioInfoList, null));
                 };
                 section.Add(audioCell);
             }
@@ -272,7 +272,7 @@ namespace Families
                 LabelValueCell videoCell = new LabelValueCell(this, SR.Get("Video"), "", videoInfoList.Count, true);
                 videoCell.Tapped += async (a, c) =>
                 {
-                    await PushPageAsync(new MediaListView(Database.MediaType.Video, SR.Get("Video"), title, toDo.IDTD, Database.MediaIdType.ToDo, videoInfoList));
+                    await PushPageAsync(new MediaListView(Database.MediaType.Video, SR.Get("Video"), title, toDo.IDTD, Database.MediaIdType.ToDo, videoInfoList, null));
                 };
                 section.Add(videoCell);
             }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Families.Data;
 using Xamarin.Forms;
-using Database = Families.Data.Database;
+using Database = Families.Database;
 
 namespace Families
 {
