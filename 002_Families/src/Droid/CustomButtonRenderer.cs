@@ -4,6 +4,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Families.CustomButton), typeof(Families.Droid.CustomButtonRenderer))]
+
 namespace Families.Droid {
 	/// <summary>
 	/// Shrinks the button's font until its wrapped text fits inside 90% of the element's maximum

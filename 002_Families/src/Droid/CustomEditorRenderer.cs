@@ -4,6 +4,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Families.CustomEditor), typeof(Families.Droid.CustomEditorRenderer))]
+
 namespace Families.Droid {
 	public class CustomEditorRenderer : EditorRenderer {
 		public CustomEditorRenderer(Context context) : base(context) { }

@@ -4,6 +4,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Families.CustomEntry), typeof(Families.Droid.CustomEntryRenderer))]
+
 namespace Families.Droid
 {
     public class CustomEntryRenderer : EntryRenderer

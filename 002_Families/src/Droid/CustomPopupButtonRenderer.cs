@@ -3,6 +3,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Families.CustomPopupButton), typeof(Families.Droid.CustomPopupButtonRenderer))]
+
 namespace Families.Droid {
 	/// <summary>
 	/// Popup buttons get fixed left-aligned text at 16 dip, with 10 pixels of top padding only.

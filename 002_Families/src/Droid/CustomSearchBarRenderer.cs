@@ -7,6 +7,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Families;
 
+[assembly: ExportRenderer(typeof(Families.CustomSearchBar), typeof(Families.Droid.CustomSearchBarRenderer))]
+
 namespace Families.Droid {
 	/// <summary>
 	/// Switches the native search field between a digits-only keyboard and a text keyboard that

@@ -5,6 +5,8 @@ using Xamarin.Forms.Platform.Android;
 
 using Families;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.TableView), typeof(Families.Droid.CustomTableViewRenderer))]
+
 namespace Families.Droid
 {
 	/// <summary>

@@ -4,6 +4,8 @@ using Android.Widget;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Families.InfoButton), typeof(Families.Droid.InfoButtonRenderer))]
+
 namespace Families.Droid {
 	/// <summary>
 	/// Info buttons show one line of text anchored to the top left.
