@@ -2,12 +2,12 @@ using Android.Content;
 using Android.Graphics;
 using Android.Widget;
 using Android.Provider;
-using Android.Views.InputMethods;
 using Android.Text;
-using Android.Text.Method;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Families;
+
+[assembly: ExportRenderer(typeof(Families.CustomSearchBar), typeof(Families.Droid.CustomSearchBarRenderer))]
 
 namespace Families.Droid {
 	/// <summary>
