@@ -50,6 +50,7 @@ namespace Android.Views
     public class View : Java.Lang.Object
     {
         public View(Context context) { Context = context; }
+        protected View(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Context Context { get; }
         public Drawable Background { get; set; }
@@ -132,6 +133,7 @@ namespace Android.Views
         private readonly List<View> children = new List<View>();
 
         public ViewGroup(Context context) : base(context) { }
+        protected ViewGroup(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public void AddView(View child)
         {

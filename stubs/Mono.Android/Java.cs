@@ -1,13 +1,39 @@
 // Stand-in for the Java.Lang, Java.IO and Java.Net bindings of Mono.Android: plain .NET objects, no Java VM.
 using System;
 using System.Net;
+using Android.Runtime;
 
 namespace Java.Lang
 {
     /// <summary>The base of every bound Java object; here a plain object with no JNI handle.</summary>
-    public class Object : IDisposable
+    public class Object : IDisposable, IJavaObject
     {
+        public Object() { }
+
+        /// <summary>The bindings' constructor for an object Java made: keeps its handle.</summary>
+        protected Object(IntPtr handle, JniHandleOwnership transfer) { SetHandle(handle, transfer); }
+
         public IntPtr Handle { get; protected set; }
+
+        /// <summary>The Java class the bindings call non-virtually when a .NET subclass calls its base.</summary>
+        protected virtual IntPtr ThresholdClass { get { return JNIEnv.FindClass("java/lang/Object"); } }
+
+        protected virtual Type ThresholdType { get { return typeof(Object); } }
+
+        protected void SetHandle(IntPtr value, JniHandleOwnership transfer) { Handle = value; }
+
+        /// <summary>The .NET peer of a Java object: none for a null handle; any other needs the Java VM.</summary>
+        public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
+        {
+            if (handle == IntPtr.Zero)
+                return null;
+            throw JNIEnv.NoJavaVm("Java.Lang.Object.GetObject");
+        }
+
+        public static T GetObject<T>(IntPtr jnienv, IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
+        {
+            return GetObject<T>(handle, transfer);
+        }
 
         public void Dispose()
         {
