@@ -7,7 +7,7 @@ namespace Javax.Jmdns.Impl {
 	/// NameRegister$NameType, exposed here as NameRegisterNameType.
 	/// </summary>
 	[Register ("javax/jmdns/impl/NameRegister", "", "Javax.Jmdns.Impl.INameRegisterInvoker")]
-	public interface INameRegister : IJavaObject, IDisposable {
+	public partial interface INameRegister : IJavaObject, IDisposable {
 
 		[Register ("checkName", "(Ljava/net/InetAddress;Ljava/lang/String;Ljavax/jmdns/impl/NameRegister$NameType;)Z", "GetCheckName_Ljava_net_InetAddress_Ljava_lang_String_Ljavax_jmdns_impl_NameRegister_NameType_Handler:Javax.Jmdns.Impl.INameRegisterInvoker, jmdns")]
 		bool CheckName (Java.Net.InetAddress p0, string p1, Javax.Jmdns.Impl.NameRegisterNameType p2);

@@ -3,26 +3,7 @@ using Android.Runtime;
 
 namespace Javax.Jmdns.Impl {
     // Metadata.xml XPath interface reference: path="/api/package[@name='javax.jmdns.impl']/interface[@name='NameRegister']"
-    [Register ("javax/jmdns/impl/NameRegister")]
     public partial interface INameRegister : global::Java.IO.ISerializable {
-        /// <java-name>
-        ///   checkName
-        /// </java-name>
-        [Register ("checkName", "(Ljava/net/InetAddress;Ljava/lang/String;Ljavax/jmdns/impl/NameRegister$NameType;)Z", "GetCheckName_Ljava_net_InetAddress_Ljava_lang_String_Ljavax_jmdns_impl_NameRegister_NameType_Handler:Javax.Jmdns.Impl.INameRegisterInvoker, jmdns")]
-        bool CheckName (global::Java.Net.InetAddress p0, string p1, global::Javax.Jmdns.Impl.NameRegisterNameType p2);
-
-        /// <java-name>
-        ///   incrementHostName
-        /// </java-name>
-        [Register ("incrementHostName", "(Ljava/net/InetAddress;Ljava/lang/String;Ljavax/jmdns/impl/NameRegister$NameType;)Ljava/lang/String;", "GetIncrementHostName_Ljava_net_InetAddress_Ljava_lang_String_Ljavax_jmdns_impl_NameRegister_NameType_Handler:Javax.Jmdns.Impl.INameRegisterInvoker, jmdns")]
-        string IncrementHostName (global::Java.Net.InetAddress p0, string p1, global::Javax.Jmdns.Impl.NameRegisterNameType p2);
-
-        /// <java-name>
-        ///   register
-        /// </java-name>
-        [Register ("register", "(Ljava/net/InetAddress;Ljava/lang/String;Ljavax/jmdns/impl/NameRegister$NameType;)V", "GetRegister_Ljava_net_InetAddress_Ljava_lang_String_Ljavax_jmdns_impl_NameRegister_NameType_Handler:Javax.Jmdns.Impl.INameRegisterInvoker, jmdns")]
-        void Register (global::Java.Net.InetAddress p0, string p1, global::Javax.Jmdns.Impl.NameRegisterNameType p2);
-
     }
 
     /// <summary>

@@ -1,0 +1,33 @@
+using System;
+using Android.Runtime;
+
+namespace Javax.Jmdns.Impl {
+
+	// Metadata.xml XPath class reference: path="/api/package[@name='javax.jmdns.impl']/class[@name='DNSIncoming']"
+	[global::Android.Runtime.Register ("javax/jmdns/impl/DNSIncoming", DoNotGenerateAcw=true)]
+	public sealed class DNSIncoming : global::Java.Lang.Object {
+
+		internal static IntPtr java_class_handle;
+		internal static IntPtr class_ref {
+			get {
+				return JNIEnv.FindClass ("javax/jmdns/impl/DNSIncoming", ref java_class_handle);
+			}
+		}
+
+		protected override IntPtr ThresholdClass {
+			get { return class_ref; }
+		}
+
+		protected override global::System.Type ThresholdType {
+			get { return typeof (DNSIncoming); }
+		}
+
+		/// <summary>
+		/// Instances come only from Java, through the members that return or pass them.
+		/// </summary>
+		internal DNSIncoming (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer)
+		{
+		}
+
+	}
+}
