@@ -14,14 +14,6 @@ namespace Com.Prirovan.Roundcornerprogressbar.Common {
 			}
 		}
 
-		protected override IntPtr ThresholdClass {
-			get { return class_ref; }
-		}
-
-		protected override global::System.Type ThresholdType {
-			get { return typeof (BaseRoundCornerProgressBar); }
-		}
-
 		protected BaseRoundCornerProgressBar (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer)
 		{
 		}
