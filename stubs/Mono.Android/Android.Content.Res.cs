@@ -1,6 +1,7 @@
 // Stand-in for Android.Content.Res of Mono.Android: the app's assets (a folder of the stand-in
-// device), its string resources (Resources/values/strings.xml beside the app's assembly, found by
-// the ids of the app's generated Resource.String class) and the screen's metrics.
+// device, else the Assets folder beside the app's assembly), its string resources
+// (Resources/values/strings.xml beside the app's assembly, found by the ids of the app's
+// generated Resource.String class) and the screen's metrics.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,12 +26,18 @@ namespace Android.Content.Res
         public Orientation Orientation { get; set; } = Orientation.Portrait;
     }
 
-    /// <summary>The app's assets: the files under DEVICE/assets.</summary>
+    /// <summary>
+    /// The app's assets: the files under DEVICE/assets, else those the app ships in the Assets
+    /// folder beside its assembly.
+    /// </summary>
     public class AssetManager : Java.Lang.Object
     {
         public Stream Open(string fileName)
         {
-            return File.OpenRead(Path.Combine(Application.Folder("assets"), fileName));
+            var path = Path.Combine(Application.Folder("assets"), fileName);
+            if (!File.Exists(path))
+                path = Path.Combine(Path.GetDirectoryName((Application.AppAssembly ?? Assembly.GetEntryAssembly()).Location), "Assets", fileName);
+            return File.OpenRead(path);
         }
     }
 

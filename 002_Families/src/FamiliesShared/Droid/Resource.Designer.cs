@@ -1099,8 +1099,14 @@ namespace FamiliesShared.Droid {
 			// aapt resource value: 0x7f0d012b
 			public const int LDSBaptism = 2131558699;
 			
+			// aapt resource value: 0x7f0d02ed
+			public const int LDSConfirmation = 2131559149;
+			
 			// aapt resource value: 0x7f0d012c
 			public const int LDSEndowment = 2131558700;
+			
+			// aapt resource value: 0x7f0d02ee
+			public const int LDSInitiatory = 2131559150;
 			
 			// aapt resource value: 0x7f0d012d
 			public const int LDSSealedToParents = 2131558701;
@@ -2013,6 +2019,9 @@ namespace FamiliesShared.Droid {
 			
 			// aapt resource value: 0x7f0d0238
 			public const int ToDoStatus = 2131558968;
+			
+			// aapt resource value: 0x7f0d02ef
+			public const int ToDoStatuses = 2131559151;
 			
 			// aapt resource value: 0x7f0d0239
 			public const int ToDoTagged = 2131558969;
