@@ -1,8 +1,6 @@
 // Stand-in for MR.Gestures: Xamarin.Forms elements that carry gesture events. No touch screen
 // recognises gestures here; the host's screen (or a test) raises them through Gestures.Raise.
 using System;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
 using Xamarin.Forms;
 
 namespace MR.Gestures
@@ -50,22 +48,7 @@ namespace MR.Gestures
         /// </summary>
         public static bool Raise(BindableObject element, string gesture, EventArgs args)
         {
-            for (var type = element.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(gesture, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field == null || !typeof(Delegate).IsAssignableFrom(field.FieldType))
-                    continue;
-                try
-                {
-                    ((Delegate)field.GetValue(element))?.DynamicInvoke(element, args);
-                }
-                catch (TargetInvocationException e)
-                {
-                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
-                return true;
-            }
-            return false;
+            return Xamarin.Forms.Platform.Android.TextScreen.Raise(element, gesture, args);
         }
     }
 
