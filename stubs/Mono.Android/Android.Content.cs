@@ -79,6 +79,7 @@ namespace Android.Content
 
     public class Intent : Java.Lang.Object
     {
+        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionSend = "android.intent.action.SEND";
         public const string ActionView = "android.intent.action.VIEW";
         public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
