@@ -91,9 +91,7 @@ namespace Families {
 				var menuItem = (MenuItem)sender;
 				familyFileInfo = (FamilyFileInfo)menuItem.CommandParameter;
 				var page = (FamilyFilesView)Util.GetContentPage (this);
-				// The attachment path is rebuilt from the display name, so it holds only when the
-				// file on disk is named DisplayName plus ".sqlite" under DocumentsRoot.
-				var pathname = Path.Combine (AppContext.DocumentsRoot, familyFileInfo.DisplayName + ".sqlite");
+				var pathname = familyFileInfo.Filename;
 				var emailMessenger = CrossMessaging.Current.EmailMessenger;
 				if (emailMessenger.CanSendEmail) {
 					var email = new EmailMessageBuilder ()
@@ -113,7 +111,7 @@ namespace Families {
 				var menuItem = (MenuItem)sender;
 				familyFileInfo = (FamilyFileInfo)menuItem.CommandParameter;
 				var page = (FamilyFilesView)Util.GetContentPage (this);
-				var pathName = Path.Combine (AppContext.DocumentsRoot, familyFileInfo.DisplayName + ".sqlite");
+				var pathName = familyFileInfo.Filename;
 				page.SendTo (pathName);
 			};
 			ContextActions.Add (sendMenu);

@@ -12,6 +12,7 @@ namespace Families
 	/// <summary>
 	/// The start page: the family files in DocumentsRoot, each with its context actions (see
 	/// FamilyFileCell), the one open last in bold. Tapping a file opens it in the current view.
+	/// Its toolbar leads to the settings and to Sync.
 	/// </summary>
 	public class FamilyFilesView : FamiliesContentPage
 	{
@@ -20,7 +21,18 @@ namespace Families
 		public FamilyFilesView()
 		{
 			Title = AppContext.AppName;
+			ToolbarItems.Add(new ToolbarItem(SR.Get("Settings"), null, async () => await PushPageAsync(new SettingsView())));
+			ToolbarItems.Add(new ToolbarItem(SR.Get("Sync"), null, async () => await PushPageAsync(new SyncView())));
 			AddHelp(helpTitle);
+		}
+
+		/// <summary>
+		/// The list is read again each time the page shows, so files added, renamed or opened
+		/// meanwhile show as they are.
+		/// </summary>
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
 			Layout();
 		}
 
@@ -31,9 +43,9 @@ namespace Families
 			{
 				foreach (string path in Directory.GetFiles(AppContext.DocumentsRoot, "*.sqlite").OrderBy(p => p))
 				{
-					FamilyFileInfo info = Database.GetFileStatus(path);
-					if (info == null)
-						continue;
+					// A file Database refuses is listed too, so opening it tells why.
+					FamilyFileInfo info = Database.GetFileStatus(path) ?? new FamilyFileInfo { Filename = path, DisplayName = Path.GetFileNameWithoutExtension(path) };
+					info.LogoSource = ImageSource.FromFile("icon.png");
 					info.FontAttributes = info.DisplayName == AppContext.DatabaseName ? FontAttributes.Bold : FontAttributes.None;
 					info.EnableText = SR.Get(info.ReadOnly ? "EnableUpdates" : "DisableUpdates");
 					files.Add(info);
@@ -49,9 +61,19 @@ namespace Families
 			Content = listView;
 		}
 
-		void Open(FamilyFileInfo info)
+		async void Open(FamilyFileInfo info)
 		{
-			AppContext.DB = new Database(info.Filename, false);
+			Database db;
+			try
+			{
+				db = new Database(info.Filename, false);
+			}
+			catch (Exception ex)
+			{
+				await DisplayAlert(SR.Get("InvalidFamilyFile"), ex.Message, SR.Get("OK"));
+				return;
+			}
+			AppContext.DB = db;
 			AppContext.DatabaseName = info.DisplayName;
 			AppContext.Initialize();
 			DisplayView(false);
@@ -77,6 +99,11 @@ namespace Families
 					string path = Path.Combine(Path.GetDirectoryName(info.Filename), name + Path.GetExtension(info.Filename));
 					if (name == info.DisplayName)
 						return;
+					if (name.Length == 0)
+					{
+						await DisplayAlert(SR.Get("InvalidFilename"), SR.Get("EnterNewFamilyFileName"), SR.Get("OK"));
+						return;
+					}
 					if (File.Exists(path))
 					{
 						await DisplayAlert(SR.Get("DuplicateFilename"), SR.Get("FilenameExists"), SR.Get("OK"));
