@@ -79,17 +79,25 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (!rendered)
                 Render();
-            var words = (command ?? "").Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            // VERB [N [TEXT]], or N alone for tap N; TEXT is all that follows N and one space.
+            var line = (command ?? "").TrimStart();
+            var space = line.IndexOf(' ');
+            var verb = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
+            var rest = space < 0 ? "" : line.Substring(space + 1).TrimStart();
             int number;
-            if (words.Length > 0 && int.TryParse(words[0], out number))
-                words = new[] { "tap" }.Concat(words).ToArray();
-            else if (words.Length < 2 || !int.TryParse(words[1], out number))
+            if (int.TryParse(verb, out number))
+            {
+                rest = line;
+                verb = "tap";
+            }
+            space = rest.IndexOf(' ');
+            if (!int.TryParse(space < 0 ? rest : rest.Substring(0, space), out number))
                 number = -1;
-            var text = words.Length > 2 ? words[2] : null;
+            var text = space < 0 ? null : rest.Substring(space + 1);
             var target = number > 0 && number <= targets.Count ? targets[number - 1] : null;
             string said = null;
             rendered = false;
-            switch (words.Length > 0 ? words[0].ToLowerInvariant() : "")
+            switch (verb)
             {
                 case "quit":
                 case "q":
@@ -233,8 +241,8 @@ namespace Xamarin.Forms.Platform.Android
             return pages.Count > 0;
         }
 
-        /// <summary>The top popup, else the top modal page, else the main page, down to the current page of a navigation page.</summary>
-        private Page TopPage()
+        /// <summary>The page shown: the top popup, else the top modal page, else the main page, down to the current page of a navigation page.</summary>
+        public Page TopPage()
         {
             var page = PopupNavigation.Instance.PopupStack.LastOrDefault() ?? application.MainPage?.Navigation.ModalStack.LastOrDefault() ?? application.MainPage;
             while (page is IPageContainer<Page> container && container.CurrentPage != null)
