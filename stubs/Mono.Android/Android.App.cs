@@ -13,7 +13,7 @@ using Android.Views;
 namespace Android.App
 {
     /// <summary>The installed app, and the stand-in device it runs on.</summary>
-    public class Application : Context
+    public partial class Application : Context
     {
         private static string deviceFolder;
         private static Application instance;
@@ -61,7 +61,7 @@ namespace Android.App
         }
     }
 
-    public class Activity : Context
+    public partial class Activity : Context
     {
         private readonly Window window = new Window();
 
@@ -74,7 +74,7 @@ namespace Android.App
 
         public virtual Window Window { get { return window; } }
 
-        public virtual View FindViewById(int id) { return null; }
+        public virtual View FindViewById(int id) { return content?.FindViewById(id); }
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
 
@@ -90,7 +90,7 @@ namespace Android.App
     }
 
     /// <summary>What the system uses to drive an activity's life cycle; a host calls it to start one.</summary>
-    public class Instrumentation
+    public partial class Instrumentation
     {
         public virtual void CallActivityOnCreate(Activity activity, Bundle icicle) { activity.PerformCreate(icicle); }
 
@@ -129,7 +129,7 @@ namespace Android.App
     }
 
     /// <summary>A dialog: nothing is drawn; showing one prints it.</summary>
-    public class Dialog : Java.Lang.Object
+    public partial class Dialog : Java.Lang.Object
     {
         public bool IsShowing { get; private set; }
 

@@ -41,7 +41,7 @@ namespace Android.Content.Res
         }
     }
 
-    public class Resources : Java.Lang.Object
+    public partial class Resources : Java.Lang.Object
     {
         private static Dictionary<int, string> names;
         private static Dictionary<string, string> strings;

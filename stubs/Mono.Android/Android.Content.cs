@@ -15,7 +15,7 @@ using Android.OS;
 
 namespace Android.Content
 {
-    public abstract class Context : Java.Lang.Object
+    public abstract partial class Context : Java.Lang.Object
     {
         public const string WifiService = "wifi";
 
@@ -52,12 +52,16 @@ namespace Android.Content
 
         public virtual Java.Lang.Object GetSystemService(string name)
         {
-            return name == WifiService ? new WifiManager() : null;
+            return name == WifiService ? new WifiManager() : name == AlarmService ? new AlarmManager()
+                : name == NotificationService ? NotificationManager.Instance : null;
         }
 
-        /// <summary>No other app runs here: the intent is printed and kept in Application.StartedIntents.</summary>
+        /// <summary>An intent naming one of the app's activities starts it; no other app runs here, so any other
+        /// intent is printed and kept in Application.StartedIntents.</summary>
         public virtual void StartActivity(Intent intent)
         {
+            if (Activity.Launch(intent))
+                return;
             lock (Application.StartedIntents)
                 Application.StartedIntents.Add(intent);
             Console.WriteLine("[intent] " + intent);
@@ -68,6 +72,8 @@ namespace Android.Content
     public enum ActivityFlags
     {
         GrantReadUriPermission = 0x1,
+        ClearTask = 0x8000,
+        NewTask = 0x10000000,
     }
 
     public class DialogClickEventArgs : EventArgs
@@ -77,7 +83,7 @@ namespace Android.Content
         public int Which { get; }
     }
 
-    public class Intent : Java.Lang.Object
+    public partial class Intent : Java.Lang.Object
     {
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionSend = "android.intent.action.SEND";
@@ -127,17 +133,21 @@ namespace Android.Content
         }
     }
 
-    /// <summary>Opens file and content URIs whose path is a file on this machine, as a provider serving it would.</summary>
-    public class ContentResolver : Java.Lang.Object
+    /// <summary>Opens file and content URIs whose path is a file on this machine, as a provider serving it would;
+    /// the media store's images are queried from the shared storage.</summary>
+    public partial class ContentResolver : Java.Lang.Object
     {
         public ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
+            if (Android.Provider.MediaStore.Images.Media.Serves(uri))
+                return Android.Provider.MediaStore.Images.Media.Query(uri, projection, selection, selectionArgs, sortOrder);
             var path = uri?.Path;
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
                 return null;
             var info = new FileInfo(path);
             var columns = projection ?? new[] { Android.Provider.MediaStore.MediaColumns.DisplayName };
-            var row = columns.Select(c => c == Android.Provider.MediaStore.MediaColumns.DisplayName ? info.Name : null).ToArray();
+            var row = columns.Select(c => c == Android.Provider.MediaStore.MediaColumns.DisplayName ? info.Name
+                : c == Android.Provider.MediaStore.MediaColumns.Data ? info.FullName : null).ToArray();
             var cursor = new MatrixCursor(columns);
             cursor.AddRow(row);
             return cursor;
@@ -161,7 +171,7 @@ namespace Android.Content
         string GetString(string key, string defValue);
     }
 
-    public interface ISharedPreferencesEditor
+    public partial interface ISharedPreferencesEditor
     {
         bool Commit();
         ISharedPreferencesEditor PutBoolean(string key, bool value);
@@ -173,7 +183,7 @@ namespace Android.Content
     /// Preferences kept in an XML file (map of string, boolean and int elements), read once and
     /// written back on each commit.
     /// </summary>
-    internal sealed class SharedPreferences : ISharedPreferences
+    internal sealed partial class SharedPreferences : ISharedPreferences
     {
         private static readonly Dictionary<string, SharedPreferences> opened = new Dictionary<string, SharedPreferences>();
         private readonly string file;
@@ -244,7 +254,7 @@ namespace Android.Content
             return true;
         }
 
-        private sealed class Editor : ISharedPreferencesEditor
+        private sealed partial class Editor : ISharedPreferencesEditor
         {
             private readonly SharedPreferences preferences;
             private readonly Dictionary<string, object> changes = new Dictionary<string, object>();

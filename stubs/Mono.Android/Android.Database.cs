@@ -3,14 +3,14 @@ using System.Collections.Generic;
 
 namespace Android.Database
 {
-    public interface ICursor
+    public partial interface ICursor
     {
         void Close();
         string GetString(int columnIndex);
         bool MoveToFirst();
     }
 
-    public class MatrixCursor : Java.Lang.Object, ICursor
+    public partial class MatrixCursor : Java.Lang.Object, ICursor
     {
         private readonly List<object[]> rows = new List<object[]>();
         private int position = -1;

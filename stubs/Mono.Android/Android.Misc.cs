@@ -32,9 +32,9 @@ namespace Android.Preferences
 
 namespace Android.Provider
 {
-    public static class MediaStore
+    public static partial class MediaStore
     {
-        public static class MediaColumns
+        public static partial class MediaColumns
         {
             public const string DisplayName = "_display_name";
         }

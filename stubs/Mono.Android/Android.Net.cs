@@ -8,7 +8,7 @@ using Android.OS;
 
 namespace Android.Net
 {
-    public sealed class Uri : Java.Lang.Object, IParcelable
+    public sealed partial class Uri : Java.Lang.Object, IParcelable
     {
         private readonly string text;
 

@@ -19,6 +19,8 @@ namespace Android.OS
     {
         Gingerbread = 9,
         Kitkat = 19,
+        M = 23,
+        O = 26,
         P = 28,
     }
 
@@ -37,7 +39,7 @@ namespace Android.OS
         }
     }
 
-    public static class Environment
+    public static partial class Environment
     {
         /// <summary>The shared storage: DEVICE/sdcard.</summary>
         public static Java.IO.File ExternalStorageDirectory { get { return new Java.IO.File(Application.Folder("sdcard")); } }

@@ -31,7 +31,7 @@ namespace Android.Views
         KeepScreenOn = 0x80,
     }
 
-    public class Window : Java.Lang.Object
+    public partial class Window : Java.Lang.Object
     {
         public WindowManagerFlags Flags { get; private set; }
 
@@ -47,7 +47,7 @@ namespace Android.Views
         internal void DispatchGlobalLayout() { GlobalLayout?.Invoke(this, EventArgs.Empty); }
     }
 
-    public class View : Java.Lang.Object
+    public partial class View : Java.Lang.Object
     {
         public View(Context context) { Context = context; }
         protected View(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
@@ -128,7 +128,7 @@ namespace Android.Views
         }
     }
 
-    public class ViewGroup : View
+    public partial class ViewGroup : View
     {
         private readonly List<View> children = new List<View>();
 

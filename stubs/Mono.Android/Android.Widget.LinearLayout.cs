@@ -5,7 +5,7 @@ using Android.Runtime;
 
 namespace Android.Widget
 {
-    public class LinearLayout : Android.Views.ViewGroup
+    public partial class LinearLayout : Android.Views.ViewGroup
     {
         protected LinearLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }

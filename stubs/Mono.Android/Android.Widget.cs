@@ -9,7 +9,7 @@ using Android.Views;
 
 namespace Android.Widget
 {
-    public class TextView : View
+    public partial class TextView : View
     {
         private string text = "";
         private int maxLines = int.MaxValue;

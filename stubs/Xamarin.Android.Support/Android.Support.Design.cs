@@ -1,0 +1,75 @@
+// Stand-in for the Android Support Design library (Android.Support.Design.Widget): the app bar with its
+// offset listeners, the collapsing toolbar's title, tabs made from a view pager's pages, and the bottom
+// sheet dialog fragment. Nothing is drawn.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.Support.Design.Widget
+{
+    public class AppBarLayout : ViewGroup
+    {
+        private readonly List<IOnOffsetChangedListener> listeners = new List<IOnOffsetChangedListener>();
+
+        public AppBarLayout(Context context) : base(context) { }
+
+        public int TotalScrollRange { get; set; }
+
+        public void AddOnOffsetChangedListener(IOnOffsetChangedListener listener) { listeners.Add(listener); }
+
+        /// <summary>Tells the listeners the bar moved to the offset (0 expanded, -TotalScrollRange collapsed).</summary>
+        public void SetOffset(int verticalOffset)
+        {
+            foreach (var listener in listeners.ToArray())
+                listener.OnOffsetChanged(this, verticalOffset);
+        }
+
+        public interface IOnOffsetChangedListener : IJavaObject
+        {
+            void OnOffsetChanged(AppBarLayout appBarLayout, int verticalOffset);
+        }
+    }
+
+    public class CollapsingToolbarLayout : ViewGroup
+    {
+        public CollapsingToolbarLayout(Context context) : base(context) { }
+
+        public string Title { get; set; }
+    }
+
+    public class TabLayout : ViewGroup
+    {
+        public TabLayout(Context context) : base(context) { }
+
+        /// <summary>The tabs' texts.</summary>
+        public IList<string> Tabs { get; } = new List<string>();
+
+        /// <summary>One tab per page of the pager's adapter, titled as the adapter says.</summary>
+        public void SetupWithViewPager(Android.Support.V4.View.ViewPager viewPager)
+        {
+            Tabs.Clear();
+            var adapter = viewPager.Adapter;
+            for (int i = 0; i < (adapter?.Count ?? 0); i++)
+                Tabs.Add(adapter.GetPageTitle(i));
+        }
+    }
+
+    public class BottomSheetDialogFragment : Android.Support.V7.App.AppCompatDialogFragment
+    {
+        public BottomSheetDialogFragment() { }
+
+        protected BottomSheetDialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+}
+
+namespace Android.Support.V7.App
+{
+    public class AppCompatDialogFragment : Android.Support.V4.App.DialogFragment
+    {
+        public AppCompatDialogFragment() { }
+
+        protected AppCompatDialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+}
