@@ -1,7 +1,6 @@
 // Stand-in for the Android Support Design library (Android.Support.Design.Widget): the app bar with its
-// offset listeners, the collapsing toolbar's title, tabs made from a view pager's pages, and the bottom
-// sheet dialog fragment. Nothing is drawn.
-using System;
+// offset listeners, the collapsing toolbar's title and tabs made from a view pager's pages. Nothing is
+// drawn.
 using System.Collections.Generic;
 using Android.Content;
 using Android.Runtime;
@@ -54,22 +53,5 @@ namespace Android.Support.Design.Widget
             for (int i = 0; i < (adapter?.Count ?? 0); i++)
                 Tabs.Add(adapter.GetPageTitle(i));
         }
-    }
-
-    public class BottomSheetDialogFragment : Android.Support.V7.App.AppCompatDialogFragment
-    {
-        public BottomSheetDialogFragment() { }
-
-        protected BottomSheetDialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-    }
-}
-
-namespace Android.Support.V7.App
-{
-    public class AppCompatDialogFragment : Android.Support.V4.App.DialogFragment
-    {
-        public AppCompatDialogFragment() { }
-
-        protected AppCompatDialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 }
