@@ -1,12 +1,14 @@
 // Stand-in for MvvmCross 5's navigation service (MvvmCross.Core.Navigation). It builds the view model
 // through the IoC container, runs its lifecycle (Init from the bundle, Prepare, Prepare(parameter),
-// Start, Initialize), keeps the shown view models in order, and tells a presenter through its events;
-// a view model opened for a result hands it back when it is closed.
+// Start, Initialize), keeps the shown view models in order and hands each shown or closed one to the
+// registered view presenter, which drives the view lifecycle; a view model opened for a result hands it
+// back when it is closed.
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using MvvmCross.Core.ViewModels;
+using MvvmCross.Core.Views;
 using MvvmCross.Platform;
 
 namespace MvvmCross.Core.Navigation
@@ -25,6 +27,7 @@ namespace MvvmCross.Core.Navigation
 
     public interface IMvxNavigationService
     {
+        event EventHandler<MvxNavigateEventArgs> BeforeNavigate;
         event EventHandler<MvxNavigateEventArgs> AfterNavigate;
         event EventHandler<MvxNavigateEventArgs> AfterClose;
 
@@ -47,6 +50,7 @@ namespace MvvmCross.Core.Navigation
     {
         private readonly List<IMvxViewModel> _shown = new List<IMvxViewModel>();
 
+        public event EventHandler<MvxNavigateEventArgs> BeforeNavigate;
         public event EventHandler<MvxNavigateEventArgs> AfterNavigate;
         public event EventHandler<MvxNavigateEventArgs> AfterClose;
 
@@ -104,22 +108,24 @@ namespace MvvmCross.Core.Navigation
         /// <summary>Closes the view model; one opened for a result gives back the default result.</summary>
         public Task<bool> Close(IMvxViewModel viewModel)
         {
-            bool removed;
-            lock (_shown) removed = _shown.Remove(viewModel);
-            viewModel.ViewDisappearing();
-            viewModel.ViewDisappeared();
-            viewModel.ViewDestroy();
-            var completion = viewModel.GetType().GetProperty("CloseCompletionSource")?.GetValue(viewModel) as TaskCompletionSource<object>;
-            completion?.TrySetResult(null);
-            if (removed)
-                AfterClose?.Invoke(this, new MvxNavigateEventArgs(viewModel));
-            return Task.FromResult(removed);
+            return Close(viewModel, viewModel.GetType().GetProperty("CloseCompletionSource")?.GetValue(viewModel) as TaskCompletionSource<object>, null);
         }
 
         public Task<bool> Close<TResult>(IMvxViewModelResult<TResult> viewModel, TResult result)
         {
-            viewModel.CloseCompletionSource?.TrySetResult(result);
-            return Close(viewModel);
+            return Close(viewModel, viewModel.CloseCompletionSource, result);
+        }
+
+        /// <summary>The view goes first, so the one below has appeared again when the result arrives.</summary>
+        private Task<bool> Close(IMvxViewModel viewModel, TaskCompletionSource<object> completion, object result)
+        {
+            bool removed;
+            lock (_shown) removed = _shown.Remove(viewModel);
+            Presenter?.Close(viewModel);
+            completion?.TrySetResult(result);
+            if (removed)
+                AfterClose?.Invoke(this, new MvxNavigateEventArgs(viewModel));
+            return Task.FromResult(removed);
         }
 
         protected virtual IMvxViewModel Create(Type viewModelType)
@@ -138,19 +144,36 @@ namespace MvvmCross.Core.Navigation
             }
         }
 
-        /// <summary>Runs the view model's lifecycle, then shows it: the presenter hears of it through AfterNavigate.</summary>
+        /// <summary>The registered presenter; without one nothing is shown.</summary>
+        protected IMvxViewPresenter Presenter
+        {
+            get
+            {
+                IMvxViewPresenter presenter;
+                return Mvx.TryResolve(out presenter) ? presenter : null;
+            }
+        }
+
+        /// <summary>Runs the view model's lifecycle, then hands it to the presenter. AfterNavigate follows
+        /// BeforeNavigate even when the lifecycle fails, so a presenter can tell when navigations are over.</summary>
         protected virtual async Task Show(IMvxViewModel viewModel, Action prepareWithParameter, IMvxBundle presentationBundle)
         {
-            viewModel.Init(presentationBundle ?? new MvxBundle());
-            viewModel.Prepare();
-            prepareWithParameter?.Invoke();
-            viewModel.Start();
-            await viewModel.Initialize();
-            lock (_shown) _shown.Add(viewModel);
-            viewModel.ViewCreated();
-            viewModel.ViewAppearing();
-            AfterNavigate?.Invoke(this, new MvxNavigateEventArgs(viewModel, presentationBundle));
-            viewModel.ViewAppeared();
+            var args = new MvxNavigateEventArgs(viewModel, presentationBundle);
+            BeforeNavigate?.Invoke(this, args);
+            try
+            {
+                viewModel.Init(presentationBundle ?? new MvxBundle());
+                viewModel.Prepare();
+                prepareWithParameter?.Invoke();
+                viewModel.Start();
+                await viewModel.Initialize();
+                lock (_shown) _shown.Add(viewModel);
+                Presenter?.Show(new MvxViewModelInstanceRequest(viewModel) { PresentationValues = presentationBundle?.Data });
+            }
+            finally
+            {
+                AfterNavigate?.Invoke(this, args);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for MvvmCross 5's IoC container (MvvmCross.Platform.IoC) and its static front door `Mvx`:
-// singletons, lazy singletons, per-resolve types and constructor injection with optional parameters.
+// singletons, lazy singletons, per-resolve types, constructor injection with optional parameters, and
+// registration by convention (CreatableTypes().EndingWith(...).AsInterfaces().RegisterAsLazySingleton()).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,14 +62,14 @@ namespace MvvmCross.Platform.IoC
             return resolved;
         }
 
-        /// <summary>Builds <paramref name="type"/> through its public constructor with the most parameters,
-        /// each resolved from the container; an optional parameter that can't be resolved takes its default.</summary>
+        /// <summary>Builds <paramref name="type"/> through the public constructor with the most parameters that
+        /// the container can fill: each parameter is resolved, an optional one that can't be takes its default.</summary>
         public object IoCConstruct(Type type)
         {
-            var constructor = type.GetConstructors(BindingFlags.Public | BindingFlags.Instance)
-                .OrderByDescending(c => c.GetParameters().Length).FirstOrDefault();
-            if (constructor == null)
+            var constructors = type.GetConstructors(BindingFlags.Public | BindingFlags.Instance).OrderByDescending(c => c.GetParameters().Length).ToList();
+            if (constructors.Count == 0)
                 throw new InvalidOperationException($"Failed to construct {type.FullName}: it has no public constructor");
+            var constructor = constructors.FirstOrDefault(c => c.GetParameters().All(p => p.IsOptional || CanResolve(p.ParameterType))) ?? constructors[0];
             var arguments = constructor.GetParameters().Select(parameter =>
             {
                 object argument;
@@ -107,6 +108,54 @@ namespace MvvmCross.Platform.IoC
         private void Register(Type type, Func<object> resolver)
         {
             lock (_lock) _resolvers[type] = resolver;
+        }
+    }
+}
+
+namespace MvvmCross.Platform.IoC
+{
+    /// <summary>The types an app registers by convention, with the interfaces they serve.</summary>
+    public class ServiceTypeAndImplementationTypePair
+    {
+        public ServiceTypeAndImplementationTypePair(List<Type> serviceTypes, Type implementationType)
+        {
+            ServiceTypes = serviceTypes;
+            ImplementationType = implementationType;
+        }
+
+        public List<Type> ServiceTypes { get; }
+        public Type ImplementationType { get; }
+    }
+
+    public static class MvxTypeExtensions
+    {
+        /// <summary>The classes of <paramref name="assembly"/> that can be built: not abstract, not open generic, with a public constructor.</summary>
+        public static IEnumerable<Type> CreatableTypes(this Assembly assembly)
+        {
+            return assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && t.GetConstructors().Any());
+        }
+
+        public static IEnumerable<Type> EndingWith(this IEnumerable<Type> types, string endingWith)
+        {
+            return types.Where(t => t.Name.EndsWith(endingWith, StringComparison.Ordinal));
+        }
+
+        public static IEnumerable<ServiceTypeAndImplementationTypePair> AsInterfaces(this IEnumerable<Type> types)
+        {
+            return types.Select(t => new ServiceTypeAndImplementationTypePair(t.GetInterfaces().ToList(), t));
+        }
+
+        /// <summary>One instance per type, built on the first resolve of any of its interfaces.</summary>
+        public static void RegisterAsLazySingleton(this IEnumerable<ServiceTypeAndImplementationTypePair> pairs)
+        {
+            foreach (var pair in pairs)
+            {
+                object instance = null;
+                var gate = new object();
+                Func<object> get = () => { lock (gate) return instance ?? (instance = Mvx.IocConstruct(pair.ImplementationType)); };
+                foreach (var serviceType in pair.ServiceTypes)
+                    MvxSimpleIoCContainer.Instance.RegisterType(serviceType, get);
+            }
         }
     }
 }
