@@ -21,7 +21,13 @@ namespace Families.Core.Services
     /// </summary>
     public abstract class OauthServiceBase : ServiceBase, IOauthServiceBase
     {
-        protected readonly string ApiBase = "https://api.photoalbum.example/api/";
+        /// <summary>
+        /// The server's root, ending in a slash: calls go to {root}oauth/token and {root}api/... A start
+        /// points it at another server before the first service is built.
+        /// </summary>
+        public static string ApiRoot { get; set; } = "https://api.photoalbum.example/";
+
+        protected readonly string ApiBase = ApiRoot;
         private readonly HttpMessageHandler _messageHandler;
         /// <summary>
         /// Static, so it is loaded once and seen by every service instance.
@@ -164,11 +170,11 @@ namespace Families.Core.Services
             if (responseMessage.IsSuccessStatusCode) return;
 
             var stringContent = await responseMessage.Content.ReadAsStringAsync();
-            // The error body must be JSON, or Parse throws. An array body takes the message from
-            // the first error.
+            // The error body must be JSON, or Parse throws. An array body is a list of errors and
+            // takes the message from the first one.
             if (JToken.Parse(stringContent) is JArray)
             {
-                var actualErrorMessage = JsonConvert.DeserializeObject<HttpErrorResponse>(stringContent).Errors.First().Message;
+                var actualErrorMessage = JsonConvert.DeserializeObject<HttpError[]>(stringContent).First().Message;
                 throw new FamiliesApiRequestException(actualErrorMessage);
             }
 

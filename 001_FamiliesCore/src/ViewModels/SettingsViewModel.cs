@@ -31,7 +31,11 @@ namespace Families.Core.ViewModels
         public NotificationLevel NotificationLevel
         {
             get { return _notificationLevel; }
-            private set { SetProperty(ref _notificationLevel, value); }
+            set
+            {
+                SetProperty(ref _notificationLevel, value);
+                _updateNotificationLevelCommand.RaiseCanExecuteChanged();
+            }
         }
 
         public ICommand UpdateNotificationLevelCommand => _updateNotificationLevelCommand;
