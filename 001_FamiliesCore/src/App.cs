@@ -1,0 +1,31 @@
+using System.Resources;
+using Families.Core.Providers;
+using Families.Plugins.Scrolling.Factories;
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Localization;
+using MvvmCross.Platform;
+using MvvmCross.Platform.IoC;
+
+namespace Families.Core
+{
+    /// <summary>
+    /// The photo app's core: registers its services and texts, and the start that opens Home or Login.
+    /// A platform's setup initializes it, then registers its own services over the portable ones.
+    /// </summary>
+    public class App : MvxApplication
+    {
+        public override void Initialize()
+        {
+            // One lazy singleton per service, under each interface it implements.
+            CreatableTypes().EndingWith("Service").AsInterfaces().RegisterAsLazySingleton();
+
+            // The scrolling plug-in's platform half registers the factory where it is loaded.
+            if (!Mvx.CanResolve<IIncrementalCollectionFactory>())
+                Mvx.LazyConstructAndRegisterSingleton<IIncrementalCollectionFactory, IncrementalCollectionFactory>();
+
+            Mvx.RegisterSingleton<IMvxTextProvider>(new ResxTextProvider(new ResourceManager("Families.Localization.Resources.AppResources", typeof(App).Assembly)));
+
+            RegisterAppStart(new AppStart());
+        }
+    }
+}
