@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
@@ -151,6 +152,21 @@ namespace Families.Core.ViewModels
             };
 
             NavigationService.Navigate<ShareToRelativesViewModel, ShareData>(shareData);
+        }
+
+        /// <summary>
+        /// A tab of this screen (its pictures, its comments), told which item it shows through the
+        /// bundle keys that the tabs' bases read.
+        /// </summary>
+        protected TTab CreateTab<TTab>() where TTab : class, IMvxViewModel
+        {
+            var tab = Mvx.IocConstruct<TTab>();
+            tab.Init(new MvxBundle(new Dictionary<string, string>
+            {
+                { Constants.NavigationParameters.DetailEntityIdentifier, ItemIdentifier.ToString() },
+                { Constants.NavigationParameters.DetailIsMine, IsMine.ToString() }
+            }));
+            return tab;
         }
 
         internal virtual bool CanImportImages()
