@@ -91,9 +91,11 @@ namespace FamiliesApi
             pictures = p.Pictures.Select(id => Json(Pictures[id], viewer)).ToList(),
         };
 
-        /// <summary>Notification with the fields of its kind only: "album" (NotificationAlbum, or
-        /// NotificationEvent when the album has "albums"), "targetFile" and "albumId"
-        /// (NotificationComment), "accepted" (NotificationInvitation), none (NotificationAccepted).</summary>
+        /// <summary>Notification with the fields of its kind only, as the client picks its subtype
+        /// (NotificationJsonCreationConverter): "targetFile" and "albumId" for a Comment
+        /// (NotificationComment); "accepted" for an Invitation (NotificationAccepted when true, else
+        /// NotificationInvitation); "album" for the others that have one (NotificationEvent when the album
+        /// has "albums", else NotificationAlbum); nothing more for the rest (Notification).</summary>
         public Dictionary<string, object> Json(Notification n, Member viewer)
         {
             var json = new Dictionary<string, object>

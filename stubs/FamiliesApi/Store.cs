@@ -97,7 +97,8 @@ namespace FamiliesApi
         public HashSet<int> Audience { get; set; }
     }
 
-    /// <summary>Type is Publication, Comment, Simple or Invitation (the client's NotificationType).</summary>
+    /// <summary>Type is Publication, Comment, Simple or Invitation (the client's NotificationType); an
+    /// invitation sent is pending until answered, one accepted goes back to its sender as Accepted.</summary>
     public class Notification
     {
         public int Id { get; set; }
@@ -538,16 +539,20 @@ namespace FamiliesApi
             invitation.Accepted = accept;
             if (!accept) return;
             Link(me, MemberById(invitation.OriginId));
-            Notify(invitation.OriginId, me, "Simple", $"{me.Name} accepted your invitation");
+            // An answered invitation with "accepted" is what the client opens as the new relative.
+            var accepted = Notify(invitation.OriginId, me, "Invitation", $"{me.Name} accepted your invitation");
+            accepted.Answered = accepted.Accepted = true;
         }
 
-        private void Notify(int recipientId, Member origin, string type, string text, int? containerId = null, int? pictureId = null)
+        private Notification Notify(int recipientId, Member origin, string type, string text, int? containerId = null, int? pictureId = null)
         {
-            Notifications.Add(new Notification
+            var notification = new Notification
             {
                 Id = NextId(), RecipientId = recipientId, OriginId = origin.Id, Type = type, Text = text,
                 Date = Now(), ContainerId = containerId, PictureId = pictureId
-            });
+            };
+            Notifications.Add(notification);
+            return notification;
         }
 
         // Feed
