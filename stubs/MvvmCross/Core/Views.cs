@@ -63,11 +63,9 @@ namespace MvvmCross.Core.Views
         private readonly TextWriter _output;
         private readonly object _gate = new object();
         private readonly List<IMvxViewModel> _shown = new List<IMvxViewModel>();
-        private readonly List<Task> _commands = new List<Task>();
-        private readonly List<Task> _loads = new List<Task>();
+        private readonly List<Running> _commands = new List<Running>();
+        private readonly List<Running> _loads = new List<Running>();
         private int _navigating;
-        private List<IMvxViewModel> _shownBefore = new List<IMvxViewModel>();
-        private List<OpenDialog> _dialogsBefore = new List<OpenDialog>();
         private TaskCompletionSource<bool> _changed = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         /// <summary>Follows the registered navigation service, so it knows when navigations are under way.</summary>
@@ -103,7 +101,7 @@ namespace MvvmCross.Core.Views
                     observable.CollectionChanged += (sender, args) => Signal();
                 // A shown list asks for its first page, as a list view does when laid out.
                 if (list is ICollection collection && collection.Count == 0)
-                    Track(_loads, LoadMore(list));
+                    Track(_loads, Now(), LoadMore(list));
             }
             viewModel.ViewAppeared();
             Signal();
@@ -131,7 +129,7 @@ namespace MvvmCross.Core.Views
         }
 
         /// <summary>Completes once nothing is under way: no navigation, no page loading, and every command
-        /// run has ended, or stopped on a screen or dialog that was not there when the last line was run.</summary>
+        /// run has ended, or waits on a screen or dialog that was not there when it started.</summary>
         public async Task WhenIdle()
         {
             while (true)
@@ -181,15 +179,11 @@ namespace MvvmCross.Core.Views
             var parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
             var rest = parts.Length > 1 ? parts[1].Trim() : string.Empty;
             var viewModel = Top;
-            lock (_gate)
-            {
-                _shownBefore = _shown.ToList();
-                _dialogsBefore = Dialogs().ToList();
-            }
+            var before = Now();
             switch (parts[0])
             {
                 case "run":
-                    return Track(_commands, RunCommand(viewModel, rest));
+                    return Track(_commands, before, RunCommand(viewModel, rest));
                 case "set":
                     var words = rest.Split(new[] { ' ' }, 2);
                     var property = Properties(viewModel).FirstOrDefault(p => p.Name.Equals(words[0], StringComparison.OrdinalIgnoreCase) && p.GetSetMethod() != null)
@@ -215,9 +209,9 @@ namespace MvvmCross.Core.Views
                     Show(new MvxViewModelInstanceRequest(Find(Children(viewModel), rest)));
                     return Task.CompletedTask;
                 case "more":
-                    return Track(_loads, LoadMore(Find(Lists(viewModel), rest)));
+                    return Track(_loads, before, LoadMore(Find(Lists(viewModel), rest)));
                 case "back":
-                    return Track(_commands, Mvx.Resolve<IMvxNavigationService>().Close(viewModel));
+                    return Track(_commands, before, Mvx.Resolve<IMvxNavigationService>().Close(viewModel));
                 default:
                     throw new ArgumentException("Unknown command " + parts[0] + ": run, set, select, answer, open, more, back or quit");
             }
@@ -267,11 +261,12 @@ namespace MvvmCross.Core.Views
 
         private bool IsIdle()
         {
-            _commands.RemoveAll(t => t.IsCompleted);
-            _loads.RemoveAll(t => t.IsCompleted);
+            _commands.RemoveAll(r => r.Task.IsCompleted);
+            _loads.RemoveAll(r => r.Task.IsCompleted);
             if (_navigating > 0 || _loads.Count > 0)
                 return false;
-            return _commands.Count == 0 || _shown.Except(_shownBefore).Any() || Dialogs().Except(_dialogsBefore).Any();
+            var dialogs = Dialogs().ToList();
+            return _commands.All(r => _shown.Except(r.Shown).Any() || dialogs.Except(r.Dialogs).Any());
         }
 
         private void Signal()
@@ -285,9 +280,16 @@ namespace MvvmCross.Core.Views
             changed.TrySetResult(true);
         }
 
-        private Task Track(List<Task> work, Task task)
+        /// <summary>What is on screen now, for work about to start.</summary>
+        private Running Now()
         {
-            lock (_gate) work.Add(task);
+            lock (_gate) return new Running { Shown = _shown.ToList(), Dialogs = Dialogs().ToList() };
+        }
+
+        private Task Track(List<Running> work, Running before, Task task)
+        {
+            before.Task = task;
+            lock (_gate) work.Add(before);
             task.ContinueWith(t =>
             {
                 if (t.IsFaulted)
@@ -295,6 +297,14 @@ namespace MvvmCross.Core.Views
                 Signal();
             }, TaskScheduler.Default);
             return task;
+        }
+
+        /// <summary>Work under way, with what was on screen when it started.</summary>
+        private class Running
+        {
+            public Task Task;
+            public List<IMvxViewModel> Shown;
+            public List<OpenDialog> Dialogs;
         }
 
         /// <summary>The dialogs that wait for an answer (loading and progress only show).</summary>
