@@ -11,7 +11,8 @@ using Xunit;
 namespace FamiliesCore.Tests
 {
     /// <summary>
-    /// A refused request becomes a FamiliesApiRequestException carrying the server's message.
+    /// A refused request becomes a FamiliesApiRequestException carrying the server's message, whether the
+    /// body is a message, an object listing errors or a bare list of errors.
     /// </summary>
     public class OauthServiceBaseTests
     {
@@ -29,6 +30,7 @@ namespace FamiliesCore.Tests
         [Theory]
         [InlineData("{\"message\":\"Unknown email\"}")]
         [InlineData("{\"errors\":[{\"code\":\"E12\",\"message\":\"Unknown email\"},{\"code\":\"E1\",\"message\":\"Other\"}]}")]
+        [InlineData("[{\"code\":\"E12\",\"message\":\"Unknown email\"},{\"code\":\"E1\",\"message\":\"Other\"}]")]
         public async Task TheServerMessageIsReadFromAMessageOrTheFirstError(string body)
         {
             Mvx.RegisterSingleton<IMvxLog>(new MvxConsoleLog());

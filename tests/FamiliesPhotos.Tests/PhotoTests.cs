@@ -1,0 +1,46 @@
+using System.Linq;
+using System.Threading.Tasks;
+using Families.Core.ViewModels.Photos;
+using Xunit;
+
+namespace FamiliesPhotos.Tests
+{
+    /// <summary>The photos a member posted, from the photo box tab of Home.</summary>
+    public class PhotoTests
+    {
+        [Fact]
+        public async Task ListAndDeletePhotos()
+        {
+            var (app, me) = await PhotoApp.SignedInAsync("Ann");
+            await using var _ = app;
+            var album = app.Store.Create(me, false, "Home", null, false);
+            var cat = app.Store.Upload(me, album.Id, false, "cat.jpg", "image/jpeg", Pictures.Bytes);
+            var dog = app.Store.Upload(me, album.Id, false, "dog.jpg", "image/jpeg", Pictures.Bytes);
+            await app.Do("run NavigateToView PhotoBoxViewModel", "open Photos");
+            var photos = app.Top<PhotosViewModel>();
+            Assert.Equal(new[] { dog.Id, cat.Id }, photos.Items.Select(p => p.Id));
+
+            await app.Do("run DeletePicture Items.1", "answer 1");
+
+            Assert.Equal(new[] { cat.Id }, photos.Items.Select(p => p.Id));
+            Assert.Equal(new[] { cat.Id }, album.Pictures);
+        }
+
+        /// <summary>Pages are numbered alike on both sides: the second page follows the first.</summary>
+        [Fact]
+        public async Task ListsLoadPageByPage()
+        {
+            var (app, me) = await PhotoApp.SignedInAsync("Ann");
+            await using var _ = app;
+            for (var i = 1; i <= 80; i++)
+                app.Store.Create(me, false, "Album " + i, null, false);
+            await app.Do("run NavigateToView PhotoBoxViewModel", "open Albums");
+            var albums = app.Top<Families.Core.ViewModels.AlbumListViewModel>();
+            Assert.Equal(75, albums.Items.Count());
+
+            await app.Do("more Items");
+
+            Assert.Equal(Enumerable.Range(1, 80).Reverse().Select(i => "Album " + i), albums.Items.Select(a => a.Name));
+        }
+    }
+}
