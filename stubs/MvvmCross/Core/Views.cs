@@ -94,7 +94,8 @@ namespace MvvmCross.Core.Views
             }
             viewModel.ViewCreated();
             viewModel.ViewAppearing();
-            ((INotifyPropertyChanged)viewModel).PropertyChanged += (sender, args) => Signal();
+            if (viewModel is INotifyPropertyChanged notifying)
+                notifying.PropertyChanged += (sender, args) => Signal();
             foreach (var list in Lists(viewModel).Select(l => l.Value))
             {
                 if (list is INotifyCollectionChanged observable)
