@@ -22,6 +22,7 @@ namespace FamiliesPhotos.Tests
             var wedding = app.Store.Containers.Single(c => c.OwnerId == me.Id);
             Assert.True(wedding.IsEvent && wedding.CodeActivated);
             Assert.Equal("Wedding", detail.Item.Name);
+            Assert.Equal(System.DateTime.Today, detail.Item.Date.Date);
             Assert.Equal(wedding.Code, detail.Item.InvitationCode);
             await app.Do("run ShowQrCode");
             Assert.Equal(wedding.Code, app.Top<QrCodeViewModel>().Item.QrCode.Code);
