@@ -1,6 +1,7 @@
-// Stand-in for Xam.Plugin.Media: the stand-in device has no camera, and its photo picker hands
-// over the photo the host's screen or a test put in MediaImplementation.PhotoToPick (else the
-// user cancelled, and null comes back).
+// Stand-in for Xam.Plugin.Media: the stand-in device's camera takes the photo the host's screen or a
+// test put in MediaImplementation.PhotoToTake, and its photo picker hands over the one put in
+// MediaImplementation.PhotoToPick (each once; else the user cancelled, and null comes back). With no
+// photo to take, there is no camera.
 using System;
 using System.IO;
 using System.Threading;
@@ -31,6 +32,8 @@ namespace Plugin.Media.Abstractions
     public class StoreCameraMediaOptions
     {
         public CameraDevice DefaultCamera { get; set; }
+        public bool SaveToAlbum { get; set; }
+        public string Directory { get; set; }
     }
 
     public sealed class MediaFile : IDisposable
@@ -55,6 +58,7 @@ namespace Plugin.Media.Abstractions
         bool IsCameraAvailable { get; }
         bool IsTakePhotoSupported { get; }
         bool IsPickPhotoSupported { get; }
+        Task<bool> Initialize();
         Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null, CancellationToken token = default(CancellationToken));
         Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options, CancellationToken token = default(CancellationToken));
     }
@@ -72,21 +76,31 @@ namespace Plugin.Media
         /// <summary>The file the next photo pick hands over; taken once.</summary>
         public static string PhotoToPick { get { return pick; } set { pick = value; } }
 
-        private static string pick;
+        /// <summary>The file the camera takes as the next photo; taken once.</summary>
+        public static string PhotoToTake { get { return take; } set { take = value; } }
 
-        public bool IsCameraAvailable { get { return false; } }
+        private static string pick, take;
+
+        public bool IsCameraAvailable { get { return take != null; } }
         public bool IsTakePhotoSupported { get { return true; } }
         public bool IsPickPhotoSupported { get { return true; } }
 
         public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null, CancellationToken token = default(CancellationToken))
         {
-            var path = Interlocked.Exchange(ref pick, null);
-            return Task.FromResult(path == null ? null : new MediaFile(path, () => File.OpenRead(path)));
+            return HandOver(ref pick);
         }
+
+        public Task<bool> Initialize() { return Task.FromResult(true); }
 
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options, CancellationToken token = default(CancellationToken))
         {
-            throw new NotSupportedException("The device has no camera");
+            return HandOver(ref take);
+        }
+
+        private static Task<MediaFile> HandOver(ref string photo)
+        {
+            var path = Interlocked.Exchange(ref photo, null);
+            return Task.FromResult(path == null ? null : new MediaFile(path, () => File.OpenRead(path)));
         }
     }
 }
