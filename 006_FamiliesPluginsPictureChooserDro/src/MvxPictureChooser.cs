@@ -123,12 +123,13 @@ namespace Families.Plugins.PictureChooser.Droid
                     }
                 }
 
-                var pictures = new List<PictureInfo>();
+                // The pictures go on as files, as TakePicture's do: the view model uploads them by path.
+                var contentResolver = Mvx.Resolve<IMvxAndroidGlobals>().ApplicationContext.ContentResolver;
+                var pictures = new List<LocalPictureInfo>();
                 foreach (var imageUri in imageUris)
                 {
                     var fileName = GetFileName(imageUri);
-                    var selectedImage = LoadInMemoryBitmap(imageUri);
-                    pictures.Add(new PictureInfo(selectedImage, fileName));
+                    pictures.Add(new LocalPictureInfo(fileName, GetRealPathFromUri(contentResolver, imageUri)));
                 }
                 OnPicturesSelected(new SelectedPicturesEventArgs(pictures));
             }
