@@ -5,7 +5,7 @@ namespace Families.Droid
 	public partial class Resource
 	{
 		
-		public class Id
+		public partial class Id
 		{
 			
 			public const int ALT = 2131558490;
@@ -986,6 +986,63 @@ namespace Families.Droid
 			
 			public const int wrap_content = 2131558487;
 			
+			// aapt resource value: 0x7f0d01e9
+			public const int albumDetailItem_pictureView = 2131558889;
+			
+			// aapt resource value: 0x7f0d01ea
+			public const int albumEdit_dateEditText = 2131558890;
+			
+			// aapt resource value: 0x7f0d01eb
+			public const int albumEdit_nameEditText = 2131558891;
+			
+			// aapt resource value: 0x7f0d01ec
+			public const int albumItem_albumThumbnail = 2131558892;
+			
+			// aapt resource value: 0x7f0d01ed
+			public const int albumItem_nameLabel = 2131558893;
+			
+			// aapt resource value: 0x7f0d01ee
+			public const int albumItem_nbPicturesLabel = 2131558894;
+			
+			// aapt resource value: 0x7f0d01ef
+			public const int commentItem_dateView = 2131558895;
+			
+			// aapt resource value: 0x7f0d01f0
+			public const int commentItem_posterImageView = 2131558896;
+			
+			// aapt resource value: 0x7f0d01f1
+			public const int commentItem_posterName = 2131558897;
+			
+			// aapt resource value: 0x7f0d01f2
+			public const int commentItem_textView = 2131558898;
+			
+			// aapt resource value: 0x7f0d01f3
+			public const int comment_date = 2131558899;
+			
+			// aapt resource value: 0x7f0d01f4
+			public const int comment_poster_avatar = 2131558900;
+			
+			// aapt resource value: 0x7f0d01f5
+			public const int comment_poster_name = 2131558901;
+			
+			// aapt resource value: 0x7f0d01f6
+			public const int comment_text = 2131558902;
+			
+			// aapt resource value: 0x7f0d01f7
+			public const int menu_photo_box = 2131558903;
+			
+			// aapt resource value: 0x7f0d01f8
+			public const int qrCodeImageView = 2131558904;
+			
+			// aapt resource value: 0x7f0d01f9
+			public const int qrCodeTextView = 2131558905;
+			
+			// aapt resource value: 0x7f0d01fa
+			public const int tabs = 2131558906;
+			
+			// aapt resource value: 0x7f0d01fb
+			public const int viewpager = 2131558907;
+			
 			static Id()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1033,6 +1090,62 @@ namespace Families.Droid
 			}
 			
 			private Integer()
+			{
+			}
+		}
+		
+		public partial class Drawable
+		{
+			
+			// aapt resource value: 0x7f020000
+			public const int chat_user_avatar_portrait = 2130837504;
+			
+			// aapt resource value: 0x7f020001
+			public const int ic_empty_albums = 2130837505;
+			
+			static Drawable()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Drawable()
+			{
+			}
+		}
+		
+		public partial class Layout
+		{
+			
+			// aapt resource value: 0x7f040000
+			public const int FragmentAlbumEdit = 2130968576;
+			
+			// aapt resource value: 0x7f040001
+			public const int ItemAlbumDetailComments = 2130968577;
+			
+			// aapt resource value: 0x7f040002
+			public const int ItemAlbumDetailPicture = 2130968578;
+			
+			// aapt resource value: 0x7f040003
+			public const int ItemAlbumList = 2130968579;
+			
+			// aapt resource value: 0x7f040004
+			public const int ItemCommentList = 2130968580;
+			
+			// aapt resource value: 0x7f040005
+			public const int cell_share_to_family = 2130968581;
+			
+			// aapt resource value: 0x7f040006
+			public const int fragment_albums_list = 2130968582;
+			
+			// aapt resource value: 0x7f040007
+			public const int fragment_qrcode = 2130968583;
+			
+			static Layout()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Layout()
 			{
 			}
 		}

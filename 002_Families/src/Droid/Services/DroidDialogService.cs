@@ -11,7 +11,6 @@ using Android.Support.V7.App;
 using Families.Core.Models;
 using Families.Core.Services.Dialog;
 using Families.Core.ViewModels;
-using Families.Core.ViewModels.Photos.Dialog;
 using Families.Droid.Views;
 using Families.Plugins.Scrolling.Models;
 using MvvmCross.Core.Navigation;
@@ -23,7 +22,6 @@ using MvvmCross.Platform.Droid.Platform;
 using MvvmCross.Platform.IoC;
 using System.Threading;
 using Acr.UserDialogs;
-using Families.Core.Constants;
 
 namespace Families.Droid.Services
 {

@@ -107,6 +107,6 @@ namespace Families.Droid.Views
             ImageViewHelper.Clear(_thumbnailImageView);
         }
 
-        public Album Model => (Album)DataContext;
+        public Core.Models.Album Model => (Core.Models.Album)DataContext;
     }
 }

@@ -12,6 +12,7 @@ using Families.Plugins.PictureChooser.Models;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Localization;
 using Newtonsoft.Json;
+using Notification = Android.App.Notification;
 
 namespace Families.Droid.Platform.Builders
 {

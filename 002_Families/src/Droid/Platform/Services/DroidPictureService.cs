@@ -16,7 +16,6 @@ using Families.Plugins.Scrolling.Models;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Droid.Platform;
 using MvvmCross.Platform.IoC;
-using Xamarin.Android.Net;
 using Environment = Android.OS.Environment;
 using Path = System.IO.Path;
 using Uri = Android.Net.Uri;

@@ -19,11 +19,11 @@ using Newtonsoft.Json;
 using Families.Core.Models;
 using Families.Plugins.PictureChooser.Models;
 using Square.Picasso;
-using Xamarin.Android.Net;
 using Families.Core.Services;
 using Families.Droid.Platform.Builders;
 using Android.Support.V4.App;
 using Families.Core.Exceptions;
+using Notification = Android.App.Notification;
 
 namespace Families.Droid.Platform.Services
 {
