@@ -125,6 +125,7 @@ namespace Android.Content
         {
             var parts = new List<string>();
             if (Action != null) parts.Add("act=" + Action);
+            if (Component != null) parts.Add("cmp=" + Component);
             if (Type != null) parts.Add("typ=" + Type);
             if (Data != null) parts.Add("dat=" + Data);
             if (Flags != 0) parts.Add("flg=" + Flags);

@@ -1,10 +1,12 @@
 // Stand-in for MvvmCross 5's Android views and setup (MvvmCross.Droid.Platform, MvvmCross.Droid.Views,
 // MvvmCross.Droid.Support.*). The Android view presenter is the text presenter: every view model it is
-// asked to show is shown there, since no activity or fragment is drawn here. The setup registers the
-// Android services (the app's context, the activity on top, activity results, value converters and
-// target bindings, the plug-ins' Android halves) around the portable setup; the splash screen initializes
-// it once and then starts the app. Activities and fragments hold a binding context with their view
-// model; a dialog fragment shown is its view model shown on the presenter, and closing either closes both.
+// asked to show is shown there, since no activity or fragment is drawn here; an activity of the app's
+// for the view model is started as well, for what goes through it, such as activity results. The setup
+// registers the Android services (the app's context, the activity on top, activity results, value
+// converters and target bindings, the plug-ins' Android halves) around the portable setup; the splash
+// screen initializes it once and then starts the app. Activities and fragments hold a binding context
+// with their view model; a dialog fragment shown is its view model shown on the presenter, and closing
+// either closes both.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -137,8 +139,9 @@ namespace MvvmCross.Droid.Platform
 
 namespace MvvmCross.Droid.Views
 {
-    /// <summary>The text presenter, showing the view models the Android views would show; closing a view
-    /// model shown by a dialog fragment dismisses the fragment.</summary>
+    /// <summary>The text presenter, showing the view models the Android views would show. A view model
+    /// whose view is one of the app's activities (LoginView for LoginViewModel) starts it too, and
+    /// closing the view model finishes it; closing one shown by a dialog fragment dismisses the fragment.</summary>
     public class MvxAndroidViewPresenter : MvxTextPresenter, IMvxViewPresenter
     {
         public MvxAndroidViewPresenter(IEnumerable<Assembly> androidViewAssemblies) : base(Console.Out)
@@ -148,8 +151,19 @@ namespace MvvmCross.Droid.Views
 
         public IList<Assembly> AndroidViewAssemblies { get; }
 
+        void IMvxViewPresenter.Show(MvxViewModelRequest request)
+        {
+            var name = request.ViewModelType.Name;
+            var view = name.EndsWith("ViewModel") ? AndroidViewAssemblies.SelectMany(a => a.GetTypes())
+                .FirstOrDefault(t => !t.IsAbstract && typeof(Activity).IsAssignableFrom(t) && t.Name == name.Substring(0, name.Length - "Model".Length)) : null;
+            if (view != null && request is MvxViewModelInstanceRequest instance)
+                MvxActivityHelper.Launch(view, instance.ViewModelInstance);
+            Show(request);
+        }
+
         void IMvxViewPresenter.Close(IMvxViewModel viewModel)
         {
+            MvxActivityHelper.Finish(viewModel);
             if (!MvvmCross.Droid.Support.V4.MvxDialogFragment.Dismiss(viewModel))
                 Close(viewModel);
         }
@@ -160,11 +174,52 @@ namespace MvvmCross.Droid.Views
     {
     }
 
-    /// <summary>What each Mvx activity does beside its own work: it follows the life cycle for the activity on
-    /// top and hands activity results to those that wait for them.</summary>
+    /// <summary>What each Mvx activity does beside its own work: it takes the view model it was started for,
+    /// follows the life cycle for the activity on top and hands activity results to those that wait for them.</summary>
     internal static class MvxActivityHelper
     {
-        internal static void Created(Activity activity) { MvxAndroidLifetimeMonitor.Instance.OnCreateOrResume(activity); }
+        private const string ViewModelExtra = "MvxViewModel";
+        private static readonly Dictionary<string, IMvxViewModel> Starting = new Dictionary<string, IMvxViewModel>();
+        private static readonly Dictionary<IMvxViewModel, Activity> Shown = new Dictionary<IMvxViewModel, Activity>();
+
+        internal static void Launch(Type activityType, IMvxViewModel viewModel)
+        {
+            var key = Guid.NewGuid().ToString("N");
+            lock (Starting) Starting[key] = viewModel;
+            var intent = new Intent(Application.Context, activityType);
+            intent.PutExtra(ViewModelExtra, key);
+            Application.Context.StartActivity(intent);
+        }
+
+        internal static void Finish(IMvxViewModel viewModel)
+        {
+            Activity activity;
+            lock (Shown)
+            {
+                if (!Shown.TryGetValue(viewModel, out activity))
+                    return;
+                Shown.Remove(viewModel);
+            }
+            activity.Finish();
+        }
+
+        /// <summary>The view model the activity was started for, if any.</summary>
+        internal static IMvxViewModel Created(Activity activity)
+        {
+            MvxAndroidLifetimeMonitor.Instance.OnCreateOrResume(activity);
+            var key = activity.Intent?.GetStringExtra(ViewModelExtra);
+            IMvxViewModel viewModel;
+            lock (Starting)
+            {
+                if (key == null || !Starting.TryGetValue(key, out viewModel))
+                    return null;
+                Starting.Remove(key);
+            }
+            lock (Shown) Shown[viewModel] = activity;
+            return viewModel;
+        }
+
+        internal static void Resumed(Activity activity) { MvxAndroidLifetimeMonitor.Instance.OnCreateOrResume(activity); }
 
         internal static void Destroyed(Activity activity) { MvxAndroidLifetimeMonitor.Instance.OnDestroy(activity); }
 
@@ -202,13 +257,15 @@ namespace MvvmCross.Droid.Views
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            MvxActivityHelper.Created(this);
+            var viewModel = MvxActivityHelper.Created(this);
+            if (viewModel != null)
+                ViewModel = viewModel;
         }
 
         protected override void OnResume()
         {
             base.OnResume();
-            MvxActivityHelper.Created(this);
+            MvxActivityHelper.Resumed(this);
         }
 
         protected override void OnDestroy()
@@ -419,13 +476,15 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            MvvmCross.Droid.Views.MvxActivityHelper.Created(this);
+            var viewModel = MvvmCross.Droid.Views.MvxActivityHelper.Created(this);
+            if (viewModel != null)
+                ViewModel = viewModel;
         }
 
         protected override void OnResume()
         {
             base.OnResume();
-            MvvmCross.Droid.Views.MvxActivityHelper.Created(this);
+            MvvmCross.Droid.Views.MvxActivityHelper.Resumed(this);
         }
 
         protected override void OnDestroy()

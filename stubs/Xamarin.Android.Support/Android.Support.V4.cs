@@ -179,7 +179,7 @@ namespace Android.Support.V4.App
 
         public Dialog Dialog { get; private set; }
 
-        public virtual Dialog OnCreateDialog(Bundle savedInstanceState) { return new Dialog(); }
+        public virtual Dialog OnCreateDialog(Bundle savedInstanceState) { return new FragmentDialog(this); }
 
         public virtual void Show(FragmentManager manager, string tag) { manager.Add(this, tag); }
 
@@ -202,6 +202,16 @@ namespace Android.Support.V4.App
             base.Attach(manager, tag);
             Dialog?.Show();
         }
+    }
+
+    /// <summary>The dialog a dialog fragment shows by default, named after the fragment.</summary>
+    internal sealed class FragmentDialog : Dialog
+    {
+        private readonly Fragment fragment;
+
+        public FragmentDialog(Fragment fragment) { this.fragment = fragment; }
+
+        public override string ToString() { return fragment.GetType().Name; }
     }
 
     public interface IDialogInterfaceOnDismissListener : Android.Runtime.IJavaObject
