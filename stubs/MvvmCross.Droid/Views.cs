@@ -231,7 +231,9 @@ namespace MvvmCross.Droid.Views
         }
     }
 
-    public class MvxActivity : Activity, IMvxAndroidBindingContextOwner
+    /// <summary>An activity with a view model. Here it rests on the AppCompat activity, as the app's
+    /// AppCompat ones need and the others do not mind.</summary>
+    public class MvxActivity : Android.Support.V7.App.AppCompatActivity, IMvxAndroidBindingContextOwner
     {
         private IMvxViewModel _viewModel;
 
@@ -322,24 +324,14 @@ namespace MvvmCross.Droid.Support.V4
 
     public class MvxFragment : Android.Support.V4.App.Fragment, IMvxFragmentView
     {
-        private IMvxViewModel _viewModel;
-
         public MvxFragment() { }
 
         protected MvxFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public IMvxBindingContext BindingContext { get; set; }
 
-        public IMvxViewModel ViewModel
-        {
-            get { return _viewModel; }
-            set
-            {
-                _viewModel = value;
-                if (BindingContext != null)
-                    BindingContext.DataContext = value;
-            }
-        }
+        /// <summary>Set before the view is made: EnsureBindingContextIsSet binds to it.</summary>
+        public IMvxViewModel ViewModel { get; set; }
     }
 
     public class MvxFragment<TViewModel> : MvxFragment where TViewModel : class, IMvxViewModel
@@ -355,7 +347,6 @@ namespace MvvmCross.Droid.Support.V4
     public class MvxDialogFragment : Android.Support.V4.App.DialogFragment, IMvxFragmentView
     {
         private static readonly Dictionary<IMvxViewModel, MvxDialogFragment> Shown = new Dictionary<IMvxViewModel, MvxDialogFragment>();
-        private IMvxViewModel _viewModel;
 
         public MvxDialogFragment() { }
 
@@ -363,16 +354,8 @@ namespace MvvmCross.Droid.Support.V4
 
         public IMvxBindingContext BindingContext { get; set; }
 
-        public IMvxViewModel ViewModel
-        {
-            get { return _viewModel; }
-            set
-            {
-                _viewModel = value;
-                if (BindingContext != null)
-                    BindingContext.DataContext = value;
-            }
-        }
+        /// <summary>Set before the view is made: EnsureBindingContextIsSet binds to it.</summary>
+        public IMvxViewModel ViewModel { get; set; }
 
         public override void Show(Android.Support.V4.App.FragmentManager manager, string tag)
         {
@@ -450,54 +433,12 @@ namespace MvvmCross.Droid.Support.V4
 
 namespace MvvmCross.Droid.Support.V7.AppCompat
 {
-    public class MvxAppCompatActivity : Android.Support.V7.App.AppCompatActivity, IMvxAndroidBindingContextOwner
+    /// <summary>The AppCompat activity: here every Mvx activity rests on AppCompat, so it is MvxActivity.</summary>
+    public class MvxAppCompatActivity : MvvmCross.Droid.Views.MvxActivity
     {
-        private IMvxViewModel _viewModel;
-
-        public MvxAppCompatActivity() { BindingContext = new MvxAndroidBindingContext(this, new MvxSimpleLayoutInflaterHolder(LayoutInflater.From(this))); }
+        public MvxAppCompatActivity() { }
 
         protected MvxAppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public IMvxBindingContext BindingContext { get; set; }
-
-        public IMvxViewModel ViewModel
-        {
-            get { return _viewModel; }
-            set
-            {
-                _viewModel = value;
-                BindingContext.DataContext = value;
-                OnViewModelSet();
-            }
-        }
-
-        protected virtual void OnViewModelSet() { }
-
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-            var viewModel = MvvmCross.Droid.Views.MvxActivityHelper.Created(this);
-            if (viewModel != null)
-                ViewModel = viewModel;
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            MvvmCross.Droid.Views.MvxActivityHelper.Resumed(this);
-        }
-
-        protected override void OnDestroy()
-        {
-            MvvmCross.Droid.Views.MvxActivityHelper.Destroyed(this);
-            base.OnDestroy();
-        }
-
-        protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
-        {
-            base.OnActivityResult(requestCode, resultCode, data);
-            MvvmCross.Droid.Views.MvxActivityHelper.Result(requestCode, resultCode, data);
-        }
     }
 
     public class MvxAppCompatActivity<TViewModel> : MvxAppCompatActivity where TViewModel : class, IMvxViewModel

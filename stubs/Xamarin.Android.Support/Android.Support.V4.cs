@@ -18,18 +18,9 @@ namespace Android.Support.V4.App
 
     public class NotificationCompat : Java.Lang.Object
     {
-        public class Action : Java.Lang.Object
+        public class Action : Notification.Action
         {
-            public Action(int icon, string title, PendingIntent intent)
-            {
-                Icon = icon;
-                Title = title;
-                ActionIntent = intent;
-            }
-
-            public int Icon { get; }
-            public string Title { get; }
-            public PendingIntent ActionIntent { get; }
+            public Action(int icon, string title, PendingIntent intent) : base(icon, title, intent) { }
         }
 
         public class Builder : Java.Lang.Object
@@ -48,7 +39,7 @@ namespace Android.Support.V4.App
 
             public Builder AddAction(Action action)
             {
-                notification.Actions.Add(new Notification.Action(action.Icon, action.Title, action.ActionIntent));
+                notification.Actions.Add(action);
                 return this;
             }
 
