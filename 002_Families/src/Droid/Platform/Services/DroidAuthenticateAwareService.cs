@@ -10,10 +10,10 @@ namespace Families.Droid.Platform.Services
     {
         /// <summary>
         /// This is static because Picasso's singleton can be set only once per process; a second
-        /// SetSingletonInstance throws.
+        /// SetSingletonInstance throws. The downloader it keeps is the process's too.
         /// </summary>
         private static bool _picassoBuilderAlreadyCalled = false;
-        private PicassoAuthenticateDownloader _picassoAuthenticateDownloader;
+        private static PicassoAuthenticateDownloader _picassoAuthenticateDownloader;
 
         public override Task InitializeAuthentication(ConnectionContext connectionContext)
         {
