@@ -449,7 +449,8 @@ namespace MvvmCross.Core.Views
             var type = value.GetType();
             if (type.IsPrimitive || type.IsEnum || value is string || value is DateTime || value is decimal || value is Uri || value is Guid)
                 return Convert.ToString(value, CultureInfo.InvariantCulture);
-            if (depth == 0 || value is IEnumerable)
+            // A task's Result would wait for it (a screen opened for a result holds one).
+            if (depth == 0 || value is IEnumerable || value is Task)
                 return type.Name;
             var parts = Properties(value).Where(p => Kind(p.PropertyType) == null).Select(p =>
             {
