@@ -291,6 +291,8 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (target.Tap != null)
             {
+                if (target.Item is SwitchCell switchCell)
+                    switchCell.On = !switchCell.On;
                 target.Tap();
                 RaiseAll((Cell)target.Item, "Tapping", "Tapped");
                 return null;
