@@ -9,7 +9,7 @@ namespace Families.Data {
 	[Serializable]
 	[SQLite.Table ("tblCP")]
 	public class CPRelationship {
-		[PrimaryKey]
+		[PrimaryKey, AutoIncrement]
 		public int IDCP {
 			get;
 			set;

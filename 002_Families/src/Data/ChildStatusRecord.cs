@@ -9,7 +9,7 @@ namespace Families.Data {
 	[Serializable]
 	[SQLite.Table ("tblCS")]
 	public class ChildStatusRecord {
-		[PrimaryKey]
+		[PrimaryKey, AutoIncrement]
 		public int IDCS {
 			get;
 			set;

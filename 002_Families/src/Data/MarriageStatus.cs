@@ -10,7 +10,7 @@ namespace Families.Data
 	[Table("tblMS")]
 	public class MarriageStatus
 	{
-		[PrimaryKey]
+		[PrimaryKey, AutoIncrement]
 		public int IDMS { get; set; }
 
 		public string MarStatus { get;  set;}

@@ -67,7 +67,7 @@ namespace Families.Data
     [Table("tblTC")]
     public class ToDoCategory
     {
-        [PrimaryKey]
+        [PrimaryKey, AutoIncrement]
         public int IDTC { get; set; }
 
         public string Category { get; set; }
@@ -77,7 +77,7 @@ namespace Families.Data
     [Table("tblTL")]
     public class ToDoLocality
     {
-        [PrimaryKey]
+        [PrimaryKey, AutoIncrement]
         public int IDTL { get; set; }
 
         public string Locality { get; set; }
