@@ -229,7 +229,8 @@ namespace Families
                     {
                         if (li.Name.ToLower().CompareTo(item.Name.ToLower()) > 0)
                         {
-                            listItems.Add(li);
+                            listItems.Insert(i, item);
+                            return;
                         }
                     }
                     else
@@ -238,7 +239,7 @@ namespace Families
                         {
                             if (action == ListAction.Update)
                             {
-                                li = item;
+                                listItems[i] = item;
                             }
                             else
                             {
@@ -247,6 +248,8 @@ namespace Families
                         }
                     }
                 }
+                if (action == ListAction.Add)
+                    listItems.Add(item);
             }
         }
 
@@ -311,6 +314,7 @@ namespace Families
                         {
                             eventType.EventType = (string)text;
                             db.Update(eventType);
+                            listItem.Name = eventType.EventType;
                             UpdateList(listItem, ListAction.Update);
                         }));
             }
