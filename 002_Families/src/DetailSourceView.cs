@@ -85,9 +85,13 @@ namespace Families
 
                     detailSource.IDSR = (int)((MasterSource)idsr).IDSR;
                     // A default row is inserted only to obtain a fresh IDSX, which is then copied
-                    // onto the detail source before it is saved.
+                    // onto the detail source before it is saved. The master source page reports
+                    // each time it disappears; once the detail source has its row it keeps it.
+                    if (detailSource.IDSX == 0)
+                    {
                     DetailSource ds = db.InsertDefault<DetailSource>();
                     detailSource.IDSX = ds.IDSX;
+                    }
                     db.Update(detailSource);
                     update(detailSource, 1);
                     Layout();
