@@ -48,8 +48,8 @@ namespace Families
 			try
 			{
 				var position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(10));
-				geoData.Latitude = position.Latitude;
-				geoData.Longitude = position.Longitude;
+				geoData.Latitude = Util.ConvertLatLong(position.Latitude, false);
+				geoData.Longitude = Util.ConvertLatLong(position.Longitude, false);
 				unspecifiedLatLon = false;
 				update(geoData);
 				Layout();

@@ -1,5 +1,5 @@
-// Stand-in for Xam.Plugin.Geolocator: the stand-in device has no location provider, so asking for
-// the position fails as with location services off.
+// Stand-in for Xam.Plugin.Geolocator: the stand-in device stays at one place,
+// CrossGeolocator.DevicePosition, and reports it when asked.
 using System;
 using System.Threading.Tasks;
 using Plugin.Geolocator.Abstractions;
@@ -38,13 +38,16 @@ namespace Plugin.Geolocator
     {
         public static IGeolocator Current { get; } = new GeolocatorImplementation();
 
+        /// <summary>Where the stand-in device is, in decimal degrees (the Royal Observatory, Greenwich).</summary>
+        public static Position DevicePosition { get; } = new Position { Latitude = 51.4769, Longitude = -0.0005 };
+
         private sealed class GeolocatorImplementation : IGeolocator
         {
             public double DesiredAccuracy { get; set; } = 100;
 
             public Task<Position> GetPositionAsync(TimeSpan? timeout = null)
             {
-                return Task.FromException<Position>(new GeolocationException(GeolocationError.PositionUnavailable));
+                return Task.FromResult(new Position { Latitude = DevicePosition.Latitude, Longitude = DevicePosition.Longitude });
             }
         }
     }

@@ -128,7 +128,7 @@ CREATE TABLE tblLR (
   Latitude TEXT DEFAULT '', Longitude TEXT DEFAULT '', ShortName TEXT DEFAULT '',
   Preposition TEXT DEFAULT '', Notes TEXT DEFAULT '');
 INSERT INTO tblLR VALUES (2, 'Springfield, Sangamon, Illinois, USA',
-  'USA, Illinois, Sangamon, Springfield', '39.8017', '-89.6436', 'Springfield', 'in', '');
+  'USA, Illinois, Sangamon, Springfield', '394806.120', '-893836.960', 'Springfield', 'in', '');
 
 -- Addresses: Kind 0 mailing, 1 event, 2 repository.
 CREATE TABLE tblAR (
