@@ -96,6 +96,7 @@ namespace Families.Tests
             AppContext.DatabaseName = null;
             AppContext.ViewType = null;
             AppContext.SearchListIndex = -1;
+            AppContext.SearchListSortBy = Database.SortBy.Surname;
             TraceIt.Close();
             Directory.Delete(Folder, true);
         }
