@@ -232,9 +232,8 @@ namespace Families
 
 			segmentControl.SelectedSegmentChanged += (sender, segmentIndex) =>
 			{
-				// Segment 0 is taken to be the husband. When the couple has only a wife, she is
-				// also at index 0, yet this handler maps index 0 to IDIRHusb.
-				AppContext.CurrentPersonId = (segmentIndex == 0 ? AppContext.CurrentCouple.IDIRHusb : AppContext.CurrentCouple.IDIRWife);
+				// Segment 0 is the husband, when there is one.
+				AppContext.CurrentPersonId = (segmentIndex == 0 && AppContext.CurrentCouple.IDIRHusb != 0 ? AppContext.CurrentCouple.IDIRHusb : AppContext.CurrentCouple.IDIRWife);
 
 				UpdateView();
 			};

@@ -1046,6 +1046,7 @@ namespace Families
                     {
                         LinkExistingPerson(action, family.Wife, UpdateView);
                     }
+                    UpdateView();
                 }
             }
 		}

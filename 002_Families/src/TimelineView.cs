@@ -74,9 +74,7 @@ namespace Families
 
 			listView.BindingContext = timelineEvents;
 
-			// The bottom toolbar's refresh calls Layout only, so it redraws without rebuilding the
-			// event list.
-			toolbar = AddBottomToolbar(this, Layout, helpTitle);
+			toolbar = AddBottomToolbar(this, UpdateView, helpTitle);
 
 			StackLayout stackLayout = new StackLayout
 			{

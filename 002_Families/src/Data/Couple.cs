@@ -267,8 +267,7 @@ namespace Families.Data {
 		[Ignore]
 		public string DisplayText {
 			get {
-				// Formats from AppContext.CurrentCouple, not from this instance.
-				string s = string.Format("{0} - {1}", Date.FormatDate(AppContext.CurrentCouple.MarD, false), AppContext.CurrentCouple.Location);
+				string s = string.Format("{0} - {1}", Date.FormatDate(MarD, false), Location);
 				// A blank date and a blank location give " - ", which is shown as empty.
 				if (s == " - ")
 					return "";
