@@ -886,7 +886,7 @@ namespace Families
 						if (treeNode.ChildNode.NodePerson.Gender == (int)Person.GenderType.Male)
 							action = (treeNode.IsFatherNode) ? Person.Action.AddFatherToHusband : Person.Action.AddMotherToHusband;
 						else
-							action = (treeNode.IsFatherNode) ? Person.Action.AddHusband : Person.Action.AddWife;
+							action = (treeNode.IsFatherNode) ? Person.Action.AddFatherToWife : Person.Action.AddMotherToWife;
 
 						var title = SR.GetForGender("XAddParent", treeNode.IsFatherNode);
 						var result = await DisplayActionSheet(title, SR.Get("Cancel"), null, Util.GetAddButtons());
