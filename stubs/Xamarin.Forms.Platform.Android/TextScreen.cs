@@ -237,7 +237,12 @@ namespace Xamarin.Forms.Platform.Android
         {
             var pages = Pages().Where(p => !p.IsPlatformEnabled).ToList();
             foreach (var page in pages)
+            {
                 page.IsPlatformEnabled = true;
+                // A page shown on the device gets the screen's size (its children get no size of their own).
+                if (page.Width <= 0)
+                    page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+            }
             return pages.Count > 0;
         }
 
