@@ -571,7 +571,7 @@ namespace Xamarin.Forms.Platform.Android
             if (source is UrlWebViewSource url)
                 return "(web page " + url.Url + ")";
             var html = (source as HtmlWebViewSource)?.Html ?? "";
-            html = Regex.Replace(html, @"<(style|script)\b.*?</\1>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            html = Regex.Replace(html, @"<(style|script|title)\b.*?</\1>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             html = Regex.Replace(html, @"<br\s*/?>|</(p|tr|h\d|div|li|table)>", "\n", RegexOptions.IgnoreCase);
             html = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<[^>]*>", " "), @"[ \t]+", " "));
             return string.Join(System.Environment.NewLine, html.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0));
