@@ -108,9 +108,8 @@ namespace Families
                 Margin = Util.GetOuterLayoutMargin(),
             };
 
-            // SearchListIndex is a position in the list built on an earlier visit. With a shorter
-            // list now, for example after filtering or hiding married names, this index can fall
-            // outside items and throw.
+            // SearchListIndex is a position in the list built on an earlier visit. The options
+            // popup, which can hide married or alternate names and so shorten the list, resets it.
             if (AppContext.SearchListIndex >= 0)
             {
                 listView.SelectedItem = items[AppContext.SearchListIndex];
@@ -225,6 +224,7 @@ namespace Families
                 {
                     // Options such as married or alternate names and uppercase surnames are
                     // applied when items are rebuilt, so a full Layout follows the popup.
+                    AppContext.SearchListIndex = -1;
                     Layout();
                 }));
             };

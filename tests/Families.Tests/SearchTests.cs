@@ -88,8 +88,17 @@ namespace Families.Tests
                 app.Do("tap", SR.Get("Sort"));
                 app.Answer(SR.Get("GivenName"));
                 Assert.Matches(@"Bob SMITH[^\n]*\n[^\n]*George SMITH", app.Text);
-                app.Do("tap", "George SMITH");
+                app.Do("tap", "Robert SMITH");
                 Assert.IsType<FamilyView>(app.Page);
+                Assert.Equal(3, AppContext.CurrentPersonId);
+                // The list comes back with its last pick; fewer names then still show.
+                Search(app, "SearchList");
+                app.Do("tap", SR.Get("Options"));
+                app.Do("tap", SR.Get("IncludeMarriedNames"));
+                app.Do("tap", SR.Get("IncludeAlternateNames"));
+                app.Do("tap", SR.Get("OK"));
+                Assert.Contains("3 " + SR.Get("Individuals"), app.Text);
+                app.Do("tap", "George SMITH");
                 Assert.Equal(2, AppContext.CurrentCouple.IDMR);
 
                 Search(app, "SearchByLocation");
