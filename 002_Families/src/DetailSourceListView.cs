@@ -281,7 +281,7 @@ namespace Families
 
         /// <summary>
         /// Inserts a citation of master source idsr for the record chosen in AddSource, refreshes
-        /// the list and opens the first row citing that source, or row 0 if none matches.
+        /// the list and opens the new citation's row.
         /// </summary>
         private async Task AddSource(int idsr)
         {
@@ -298,7 +298,7 @@ namespace Families
             int selected = 0;
             for (int i = 0; i < sourceList.Count; i++)
             {
-                if (sourceList[i].IDSR == idsr)
+                if (sourceList[i].IDSX == detailSource.IDSX)
                 {
                     selected = i;
                     break;

@@ -56,6 +56,15 @@ namespace Families.Tests
             using (var app = new FamiliesApp())
             {
                 app.Do("tap", "family");
+                app.Do("tap", "John SMITH");
+                SearchTests.TapCell(app, SR.Get("Sources"));
+                app.Do("tap", string.Format(SR.Get("Add"), ""));
+                app.Answer(SR.Get("CiteMasterSource"));
+                app.Answer(SR.Get("DeathCause"));
+                app.Do("tap", "Springfield birth register");
+                Assert.Contains("2 " + SR.Get("of") + " 2", app.Text);
+                app.Run("back", "back", "back");
+
                 app.Do("tap", "15 Jun 1955");
                 app.Do("tap", SR.Get("Edit"));
                 SearchTests.Tap(app, SR.Get("Sources"));
@@ -74,8 +83,9 @@ namespace Families.Tests
                 app.Answer(SR.Get("CiteMasterSource"));
                 app.Do("tap", "Springfield birth register");
                 var citations = Citations();
-                Assert.Equal((1, (byte)Database.IdType.Marriage), (citations[1].IDIME, citations[1].Type));
-                Assert.Equal((1, (byte)Database.IdType.IndividualEvent), (citations[2].IDIME, citations[2].Type));
+                Assert.Equal((1, (byte)Database.IdType.DeathCause), (citations[1].IDIME, citations[1].Type));
+                Assert.Equal((1, (byte)Database.IdType.Marriage), (citations[2].IDIME, citations[2].Type));
+                Assert.Equal((1, (byte)Database.IdType.IndividualEvent), (citations[3].IDIME, citations[3].Type));
                 Assert.All(citations, c => Assert.Equal(1, c.IDSR));
             }
         }
