@@ -1757,9 +1757,9 @@ namespace Families
         public Families.Data.Couple AddMarriage(Families.Data.Couple couple)
         {
             TraceIt.WriteLine("Adding marriage " + couple.IDMS);
-            // The couple row with ID 1 keeps the next free marriage number in IDTRSeal.
+            // The couple row with IDMR 0 keeps the next free marriage number in IDTRSeal.
             // GetDefaultMarriage reads it back, so adding marriage 10 stores 11.
-            string sql = string.Format("UPDATE tblMR SET IDTRSeal = {0} WHERE ID = 1", (couple.IDMR + 1));
+            string sql = string.Format("UPDATE tblMR SET IDTRSeal = {0} WHERE IDMR = 0", (couple.IDMR + 1));
             Execute(sql);
             DateTime now = DateTime.Now;
             couple.Added = (now.Year * 10000 + now.Month * 100 + now.Day);
@@ -2191,9 +2191,9 @@ namespace Families
                 }
 
                 // Create thumbnail
-                var fullSize = Util.GetImage(image2.Image);
-                double wfactor = 64 / fullSize.Width;
-                double hfactor = 64 / fullSize.Height;
+                var fullSize = Android.Graphics.BitmapFactory.DecodeByteArray(image2.Image, 0, image2.Image.Length);
+                double wfactor = 64.0 / fullSize.Width;
+                double hfactor = 64.0 / fullSize.Height;
                 // The larger factor scales the shorter side to 64. A 640x480 image gives factors
                 // 0.1 and about 0.133, so the thumbnail is about 85x64.
                 var factor = Math.Max(wfactor, hfactor);
