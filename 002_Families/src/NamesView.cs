@@ -86,6 +86,7 @@ namespace Families
 					{
 						int idnr = db.AddSurname(p.Surname);
 						names[index].IDNR = idnr;
+						db.Update(names[index]);
 						if (update != null) { update(null, 0); }
 					}
 				})
