@@ -1,6 +1,7 @@
-// Stand-in for Xam.Plugin.Media: the stand-in device has no camera, and its photo picker hands
-// over the photo the host's screen or a test put in MediaImplementation.PhotoToPick (else the
-// user cancelled, and null comes back).
+// Stand-in for Xam.Plugin.Media: the photo picker hands over the photo a test put in
+// MediaImplementation.PhotoToPick, else the file ANDROID_PHOTO names; the camera, which the device
+// has only when a photo for it is set, hands over PhotoToTake, else the file ANDROID_CAMERA_PHOTO
+// names. With none, the user cancelled, and null comes back.
 using System;
 using System.IO;
 using System.Threading;
@@ -72,21 +73,30 @@ namespace Plugin.Media
         /// <summary>The file the next photo pick hands over; taken once.</summary>
         public static string PhotoToPick { get { return pick; } set { pick = value; } }
 
-        private static string pick;
+        /// <summary>The file the next photo taken hands over; taken once.</summary>
+        public static string PhotoToTake { get { return take; } set { take = value; } }
 
-        public bool IsCameraAvailable { get { return false; } }
+        private static string pick;
+        private static string take;
+
+        public bool IsCameraAvailable { get { return take != null || System.Environment.GetEnvironmentVariable("ANDROID_CAMERA_PHOTO") != null; } }
         public bool IsTakePhotoSupported { get { return true; } }
         public bool IsPickPhotoSupported { get { return true; } }
 
         public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null, CancellationToken token = default(CancellationToken))
         {
-            var path = Interlocked.Exchange(ref pick, null);
-            return Task.FromResult(path == null ? null : new MediaFile(path, () => File.OpenRead(path)));
+            return Task.FromResult(HandOver(ref pick, "ANDROID_PHOTO"));
         }
 
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options, CancellationToken token = default(CancellationToken))
         {
-            throw new NotSupportedException("The device has no camera");
+            return Task.FromResult(HandOver(ref take, "ANDROID_CAMERA_PHOTO"));
+        }
+
+        private static MediaFile HandOver(ref string photo, string variable)
+        {
+            var path = Interlocked.Exchange(ref photo, null) ?? System.Environment.GetEnvironmentVariable(variable);
+            return path == null ? null : new MediaFile(path, () => File.OpenRead(path));
         }
     }
 }
