@@ -178,7 +178,7 @@ INSERT INTO tblRO (IDRO, EventName, Role, DefaultRole, Used) VALUES
   (1, 'Residence', 'Household member', 1, 1), (2, 'Residence', 'Witness', 0, 0),
   (3, 'Birth', 'Witness', 1, 0);
 
--- Media (pictures, audio, video, documents); none in the sample.
+-- Media (pictures, audio, video, documents); the sample's are at the end, with their bytes.
 CREATE TABLE tblBR (
   IDBR INTEGER PRIMARY KEY AUTOINCREMENT, IDIR INTEGER DEFAULT 0, IDType INTEGER DEFAULT 0,
   PicType INTEGER DEFAULT 0, PicOrder INTEGER DEFAULT 0, PicName TEXT DEFAULT '',
@@ -263,5 +263,20 @@ CREATE TABLE tblFS (
   TaskStand INTEGER DEFAULT 0, TaskTemple INTEGER DEFAULT 0, LastUpdate TEXT DEFAULT '',
   UpdateTaskVersion TEXT DEFAULT '', MatchExclude TEXT DEFAULT '', MatchNever TEXT DEFAULT '',
   MatchSkip TEXT DEFAULT '');
+
+
+-- Media: John's will (document, PicType 3), an interview with him (audio, 1) and the film of
+-- his wedding (video, 2, on the marriage: IDType 20). Their bytes are in Images, the table the
+-- app creates as it is here.
+CREATE TABLE IF NOT EXISTS Images (ImageId INTEGER PRIMARY KEY AUTOINCREMENT, Image BLOB, Thumbnail BLOB);
+INSERT INTO Images (Image) VALUES (CAST('Last will and testament of John Smith, 1989.' AS BLOB));
+INSERT INTO tblBR (IDIR, IDType, PicType, PicCaption, PicSoundName, ImageId)
+  VALUES (1, 0, 3, 'Will', 'will.txt', last_insert_rowid());
+INSERT INTO Images (Image) VALUES (X'4944330300000000000A');
+INSERT INTO tblBR (IDIR, IDType, PicType, PicCaption, PicSoundName, ImageId)
+  VALUES (1, 0, 1, 'Interview', 'interview.mp3', last_insert_rowid());
+INSERT INTO Images (Image) VALUES (X'0000001866747970');
+INSERT INTO tblBR (IDIR, IDType, PicType, PicCaption, PicSoundName, ImageId)
+  VALUES (1, 20, 2, 'Wedding', 'wedding.mp4', last_insert_rowid());
 
 COMMIT;
