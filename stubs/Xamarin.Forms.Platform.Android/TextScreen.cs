@@ -237,7 +237,12 @@ namespace Xamarin.Forms.Platform.Android
         {
             var pages = Pages().Where(p => !p.IsPlatformEnabled).ToList();
             foreach (var page in pages)
+            {
                 page.IsPlatformEnabled = true;
+                // A page shown on the device gets the screen's size (its children get no size of their own).
+                if (page.Width <= 0)
+                    page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+            }
             return pages.Count > 0;
         }
 
@@ -566,7 +571,7 @@ namespace Xamarin.Forms.Platform.Android
             if (source is UrlWebViewSource url)
                 return "(web page " + url.Url + ")";
             var html = (source as HtmlWebViewSource)?.Html ?? "";
-            html = Regex.Replace(html, @"<(style|script)\b.*?</\1>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            html = Regex.Replace(html, @"<(style|script|title)\b.*?</\1>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             html = Regex.Replace(html, @"<br\s*/?>|</(p|tr|h\d|div|li|table)>", "\n", RegexOptions.IgnoreCase);
             html = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<[^>]*>", " "), @"[ \t]+", " "));
             return string.Join(System.Environment.NewLine, html.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0));
