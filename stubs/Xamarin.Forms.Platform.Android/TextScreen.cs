@@ -213,7 +213,11 @@ namespace Xamarin.Forms.Platform.Android
                 Raise(element, gesture);
         }
 
-        /// <summary>Runs queued work until none comes for QuietMilliseconds; pages get their platform, so their alerts are sent.</summary>
+        /// <summary>
+        /// Runs queued work until none comes for QuietMilliseconds and no progress dialog is open (the
+        /// app works in the background behind it, and its user waits); pages get their platform, so
+        /// their alerts are sent.
+        /// </summary>
         private void Settle()
         {
             if (!Looper.MainLooper.IsCurrentThread)
@@ -224,7 +228,7 @@ namespace Xamarin.Forms.Platform.Android
                     Looper.MainLooper.RunPending();
                 while (EnablePages());
             }
-            while (Looper.MainLooper.WaitForWork(QuietMilliseconds));
+            while (Looper.MainLooper.WaitForWork(QuietMilliseconds) || UserDialogs.Open.Any(d => d.Kind == "progress"));
         }
 
         private IEnumerable<Page> Pages()

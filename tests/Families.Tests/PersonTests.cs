@@ -44,6 +44,10 @@ namespace Families.Tests
                 app.Do("tap", SR.Get("Save"));
                 app.Do("tap", SR.Get("UserID"));
                 Enter(app, "U-42");
+                app.Do("tap", SR.Get("Gender"));
+                app.Do("tap", SR.Get("Female"));
+                Assert.Contains(SR.Get("ConfirmChangeGender"), app.Text);
+                app.Answer(SR.Get("No"));
                 app.Do("tap", SR.Get("AlternateNames"));
                 app.Do("tap", string.Format(SR.Get("Add"), "").Trim());
                 app.Do("type", "\"\"", "Johnny");
@@ -54,12 +58,12 @@ namespace Families.Tests
                 app.Run("back");
                 app.Do("tap", SR.Get("Relationship"));
                 app.Answer(SR.Get("OK"));
-                Assert.Contains("Name | Jack SMITH", app.Text);
+                Assert.Contains(SR.Get("Name") + " | Jack SMITH", app.Text);
                 Assert.Contains(SR.Get("AlternateNames") + " | Jon", app.Text);
                 Assert.Contains(SR.Get("Relationship") + " | " + Relationship.GetRelationship(1), app.Text);
 
                 var john = Stored(1);
-                Assert.Equal(new[] { "Jack", "U-42" }, new[] { john.GivenName, john.UserRef });
+                Assert.Equal(new object[] { "Jack", "U-42", (byte)0 }, new object[] { john.GivenName, john.UserRef, john.Gender });
                 Assert.Equal(new[] { "Jack", "Jon" }, AppContext.DB.Query<NameRecord>("SELECT * FROM tblNX WHERE IDIR = 1 ORDER BY OrderX").Select(n => n.GivenName));
                 Assert.Equal(1, Relationship.GetRelationshipTarget());
             }
