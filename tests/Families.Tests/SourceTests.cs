@@ -12,6 +12,14 @@ namespace Families.Tests
             return AppContext.DB.Query<DetailSource>("SELECT * FROM tblSX ORDER BY IDSX").ToArray();
         }
 
+        /// <summary>Adds a source on the sources page that the row headed <paramref name="sources"/> opens: a new one, or a citation.</summary>
+        private static void AddSource(FamiliesApp app, string sources, string how)
+        {
+            SearchTests.Tap(app, sources);
+            app.Do("tap", string.Format(SR.Get("Add"), ""));
+            app.Answer(SR.Get(how));
+        }
+
         [Fact]
         public void ANewSourceIsCitedEditedPagedAndDeleted()
         {
@@ -19,9 +27,7 @@ namespace Families.Tests
             {
                 app.Do("tap", "family");
                 app.Do("tap", "John SMITH");
-                SearchTests.TapCell(app, SR.Get("Sources"));
-                app.Do("tap", string.Format(SR.Get("Add"), ""));
-                app.Answer(SR.Get("AddNewSource"));
+                AddSource(app, SR.Get("Sources") + " | 1", "AddNewSource");
                 app.Answer(SR.Get("Unspecified"));
                 Assert.IsType<MasterSourceView>(app.Page);
                 SearchTests.TapCell(app, SR.Get("Name"));
@@ -57,9 +63,7 @@ namespace Families.Tests
             {
                 app.Do("tap", "family");
                 app.Do("tap", "John SMITH");
-                SearchTests.TapCell(app, SR.Get("Sources"));
-                app.Do("tap", string.Format(SR.Get("Add"), ""));
-                app.Answer(SR.Get("CiteMasterSource"));
+                AddSource(app, SR.Get("Sources") + " | 1", "CiteMasterSource");
                 app.Answer(SR.Get("DeathCause"));
                 app.Do("tap", "Springfield birth register");
                 Assert.Contains("2 " + SR.Get("of") + " 2", app.Text);
@@ -67,9 +71,7 @@ namespace Families.Tests
 
                 app.Do("tap", "15 Jun 1955");
                 app.Do("tap", SR.Get("Edit"));
-                SearchTests.Tap(app, SR.Get("Sources"));
-                app.Do("tap", string.Format(SR.Get("Add"), ""));
-                app.Answer(SR.Get("CiteMasterSource"));
+                AddSource(app, SR.Get("Sources"), "CiteMasterSource");
                 app.Answer(SR.Get("Marriage"));
                 app.Do("type", "(" + SR.Get("MasterSource") + ")", "register");
                 app.Do("tap", "Springfield birth register");
@@ -78,9 +80,7 @@ namespace Families.Tests
 
                 app.Do("tap", "John SMITH");
                 app.Do("tap", "Residence");
-                SearchTests.Tap(app, SR.Get("Sources"));
-                app.Do("tap", string.Format(SR.Get("Add"), ""));
-                app.Answer(SR.Get("CiteMasterSource"));
+                AddSource(app, SR.Get("Sources"), "CiteMasterSource");
                 app.Do("tap", "Springfield birth register");
                 var citations = Citations();
                 Assert.Equal((1, (byte)Database.IdType.DeathCause), (citations[1].IDIME, citations[1].Type));
