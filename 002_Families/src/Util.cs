@@ -764,6 +764,9 @@ namespace Families
 				settings.MaxDescendantGenerations = int.Parse(prefs.GetString("MaxDescendantGenerations", "5"));
 				settings.ShowHalfKids = prefs.GetBoolean("ShowHalfKids", false);
 				settings.ShowShortLocations = prefs.GetBoolean("ShowShortLocations", false);
+				settings.IncludeMarriedNames = prefs.GetBoolean("IncludeMarriedNames", false);
+				settings.IncludeAlternateNames = prefs.GetBoolean("IncludeAlternateNames", false);
+				settings.LocationSortOrder = prefs.GetString("LocationSortOrder", "");
 
 				// The stored preference may carry an alpha byte, so it is masked to 0xRRGGBB to
 				// match the layout that ColorFromInt expects.
@@ -837,6 +840,9 @@ namespace Families
 			prefs.PutString("MaxDescendantGenerations", settings.MaxDescendantGenerations.ToString());
 			prefs.PutBoolean("ShowHalfKids", settings.ShowHalfKids);
 			prefs.PutBoolean("ShowShortLocations", settings.ShowShortLocations);
+			prefs.PutBoolean("IncludeMarriedNames", settings.IncludeMarriedNames);
+			prefs.PutBoolean("IncludeAlternateNames", settings.IncludeAlternateNames);
+			prefs.PutString("LocationSortOrder", settings.LocationSortOrder);
 
 			// Splits the 0xRRGGBB setting back into channel values to build an Android colour for
 			// storage.
