@@ -47,8 +47,13 @@ namespace Android.Content
             return new Java.IO.File(Application.Folder(files.ToArray()));
         }
 
-        /// <summary>The device has one shared storage and no removable card.</summary>
-        public virtual Java.IO.File[] GetExternalFilesDirs(string type) { return new[] { GetExternalFilesDir(type) }; }
+        /// <summary>Shared storage, then the app's folder on a removable card when one is in (a folder DEVICE/extsdcard).</summary>
+        public virtual Java.IO.File[] GetExternalFilesDirs(string type)
+        {
+            if (!Directory.Exists(Path.Combine(Application.DeviceFolder, "extsdcard")))
+                return new[] { GetExternalFilesDir(type) };
+            return new[] { GetExternalFilesDir(type), new Java.IO.File(Application.Folder("extsdcard", "Android", "data", PackageName, "files")) };
+        }
 
         public virtual Java.Lang.Object GetSystemService(string name)
         {
