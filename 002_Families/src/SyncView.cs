@@ -30,6 +30,7 @@ namespace Families
         public override void Layout()
         {
             webServer = new WebServer(this, new WebServerCallback(Callback));
+            Util.InitBonjour();
 
             Label addressLabel = new Label()
             {
@@ -264,6 +265,11 @@ namespace Families
                             file.Seek(-Math.Min(buffer.Length, file.Length), SeekOrigin.End);
                             bytesRead = file.Read(buffer, 0, buffer.Length);
                             string trailers = System.Text.Encoding.ASCII.GetString(buffer, 0, bytesRead);
+                            // The file's data ends where the next boundary line starts.
+                            int pos3 = trailers.IndexOf("\r\n--" + boundary);
+                            if (pos3 < 0)
+                                throw new Exception("Invalid file upload format");
+                            long end = file.Length - bytesRead + pos3;
                             file.Seek(pos1, SeekOrigin.Begin);
 
                             string outputPath = Path.Combine(AppContext.DocumentsRoot, filename);
@@ -273,7 +279,7 @@ namespace Families
                             {
                                 int totalRead = 0;
                                 float totalMB = ((float)length) / (1024 * 1000);
-                                while ((bytesRead = file.Read(buffer, 0, buffer.Length)) > 0)
+                                while ((bytesRead = file.Read(buffer, 0, (int)Math.Min(buffer.Length, end - file.Position))) > 0)
                                 {
                                     totalRead += bytesRead;
                                     output.Write(buffer, 0, bytesRead);
@@ -335,7 +341,7 @@ namespace Families
                             bool GEDCOM = false;
                             try
                             {
-                                if (Database.GetFileStatus(file).ReadOnly)
+                                if (Database.GetFileStatus(file)?.ReadOnly != false)
                                     continue;
                             }
                             catch { }

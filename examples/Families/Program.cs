@@ -19,6 +19,8 @@ namespace Families.Example
         {
             using (var screen = Start(args.Length > 0 ? args[0] : null))
                 screen.Run(Console.In, Console.Out);
+            // Android ends the app's process with it, and with it any thread the app left running (the sync server).
+            System.Environment.Exit(0);
         }
 
         /// <summary>Makes the calling thread the main one, starts the app with FILE (or none) and returns its screen.</summary>
