@@ -37,7 +37,7 @@ namespace Families.Tests
         /// <summary>The temporary folder: the device is in its folder "device".</summary>
         public string Folder { get; }
 
-        public TextScreen Screen { get; }
+        public TextScreen Screen { get; private set; }
 
         /// <summary>The screen as the last command left it.</summary>
         public string Text { get; private set; }
@@ -84,7 +84,21 @@ namespace Families.Tests
             }
         }
 
+        /// <summary>Closes the app and starts it again from the launcher on the same device.</summary>
+        public void Restart()
+        {
+            Close();
+            Screen = Example.Program.Start(null);
+            Text = Screen.Render();
+        }
+
         public void Dispose()
+        {
+            Close();
+            Directory.Delete(Folder, true);
+        }
+
+        private void Close()
         {
             Screen.Dispose();
             while (PopupNavigation.Instance.PopupStack.Count > 0)
@@ -97,7 +111,6 @@ namespace Families.Tests
             AppContext.ViewType = null;
             AppContext.SearchListIndex = -1;
             TraceIt.Close();
-            Directory.Delete(Folder, true);
         }
     }
 }
