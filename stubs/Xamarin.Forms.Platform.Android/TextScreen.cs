@@ -213,7 +213,11 @@ namespace Xamarin.Forms.Platform.Android
                 Raise(element, gesture);
         }
 
-        /// <summary>Runs queued work until none comes for QuietMilliseconds; pages get their platform, so their alerts are sent.</summary>
+        /// <summary>
+        /// Runs queued work until none comes for QuietMilliseconds and no progress dialog is open (the
+        /// app works in the background behind it, and its user waits); pages get their platform, so
+        /// their alerts are sent.
+        /// </summary>
         private void Settle()
         {
             if (!Looper.MainLooper.IsCurrentThread)
@@ -224,7 +228,7 @@ namespace Xamarin.Forms.Platform.Android
                     Looper.MainLooper.RunPending();
                 while (EnablePages());
             }
-            while (Looper.MainLooper.WaitForWork(QuietMilliseconds));
+            while (Looper.MainLooper.WaitForWork(QuietMilliseconds) || UserDialogs.Open.Any(d => d.Kind == "progress"));
         }
 
         private IEnumerable<Page> Pages()
@@ -237,7 +241,12 @@ namespace Xamarin.Forms.Platform.Android
         {
             var pages = Pages().Where(p => !p.IsPlatformEnabled).ToList();
             foreach (var page in pages)
+            {
                 page.IsPlatformEnabled = true;
+                // A page shown on the device gets the screen's size (its children get no size of their own).
+                if (page.Width <= 0)
+                    page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+            }
             return pages.Count > 0;
         }
 
@@ -566,7 +575,7 @@ namespace Xamarin.Forms.Platform.Android
             if (source is UrlWebViewSource url)
                 return "(web page " + url.Url + ")";
             var html = (source as HtmlWebViewSource)?.Html ?? "";
-            html = Regex.Replace(html, @"<(style|script)\b.*?</\1>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            html = Regex.Replace(html, @"<(style|script|title)\b.*?</\1>", "", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             html = Regex.Replace(html, @"<br\s*/?>|</(p|tr|h\d|div|li|table)>", "\n", RegexOptions.IgnoreCase);
             html = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<[^>]*>", " "), @"[ \t]+", " "));
             return string.Join(System.Environment.NewLine, html.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0));
