@@ -766,7 +766,7 @@ namespace Families
 				settings.ShowShortLocations = prefs.GetBoolean("ShowShortLocations", false);
 				settings.IncludeMarriedNames = prefs.GetBoolean("IncludeMarriedNames", false);
 				settings.IncludeAlternateNames = prefs.GetBoolean("IncludeAlternateNames", false);
-				settings.LocationSortOrder = prefs.GetString("LocationSortOrder", null);
+				settings.LocationSortOrder = prefs.GetString("LocationSortOrder", "");
 
 				// The stored preference may carry an alpha byte, so it is masked to 0xRRGGBB to
 				// match the layout that ColorFromInt expects.
