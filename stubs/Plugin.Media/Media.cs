@@ -1,7 +1,7 @@
-// Stand-in for Xam.Plugin.Media: the stand-in device's camera takes the photo the host's screen or a
-// test put in MediaImplementation.PhotoToTake, and its photo picker hands over the one put in
-// MediaImplementation.PhotoToPick (each once; else the user cancelled, and null comes back). With no
-// photo to take, there is no camera.
+// Stand-in for Xam.Plugin.Media: the photo picker hands over the photo a test put in
+// MediaImplementation.PhotoToPick, else the file ANDROID_PHOTO names; the camera, which the device
+// has only when a photo for it is set, hands over PhotoToTake, else the file ANDROID_CAMERA_PHOTO
+// names. With none, the user cancelled, and null comes back.
 using System;
 using System.IO;
 using System.Threading;
@@ -76,31 +76,32 @@ namespace Plugin.Media
         /// <summary>The file the next photo pick hands over; taken once.</summary>
         public static string PhotoToPick { get { return pick; } set { pick = value; } }
 
-        /// <summary>The file the camera takes as the next photo; taken once.</summary>
+        /// <summary>The file the next photo taken hands over; taken once.</summary>
         public static string PhotoToTake { get { return take; } set { take = value; } }
 
-        private static string pick, take;
+        private static string pick;
+        private static string take;
 
-        public bool IsCameraAvailable { get { return take != null; } }
+        public bool IsCameraAvailable { get { return take != null || System.Environment.GetEnvironmentVariable("ANDROID_CAMERA_PHOTO") != null; } }
         public bool IsTakePhotoSupported { get { return true; } }
         public bool IsPickPhotoSupported { get { return true; } }
 
         public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null, CancellationToken token = default(CancellationToken))
         {
-            return HandOver(ref pick);
+            return Task.FromResult(HandOver(ref pick, "ANDROID_PHOTO"));
         }
 
         public Task<bool> Initialize() { return Task.FromResult(true); }
 
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options, CancellationToken token = default(CancellationToken))
         {
-            return HandOver(ref take);
+            return Task.FromResult(HandOver(ref take, "ANDROID_CAMERA_PHOTO"));
         }
 
-        private static Task<MediaFile> HandOver(ref string photo)
+        private static MediaFile HandOver(ref string photo, string variable)
         {
-            var path = Interlocked.Exchange(ref photo, null);
-            return Task.FromResult(path == null ? null : new MediaFile(path, () => File.OpenRead(path)));
+            var path = Interlocked.Exchange(ref photo, null) ?? System.Environment.GetEnvironmentVariable(variable);
+            return path == null ? null : new MediaFile(path, () => File.OpenRead(path));
         }
     }
 }
