@@ -1,7 +1,10 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using Families.Core.Models;
+using Families.Core.Services.Storage;
 using Families.Core.ViewModels;
+using MvvmCross.Platform;
 using Xunit;
 
 namespace FamiliesPhotos.Tests
@@ -18,7 +21,7 @@ namespace FamiliesPhotos.Tests
 
             await app.Do("run Disconnect", "answer 1");
             app.Top<LoginViewModel>();
-            Assert.False(app.Storage.Values.ContainsKey("Token"));
+            Assert.Null(await Mvx.Resolve<IStorageService>().LoadObjectFromStoreAsync<ConnectionContext>("Token"));
 
             await app.Do($"set Email {me.Email}", "set Password secret", "run Login");
             var home = app.Top<HomeViewModel>();
@@ -32,7 +35,7 @@ namespace FamiliesPhotos.Tests
             var (first, me) = await PhotoApp.SignedInAsync("Ann");
             await using var _ = first;
 
-            await using var second = await PhotoApp.StartAsync(first.Storage);
+            await using var second = await PhotoApp.StartAsync(first.Device);
 
             var home = second.Top<HomeViewModel>();
             await second.Until(() => home.CurrentUser != null);

@@ -46,13 +46,13 @@ namespace FamiliesPhotos.Tests
             await using var _ = app;
             var detail = await CreateAlbum(app, "Holidays");
 
+            app.PhotoInLibrary("photo.jpg");
             await app.Do("run ImportImages", "select Pictures.1", "run SelectPictures");
             Assert.Same(detail, app.Screen.Top);
             var album = app.Store.Containers.Single(c => c.OwnerId == me.Id);
-            await app.Until(() => album.Pictures.Count == 1);
-            await app.Uploads.Done();
+            await app.Until(() => album.Pictures.Count == 1 && !detail.Job.IsWorking);
             var picture = app.Store.Pictures[album.Pictures.Single()];
-            Assert.Equal(Pictures.Bytes, picture.Bytes);
+            Assert.Equal(PhotoApp.Jpeg, picture.Bytes);
 
             await app.Do("open Pictures");
             Assert.Equal(picture.Id, app.Top<AlbumPicturesViewModel>().Pictures.Single().Id);

@@ -43,7 +43,7 @@ namespace FamiliesPhotos.Tests
 
             await app.Do("run CreateEventByCode", $"answer 1 {party.Code}");
             Assert.Equal("Party", app.Top<EventDetailViewModel>().Item.Name);
-            app.Scanner.Code = new QrCode(QrCodeType.FamilyAlbum, picnic.Code);
+            app.CodeBeforeTheCamera(new QrCode(QrCodeType.FamilyAlbum, picnic.Code));
             await app.Do("back", "run CreateEventByQrCode");
             var detail = app.Top<EventDetailViewModel>();
             Assert.Equal("Picnic", detail.Item.Name);

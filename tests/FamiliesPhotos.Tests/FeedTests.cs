@@ -18,7 +18,7 @@ namespace FamiliesPhotos.Tests
             await using var _ = app;
             var bob = app.Other("Bob", me);
             var trip = app.Store.Create(bob, false, "Trip", null, false);
-            var photo = app.Store.Upload(bob, trip.Id, false, "beach.jpg", "image/jpeg", Pictures.Bytes);
+            var photo = app.Store.Upload(bob, trip.Id, false, "beach.jpg", "image/jpeg", PhotoApp.Jpeg);
             app.Store.Share(bob, trip.Id, false, false, new[] { me.Id }, true);
             await app.Do("run NavigateToView PublicationListViewModel");
             var feed = app.Top<PublicationListViewModel>();
@@ -43,7 +43,7 @@ namespace FamiliesPhotos.Tests
             var trip = app.Store.Create(bob, false, "Trip", null, false);
             app.Store.Share(bob, trip.Id, false, false, new[] { me.Id }, true);
             var mine = app.Store.Create(me, false, "Home", null, false);
-            var photo = app.Store.Upload(me, mine.Id, false, "cat.jpg", "image/jpeg", Pictures.Bytes);
+            var photo = app.Store.Upload(me, mine.Id, false, "cat.jpg", "image/jpeg", PhotoApp.Jpeg);
             app.Store.Share(me, mine.Id, false, false, new[] { bob.Id }, true);
             app.Store.AddComment(bob, mine.Id, photo.Id, "Cute");
             var carl = app.Other("Carl");

@@ -1,24 +1,28 @@
-// The photo app started as its platform starts it, against the server stand-in: a setup registering the
-// platform services (here the doubles of Doubles.cs; issue 8 brings the Android Setup), the core App, its
-// start, and the text presenter as the screen that the tests drive with typed commands.
+// The photo app started as Android starts it, against the server stand-in: the app's FamiliesApplication,
+// its Setup and its launcher activity on a new device (a temporary folder), then the core App's start,
+// shown by the text presenter that the tests drive with typed commands.
 using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using Families.Core;
+using Android.App;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Runtime;
 using Families.Core.Services;
 using Families.Core.Services.Authentication;
-using Families.Core.Services.Dialog;
-using Families.Core.Services.Storage;
+using Families.Droid;
+using Families.Droid.Views;
 using Families.Plugins.BarCodeScanner.Contract;
-using Families.Plugins.PictureChooser.Contracts;
+using Families.Plugins.BarCodeScanner.Models;
 using FamiliesApi;
-using MvvmCross.Core.Platform;
-using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
+using Plugin.Media;
+using Splat;
 using Xunit;
+using Path = System.IO.Path;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -26,24 +30,33 @@ namespace FamiliesPhotos.Tests
 {
     public sealed class PhotoApp : IAsyncDisposable
     {
+        /// <summary>A picture's bytes, as a device or the server keeps them.</summary>
+        public static readonly byte[] Jpeg = { 0xFF, 0xD8, 0xFF, 0xE0, 0, 0x10, 0x4A, 0x46, 0x49, 0x46, 0xFF, 0xD9 };
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(20);
         private static readonly Lazy<Task<FamiliesApiServer>> SharedServer = new Lazy<Task<FamiliesApiServer>>(() => FamiliesApiServer.StartAsync());
 
         public FamiliesApiServer Server { get; private set; }
         public Store Store => Server.Store;
         public MvxTextPresenter Screen { get; private set; }
-        public Storage Storage { get; private set; }
-        public Scanner Scanner { get; } = new Scanner();
-        public Uploads Uploads { get; } = new Uploads();
+        /// <summary>The device's folder.</summary>
+        public string Device { get; private set; }
 
-        /// <summary>Starts the app on <paramref name="storage"/> (a new device when null) and waits for its first screen.</summary>
-        public static async Task<PhotoApp> StartAsync(Storage storage = null)
+        /// <summary>Starts the app on <paramref name="device"/> (a new one when null) and waits for its first screen.</summary>
+        public static async Task<PhotoApp> StartAsync(string device = null)
         {
-            var app = new PhotoApp { Server = await SharedServer.Value, Storage = storage ?? new Storage() };
+            var app = new PhotoApp { Server = await SharedServer.Value, Device = device ?? Directory.CreateTempSubdirectory("families-photos-").FullName };
+            Application.DeviceFolder = app.Device;
             OauthServiceBase.ApiRoot = app.Server.Address;
             UserDialogs.Toasts.Clear();
-            new Setup(app).Initialize();
-            Mvx.Resolve<IMvxAppStart>().Start();
+            var application = new FamiliesApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+            application.OnCreate();
+            // The process's setup is the first one initialized: each start brings its own, which the launcher takes.
+            new Setup(application).Initialize();
+            var splash = new SplashScreen();
+            var instrumentation = new Instrumentation();
+            instrumentation.CallActivityOnCreate(splash, null);
+            instrumentation.CallActivityOnResume(splash);
+            app.Screen = (MvxTextPresenter)Mvx.Resolve<IMvxViewPresenter>();
             await app.Until(() => app.Screen.Top != null);
             await app.Settle("the start");
             return app;
@@ -68,6 +81,22 @@ namespace FamiliesPhotos.Tests
             if (of != null)
                 Store.InviteByCode(of, other.InvitationCode);
             return other;
+        }
+
+        /// <summary>Leaves a photo in the device's camera folder, where its library lists it from.</summary>
+        public void PhotoInLibrary(string name)
+        {
+            var camera = Directory.CreateDirectory(Path.Combine(Device, "sdcard", "DCIM", "Camera"));
+            File.WriteAllBytes(Path.Combine(camera.FullName, name), Jpeg);
+        }
+
+        /// <summary>Holds the code, drawn by the bar-code plug-in, in front of the device's camera: the next photo shows it.</summary>
+        public void CodeBeforeTheCamera(QrCode code)
+        {
+            var photo = Path.Combine(Device, "code.png");
+            using (var file = File.Create(photo))
+                ((BitmapDrawable)Mvx.Resolve<IMvxScanService>().GetBarCodeBitmap(code).ToNative()).Bitmap.Compress(Bitmap.CompressFormat.Png, 100, file);
+            MediaImplementation.PhotoToTake = photo;
         }
 
         /// <summary>Runs each typed command and waits until the app has settled; a command that failed throws.</summary>
@@ -103,36 +132,15 @@ namespace FamiliesPhotos.Tests
             }
         }
 
-        /// <summary>Ends the session this process holds, so the next app starts signed out.</summary>
+        /// <summary>Ends the session this process holds, so the next app starts signed out, and drops the device.</summary>
         public async ValueTask DisposeAsync()
         {
             await Task.WhenAny(Screen.WhenIdle(), Task.Delay(Timeout));
             foreach (var dialog in UserDialogs.Open)
                 dialog.Answer(dialog.Choices.Count - 1);
             await new AuthenticationService().ClearAsync();
-        }
-
-        private class Setup : MvxSetup
-        {
-            private readonly PhotoApp _app;
-
-            public Setup(PhotoApp app) => _app = app;
-
-            protected override IMvxApplication CreateApp() => new App();
-
-            protected override IMvxViewPresenter CreateViewPresenter() => _app.Screen = new MvxTextPresenter(TextWriter.Null);
-
-            protected override void InitializeLastChance()
-            {
-                var pictures = new Pictures();
-                Mvx.RegisterSingleton<IStorageService>(_app.Storage);
-                Mvx.RegisterSingleton<IUserDialogs>(UserDialogs.Instance);
-                Mvx.RegisterSingleton<IDialogService>(new Dialogs(_app.Screen));
-                Mvx.RegisterSingleton<IPictureService>(pictures);
-                Mvx.RegisterSingleton<IMvxPictureChooser>(pictures);
-                Mvx.RegisterSingleton<IUploadBackgroundService>(_app.Uploads);
-                Mvx.RegisterSingleton<IMvxScanService>(_app.Scanner);
-            }
+            if (Directory.Exists(Device))
+                Directory.Delete(Device, true);
         }
     }
 }

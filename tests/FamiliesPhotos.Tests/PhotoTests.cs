@@ -14,8 +14,8 @@ namespace FamiliesPhotos.Tests
             var (app, me) = await PhotoApp.SignedInAsync("Ann");
             await using var _ = app;
             var album = app.Store.Create(me, false, "Home", null, false);
-            var cat = app.Store.Upload(me, album.Id, false, "cat.jpg", "image/jpeg", Pictures.Bytes);
-            var dog = app.Store.Upload(me, album.Id, false, "dog.jpg", "image/jpeg", Pictures.Bytes);
+            var cat = app.Store.Upload(me, album.Id, false, "cat.jpg", "image/jpeg", PhotoApp.Jpeg);
+            var dog = app.Store.Upload(me, album.Id, false, "dog.jpg", "image/jpeg", PhotoApp.Jpeg);
             await app.Do("run NavigateToView PhotoBoxViewModel", "open Photos");
             var photos = app.Top<PhotosViewModel>();
             Assert.Equal(new[] { dog.Id, cat.Id }, photos.Items.Select(p => p.Id));

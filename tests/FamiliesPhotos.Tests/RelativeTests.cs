@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Families.Core.ViewModels;
+using Families.Plugins.BarCodeScanner.Models;
 using Xunit;
 
 namespace FamiliesPhotos.Tests
@@ -38,12 +39,13 @@ namespace FamiliesPhotos.Tests
         }
 
         [Fact]
-        public async Task InviteByEmailAndByCodeOpenAndDeleteAMember()
+        public async Task InviteByEmailByCodeAndByScanOpenAndDeleteAMember()
         {
             var (app, me) = await PhotoApp.SignedInAsync("Ann");
             await using var _ = app;
             var bob = app.Other("Bob");
             var carl = app.Other("Carl");
+            var dan = app.Other("Dan");
             await app.Do("run NavigateToView MemberListViewModel");
             var members = app.Top<MemberListViewModel>();
 
@@ -57,6 +59,11 @@ namespace FamiliesPhotos.Tests
             await app.Do("run DeleteItem", "answer 1");
             await app.Until(() => app.Screen.Top == members);
             Assert.Empty(me.Relatives);
+
+            app.CodeBeforeTheCamera(new QrCode(QrCodeType.Member, dan.InvitationCode));
+            await app.Do("run InviteMemberByScan");
+            await app.Until(() => (app.Screen.Top as MemberDetailViewModel)?.Item?.Id == dan.Id);
+            Assert.Equal(new[] { dan.Id }, me.Relatives);
         }
 
         [Fact]
