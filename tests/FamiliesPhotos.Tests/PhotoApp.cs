@@ -50,7 +50,7 @@ namespace FamiliesPhotos.Tests
             UserDialogs.Toasts.Clear();
             var application = new FamiliesApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             application.OnCreate();
-            // The process's setup is the first one initialized: each start brings its own, which the launcher takes.
+            // The launcher initializes a setup only when the process has none: each start here brings its own, which it then takes.
             new Setup(application).Initialize();
             var splash = new SplashScreen();
             var instrumentation = new Instrumentation();
