@@ -96,9 +96,7 @@ namespace Android.App
         {
             if (Launch(intent))
                 return;
-            lock (Application.StartedIntents)
-                Application.StartedIntents.Add(intent);
-            Console.WriteLine("[intent for result " + requestCode + "] " + intent);
+            Application.Unanswered(intent, "intent for result " + requestCode);
             Application.RunOnMainThread(() => OnActivityResult(requestCode, Result.Canceled, null), true);
         }
 

@@ -41,6 +41,14 @@ namespace Android.App
         /// <summary>The intents handed to StartActivity, oldest first.</summary>
         public static List<Intent> StartedIntents { get; } = new List<Intent>();
 
+        /// <summary>No other app runs here to take the intent: it is kept in StartedIntents and printed.</summary>
+        internal static void Unanswered(Intent intent, string label)
+        {
+            lock (StartedIntents)
+                StartedIntents.Add(intent);
+            Console.WriteLine("[" + label + "] " + intent);
+        }
+
         /// <summary>The app's own assembly: that of the first activity created.</summary>
         internal static Assembly AppAssembly { get; private set; }
 

@@ -65,11 +65,8 @@ namespace Android.Content
         /// intent is printed and kept in Application.StartedIntents.</summary>
         public virtual void StartActivity(Intent intent)
         {
-            if (Activity.Launch(intent))
-                return;
-            lock (Application.StartedIntents)
-                Application.StartedIntents.Add(intent);
-            Console.WriteLine("[intent] " + intent);
+            if (!Activity.Launch(intent))
+                Application.Unanswered(intent, "intent");
         }
     }
 
