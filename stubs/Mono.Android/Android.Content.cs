@@ -39,20 +39,20 @@ namespace Android.Content
         public virtual Java.IO.File FilesDir { get { return new Java.IO.File(Application.Folder("data", "data", PackageName, "files")); } }
 
         /// <summary>The app's folder on shared storage: DEVICE/sdcard/Android/data/PACKAGE/files[/type].</summary>
-        public virtual Java.IO.File GetExternalFilesDir(string type)
-        {
-            var files = new List<string> { "sdcard", "Android", "data", PackageName, "files" };
-            if (!string.IsNullOrEmpty(type))
-                files.Add(type);
-            return new Java.IO.File(Application.Folder(files.ToArray()));
-        }
+        public virtual Java.IO.File GetExternalFilesDir(string type) { return ExternalFilesDir("sdcard", type); }
 
         /// <summary>Shared storage, then the app's folder on a removable card when one is in (a folder DEVICE/extsdcard).</summary>
         public virtual Java.IO.File[] GetExternalFilesDirs(string type)
         {
             if (!Directory.Exists(Path.Combine(Application.DeviceFolder, "extsdcard")))
                 return new[] { GetExternalFilesDir(type) };
-            return new[] { GetExternalFilesDir(type), new Java.IO.File(Application.Folder("extsdcard", "Android", "data", PackageName, "files")) };
+            return new[] { GetExternalFilesDir(type), ExternalFilesDir("extsdcard", type) };
+        }
+
+        /// <summary>The app's folder on a storage of the device: DEVICE/STORAGE/Android/data/PACKAGE/files[/type].</summary>
+        private Java.IO.File ExternalFilesDir(string storage, string type)
+        {
+            return new Java.IO.File(Application.Folder(storage, "Android", "data", PackageName, "files", type ?? ""));
         }
 
         public virtual Java.Lang.Object GetSystemService(string name)

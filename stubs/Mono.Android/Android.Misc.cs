@@ -2,8 +2,6 @@
 // Android.Preferences, Android.Provider, Android.Runtime, Android.Util and Android.Webkit.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using Android.App;
 using Android.Content;
 
 namespace Android
@@ -24,8 +22,7 @@ namespace Android.Preferences
         /// <summary>The app's default preferences: DEVICE/data/data/PACKAGE/shared_prefs/PACKAGE_preferences.xml.</summary>
         public static ISharedPreferences GetDefaultSharedPreferences(Context context)
         {
-            var folder = Application.Folder("data", "data", context.PackageName, "shared_prefs");
-            return SharedPreferences.Open(Path.Combine(folder, context.PackageName + "_preferences.xml"));
+            return context.GetSharedPreferences(context.PackageName + "_preferences", FileCreationMode.Private);
         }
     }
 }
