@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
@@ -43,7 +42,6 @@ namespace Android.Content.Res
 
     public partial class Resources : Java.Lang.Object
     {
-        private static Dictionary<int, string> names;
         private static Dictionary<string, string> strings;
 
         public AssetManager Assets { get; } = new AssetManager();
@@ -54,8 +52,9 @@ namespace Android.Content.Res
         public string GetString(int id)
         {
             Load();
-            string name, value;
-            if (!names.TryGetValue(id, out name) || !strings.TryGetValue(name, out value))
+            var name = Android.Views.AppResources.Name("String", id);
+            string value;
+            if (name == null || !strings.TryGetValue(name, out value))
                 throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
             return value;
         }
@@ -64,18 +63,11 @@ namespace Android.Content.Res
         {
             if (strings != null)
                 return;
-            var app = Application.AppAssembly ?? Assembly.GetEntryAssembly();
-            // The ids, as the build gave them to the app's Resource.String class.
-            var ids = new Dictionary<int, string>();
-            foreach (var type in app.GetTypes().Where(t => t.Name == "String" && t.DeclaringType?.Name == "Resource"))
-                foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.IsLiteral && f.FieldType == typeof(int)))
-                    ids[(int)field.GetRawConstantValue()] = field.Name;
             var values = new Dictionary<string, string>();
-            var file = Path.Combine(Path.GetDirectoryName(app.Location), "Resources", "values", "strings.xml");
+            var file = Path.Combine(Android.Views.AppResources.Folder, "values", "strings.xml");
             if (File.Exists(file))
                 foreach (var element in XDocument.Load(file).Root.Elements("string"))
                     values[(string)element.Attribute("name")] = Unescape(element.Value);
-            names = ids;
             strings = values;
         }
 
