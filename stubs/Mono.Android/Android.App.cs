@@ -171,6 +171,7 @@ namespace Android.App
             public Builder SetMessage(string message) { dialog.message = message; return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons.Add(text); return this; }
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons.Add(text); return this; }
+            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.buttons.Add(text); return this; }
             public AlertDialog Create() { return dialog; }
         }
     }

@@ -29,34 +29,12 @@ namespace Android.Support.V7.App
         public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) { SupportActionBar = new ActionBar(); }
     }
 
-    public class AlertDialog : Android.App.Dialog
+    /// <summary>The AppCompat alert dialog is the platform's one here.</summary>
+    public class AlertDialog : Android.App.AlertDialog
     {
-        private readonly List<KeyValuePair<string, EventHandler<DialogClickEventArgs>>> buttons = new List<KeyValuePair<string, EventHandler<DialogClickEventArgs>>>();
-        private string title, message;
-
-        public override string ToString()
+        public new class Builder : Android.App.AlertDialog.Builder
         {
-            return (title != null ? title + ": " : "") + message + (buttons.Count > 0 ? " [" + string.Join("] [", buttons.ConvertAll(b => b.Key)) + "]" : "");
-        }
-
-        public class Builder : Java.Lang.Object
-        {
-            private readonly AlertDialog dialog = new AlertDialog();
-
-            public Builder(Context context) { }
-
-            public Builder SetTitle(string title) { dialog.title = title; return this; }
-            public Builder SetMessage(string message) { dialog.message = message; return this; }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { return Add(text, handler); }
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { return Add(text, handler); }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { return Add(text, handler); }
-            public AlertDialog Create() { return dialog; }
-
-            private Builder Add(string text, EventHandler<DialogClickEventArgs> handler)
-            {
-                dialog.buttons.Add(new KeyValuePair<string, EventHandler<DialogClickEventArgs>>(text, handler));
-                return this;
-            }
+            public Builder(Context context) : base(context) { }
         }
     }
 }
