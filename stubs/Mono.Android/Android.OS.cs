@@ -117,21 +117,19 @@ namespace Android.OS
             }
         }
 
-        /// <summary>Runs the queued work, and the work it queues, until none is left. Returns how many ran.</summary>
-        public int RunPending()
+        /// <summary>Runs the queued work, and the work it queues, until none is left.</summary>
+        public void RunPending()
         {
-            int count = 0;
             while (true)
             {
                 Action action;
                 lock (queue)
                 {
                     if (queue.Count == 0)
-                        return count;
+                        return;
                     action = queue.Dequeue();
                 }
                 action();
-                count++;
             }
         }
 

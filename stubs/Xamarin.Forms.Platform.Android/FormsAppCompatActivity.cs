@@ -52,17 +52,24 @@ namespace Xamarin.Forms.Platform.Android
             navigation.PoppedToRoot += (sender, e) => Show();
         }
 
-        /// <summary>The page now on screen (the top modal page, else the main page, down to its current page) appears; the one before disappears.</summary>
+        /// <summary>The page now on screen appears; the one before disappears.</summary>
         private static void Show()
         {
-            var page = LoadedApplication.MainPage?.Navigation.ModalStack.LastOrDefault() ?? LoadedApplication.MainPage;
-            while (page is IPageContainer<Page> container && container.CurrentPage != null)
-                page = container.CurrentPage;
+            var page = TopPage(LoadedApplication);
             if (page == shown)
                 return;
             shown?.SendDisappearing();
             shown = page;
             page?.SendAppearing();
+        }
+
+        /// <summary>The page on screen: the top modal page, else the main page, down to its current page.</summary>
+        internal static Page TopPage(Application application)
+        {
+            var page = application.MainPage?.Navigation.ModalStack.LastOrDefault() ?? application.MainPage;
+            while (page is IPageContainer<Page> container && container.CurrentPage != null)
+                page = container.CurrentPage;
+            return page;
         }
     }
 }

@@ -52,7 +52,7 @@ namespace Xamarin.Forms.Platform.Android
         public bool Quit { get; private set; }
 
         /// <summary>How long the main looper must stay without work for the app to count as idle.</summary>
-        public int QuietMilliseconds { get; set; } = 50;
+        private const int QuietMilliseconds = 50;
 
         /// <summary>Shows the screen, then runs each line read as a command until quit or the end of the input.</summary>
         public void Run(TextReader input, TextWriter output)
@@ -250,13 +250,10 @@ namespace Xamarin.Forms.Platform.Android
             return pages.Count > 0;
         }
 
-        /// <summary>The page shown: the top popup, else the top modal page, else the main page, down to the current page of a navigation page.</summary>
+        /// <summary>The page shown: the top popup, else the activity's page on screen.</summary>
         public Page TopPage()
         {
-            var page = PopupNavigation.Instance.PopupStack.LastOrDefault() ?? application.MainPage?.Navigation.ModalStack.LastOrDefault() ?? application.MainPage;
-            while (page is IPageContainer<Page> container && container.CurrentPage != null)
-                page = container.CurrentPage;
-            return page;
+            return PopupNavigation.Instance.PopupStack.LastOrDefault() ?? FormsAppCompatActivity.TopPage(application);
         }
 
         /// <summary>The open dialogs, the one to answer last: Acr's, then the alerts and the screen's own choosers.</summary>
