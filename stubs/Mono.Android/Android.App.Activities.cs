@@ -141,14 +141,11 @@ namespace Android.App
     {
         public DatePickerDialog(Context context, IOnDateSetListener listener, int year, int month, int dayOfMonth)
         {
-            Listener = listener;
             DatePicker = new DatePicker(context);
             DatePicker.UpdateDate(year, month, dayOfMonth);
         }
 
         public DatePicker DatePicker { get; }
-
-        public IOnDateSetListener Listener { get; }
 
         public override string ToString()
         {
@@ -222,11 +219,9 @@ namespace Java.Lang
     {
         private Thread() { }
 
-        public bool IsInterrupted { get; private set; }
-
         public static Thread CurrentThread() { return new Thread(); }
 
-        /// <summary>Marks the thread interrupted, as Java does; .NET waits do not look at the mark.</summary>
-        public void Interrupt() { IsInterrupted = true; }
+        /// <summary>.NET waits do not look at Java's interrupt mark, so there is nothing to mark.</summary>
+        public void Interrupt() { }
     }
 }

@@ -389,12 +389,6 @@ namespace Android.Content
             object value;
             return extras.TryGetValue(name, out value) ? value as string[] : null;
         }
-
-        public bool GetBooleanExtra(string name, bool defaultValue)
-        {
-            object value;
-            return extras.TryGetValue(name, out value) && value is bool ? (bool)value : defaultValue;
-        }
     }
 
     public class ClipData : Java.Lang.Object
@@ -404,8 +398,6 @@ namespace Android.Content
         public ClipData(Item item) { items.Add(item); }
 
         public int ItemCount { get { return items.Count; } }
-
-        public void AddItem(Item item) { items.Add(item); }
 
         public Item GetItemAt(int index) { return items[index]; }
 

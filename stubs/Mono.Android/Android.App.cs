@@ -93,20 +93,12 @@ namespace Android.App
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
 
         internal void PerformCreate(Bundle bundle) { OnCreate(bundle); }
-
-        internal void PerformNewIntent(Intent intent) { OnNewIntent(intent); }
     }
 
     /// <summary>What the system uses to drive an activity's life cycle; a host calls it to start one.</summary>
     public partial class Instrumentation
     {
         public virtual void CallActivityOnCreate(Activity activity, Bundle icicle) { activity.PerformCreate(icicle); }
-
-        public virtual void CallActivityOnNewIntent(Activity activity, Intent intent)
-        {
-            activity.Intent = intent;
-            activity.PerformNewIntent(intent);
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -41,7 +41,6 @@ namespace Android.Content.PM
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; set; }
         public int VersionCode { get; set; }
         public string VersionName { get; set; }
     }
@@ -61,7 +60,6 @@ namespace Android.Content.PM
             var version = (Application.AppAssembly ?? Assembly.GetEntryAssembly()).GetName().Version ?? new Version(1, 0, 0);
             var build = Math.Max(version.Build, 0);
             return new PackageInfo {
-                PackageName = packageName,
                 VersionName = version.Major + "." + version.Minor + "." + build,
                 VersionCode = version.Major * 10000 + version.Minor * 100 + build
             };

@@ -179,9 +179,7 @@ namespace Android.Media
     /// absent, so the caller's default comes back.</summary>
     public class ExifInterface : Java.Lang.Object
     {
-        public ExifInterface(string filename) { FileName = filename; }
-
-        public string FileName { get; }
+        public ExifInterface(string filename) { }
 
         public int GetAttributeInt(string tag, int defaultValue) { return defaultValue; }
     }

@@ -57,16 +57,10 @@ namespace Android.OS
         MoveSelf = 0x800,
     }
 
+    /// <summary>Nothing watches the folder here: no event is reported.</summary>
     public abstract class FileObserver : Java.Lang.Object
     {
-        protected FileObserver(string path, FileObserverEvents mask)
-        {
-            Path = path;
-            Mask = mask;
-        }
-
-        public string Path { get; }
-        public FileObserverEvents Mask { get; }
+        protected FileObserver(string path, FileObserverEvents mask) { }
 
         public abstract void OnEvent(FileObserverEvents e, string path);
     }

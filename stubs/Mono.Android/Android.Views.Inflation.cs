@@ -1,7 +1,7 @@
 // Stand-in for the view side of Mono.Android that the photo app's layer uses: layout inflation (the
 // app's layouts are read from Resources/layout/NAME.xml beside its assembly, NAME found by the ids of
 // its Resource.Layout class; each element becomes the view class it names and takes its android:id
-// from Resource.Id), view ids and lookups, clicks, visibility and alpha animations, menu items, window
+// from Resource.Id), view ids and lookups, click handlers, visibility, animations, menu items, window
 // features, image views and date pickers. Nothing is drawn.
 using System;
 using System.Collections.Generic;
@@ -59,29 +59,14 @@ namespace Android.Views
 
         public int Id { get; set; }
         public ViewStates Visibility { get; set; }
-        public float Alpha { get; set; } = 1f;
-        public Animation Animation { get; private set; }
 
         /// <summary>The view with this id: this one or one inside it.</summary>
         public virtual View FindViewById(int id) { return Id == id ? this : null; }
 
         public T FindViewById<T>(int id) where T : View { return FindViewById(id) as T; }
 
-        /// <summary>Runs the click handlers, as a tap on the view does.</summary>
-        public bool PerformClick()
-        {
-            var handlers = Click;
-            handlers?.Invoke(this, EventArgs.Empty);
-            return handlers != null;
-        }
-
-        /// <summary>Nothing is drawn: the animation is kept, and one that fills after leaves its end value.</summary>
-        public void StartAnimation(Animation animation)
-        {
-            Animation = animation;
-            if (animation.FillAfter && animation is AlphaAnimation alpha)
-                Alpha = alpha.ToAlpha;
-        }
+        /// <summary>Nothing is drawn, so an animation changes nothing.</summary>
+        public void StartAnimation(Animation animation) { }
     }
 
     public partial class ViewGroup
@@ -93,12 +78,6 @@ namespace Android.Views
         public override View FindViewById(int id)
         {
             return base.FindViewById(id) ?? children.Select(c => c.FindViewById(id)).FirstOrDefault(v => v != null);
-        }
-
-        public void RemoveView(View child)
-        {
-            if (children.Remove(child))
-                child.Parent = null;
         }
     }
 
@@ -212,14 +191,7 @@ namespace Android.Views.Animations
 
     public class AlphaAnimation : Animation
     {
-        public AlphaAnimation(float fromAlpha, float toAlpha)
-        {
-            FromAlpha = fromAlpha;
-            ToAlpha = toAlpha;
-        }
-
-        public float FromAlpha { get; }
-        public float ToAlpha { get; }
+        public AlphaAnimation(float fromAlpha, float toAlpha) { }
     }
 }
 

@@ -54,7 +54,6 @@ namespace Android.Views
 
         public Context Context { get; }
         public Drawable Background { get; set; }
-        public Color BackgroundColor { get; private set; }
         public int PaddingLeft { get; private set; }
         public int PaddingTop { get; private set; }
         public int PaddingRight { get; private set; }
@@ -77,7 +76,8 @@ namespace Android.Views
             }
         }
 
-        public void SetBackgroundColor(Color color) { BackgroundColor = color; }
+        /// <summary>Nothing is drawn.</summary>
+        public void SetBackgroundColor(Color color) { }
 
         public virtual void SetPadding(int left, int top, int right, int bottom)
         {

@@ -90,9 +90,7 @@ namespace Android.Widget
     {
         public SearchView(Context context) : base(context) { }
 
-        public InputTypes InputType { get; private set; }
-
-        public void SetInputType(InputTypes type) { InputType = type; }
+        public void SetInputType(InputTypes type) { }
     }
 
     public class ListView : ViewGroup

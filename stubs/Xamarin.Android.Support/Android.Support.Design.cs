@@ -1,5 +1,5 @@
-// Stand-in for the Android Support Design library (Android.Support.Design.Widget): the app bar with its
-// offset listeners, the collapsing toolbar's title and tabs made from a view pager's pages. Nothing is
+// Stand-in for the Android Support Design library (Android.Support.Design.Widget): the app bar (which
+// never moves), the collapsing toolbar's title and tabs made from a view pager's pages. Nothing is
 // drawn.
 using System.Collections.Generic;
 using Android.Content;
@@ -10,20 +10,12 @@ namespace Android.Support.Design.Widget
 {
     public class AppBarLayout : ViewGroup
     {
-        private readonly List<IOnOffsetChangedListener> listeners = new List<IOnOffsetChangedListener>();
-
         public AppBarLayout(Context context) : base(context) { }
 
         public int TotalScrollRange { get; set; }
 
-        public void AddOnOffsetChangedListener(IOnOffsetChangedListener listener) { listeners.Add(listener); }
-
-        /// <summary>Tells the listeners the bar moved to the offset (0 expanded, -TotalScrollRange collapsed).</summary>
-        public void SetOffset(int verticalOffset)
-        {
-            foreach (var listener in listeners.ToArray())
-                listener.OnOffsetChanged(this, verticalOffset);
-        }
+        /// <summary>Nothing scrolls here, so the bar never moves and the listener never hears of it.</summary>
+        public void AddOnOffsetChangedListener(IOnOffsetChangedListener listener) { }
 
         public interface IOnOffsetChangedListener : IJavaObject
         {

@@ -63,8 +63,6 @@ namespace Android.Support.V4.App
         public static NotificationManagerCompat From(Context context) { return new NotificationManagerCompat(NotificationManager.FromContext(context)); }
 
         public void Notify(int id, Notification notification) { manager.Notify(id, notification); }
-
-        public void Cancel(int id) { manager.Cancel(id); }
     }
 
     public class ActivityCompat : Java.Lang.Object
@@ -98,8 +96,6 @@ namespace Android.Support.V4.App
 
         public IList<Fragment> Fragments { get { lock (fragments) return fragments.ToList(); } }
 
-        public Fragment FindFragmentByTag(string tag) { return Fragments.LastOrDefault(f => f.Tag == tag); }
-
         /// <summary>Adds the fragment: it is created and its view made.</summary>
         internal void Add(Fragment fragment, string tag)
         {
@@ -127,13 +123,10 @@ namespace Android.Support.V4.App
         protected Fragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public FragmentActivity Activity { get { return FragmentManager?.Activity; } }
-        public Context Context { get { return Activity; } }
         public FragmentManager FragmentManager { get; private set; }
         public FragmentManager ChildFragmentManager { get { return childFragmentManager ?? (childFragmentManager = new FragmentManager(Activity)); } }
         public bool RetainInstance { get; set; }
         public string Tag { get; private set; }
-        public bool IsAdded { get { return FragmentManager != null; } }
-        public View View { get; private set; }
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
 
@@ -148,13 +141,12 @@ namespace Android.Support.V4.App
             FragmentManager = manager;
             Tag = tag;
             OnCreate(null);
-            View = OnCreateView(LayoutInflater.From(Activity), null, null);
+            OnCreateView(LayoutInflater.From(Activity), null, null);
         }
 
         internal virtual void Detach()
         {
             OnDestroyView();
-            View = null;
             OnDestroy();
             FragmentManager = null;
         }
@@ -238,6 +230,5 @@ namespace Android.Support.V4.View
 
         public PagerAdapter Adapter { get; set; }
         public int PageMargin { get; set; }
-        public int CurrentItem { get; set; }
     }
 }

@@ -1,9 +1,8 @@
 // Stand-in for the Android Support v7 libraries (AppCompat: Android.Support.V7.App; RecyclerView and
 // Toolbar: Android.Support.V7.Widget): an activity with a support action bar, the AppCompat alert
-// dialog (printed when shown), and a recycler view holding its adapter, layout manager and scroll
-// listeners. Nothing is laid out.
+// dialog (printed when shown), and the recycler view's adapter, view holder, layout manager and scroll
+// listener types. Nothing is laid out or scrolled.
 using System;
-using System.Collections.Generic;
 using Android.Content;
 using Android.Runtime;
 using Android.Views;
@@ -12,10 +11,8 @@ namespace Android.Support.V7.App
 {
     public class ActionBar : Java.Lang.Object
     {
-        public bool DisplayHomeAsUpEnabled { get; private set; }
-        public string Title { get; set; }
-
-        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { DisplayHomeAsUpEnabled = showHomeAsUp; }
+        /// <summary>Nothing is drawn.</summary>
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
     }
 
     public class AppCompatActivity : Android.Support.V4.App.FragmentActivity
@@ -46,42 +43,16 @@ namespace Android.Support.V7.Widget
     public class Toolbar : ViewGroup
     {
         public Toolbar(Context context) : base(context) { }
-
-        public string Title { get; set; }
     }
 
     public class RecyclerView : ViewGroup
     {
         public const int NoPosition = -1;
 
-        private readonly List<OnScrollListener> scrollListeners = new List<OnScrollListener>();
-        private Adapter adapter;
-
         public RecyclerView(Context context) : base(context) { }
 
-        public LayoutManager GetLayoutManager() { return layoutManager; }
-
-        public void SetLayoutManager(LayoutManager layout)
-        {
-            layoutManager = layout;
-            if (layout != null)
-                layout.RecyclerView = this;
-        }
-
-        private LayoutManager layoutManager;
-
-        public Adapter GetAdapter() { return adapter; }
-
-        public void SetAdapter(Adapter adapter) { this.adapter = adapter; }
-
-        public void AddOnScrollListener(OnScrollListener listener) { scrollListeners.Add(listener); }
-
-        /// <summary>Tells the scroll listeners the list moved by (dx, dy), as a scroll does.</summary>
-        public void ScrollBy(int x, int y)
-        {
-            foreach (var listener in scrollListeners.ToArray())
-                listener.OnScrolled(this, x, y);
-        }
+        /// <summary>No adapter is set on a list here.</summary>
+        public Adapter GetAdapter() { return null; }
 
         public abstract class Adapter : Java.Lang.Object
         {
@@ -90,7 +61,6 @@ namespace Android.Support.V7.Widget
             protected Adapter(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
             public abstract int ItemCount { get; }
-            public bool HasStableIds { get; set; }
 
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
 
@@ -124,27 +94,19 @@ namespace Android.Support.V7.Widget
         public abstract class OnScrollListener : Java.Lang.Object
         {
             public virtual void OnScrolled(RecyclerView recyclerView, int dx, int dy) { }
-
-            public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
         }
 
         public abstract class LayoutManager : Java.Lang.Object
         {
-            internal RecyclerView RecyclerView { get; set; }
-
             public virtual bool SupportsPredictiveItemAnimations() { return false; }
         }
     }
 
-    /// <summary>A vertical list; nothing is laid out or scrolled, so the first item is the first visible one.</summary>
+    /// <summary>A vertical list; nothing is laid out here and no list takes the manager, so no item is visible.</summary>
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
         public LinearLayoutManager(Context context) { }
 
-        public int FindFirstVisibleItemPosition()
-        {
-            var adapter = RecyclerView?.GetAdapter();
-            return adapter != null && adapter.ItemCount > 0 ? 0 : RecyclerView.NoPosition;
-        }
+        public int FindFirstVisibleItemPosition() { return RecyclerView.NoPosition; }
     }
 }
