@@ -1,5 +1,5 @@
 // Stand-in for MR.Gestures: Xamarin.Forms elements that carry gesture events. No touch screen
-// recognises gestures here; the host's screen (or a test) raises them through Gestures.Raise.
+// recognises gestures here; the host's screen raises them (TextScreen.Raise).
 using System;
 using Xamarin.Forms;
 
@@ -7,7 +7,6 @@ namespace MR.Gestures
 {
     public class BaseGestureEventArgs : EventArgs
     {
-        public bool Cancelled { get; set; }
     }
 
     public class DownUpEventArgs : BaseGestureEventArgs
@@ -36,20 +35,6 @@ namespace MR.Gestures
 
         /// <summary>The distance moved since the previous event.</summary>
         public Point DeltaDistance { get; }
-    }
-
-    /// <summary>Raises gesture events, as the platform's recognisers do when the user touches an element.</summary>
-    public static class Gestures
-    {
-        /// <summary>
-        /// Raises the event named <paramref name="gesture"/> (Down, Up, Tapping, Tapped,
-        /// DoubleTapped, LongPressing, Pinching, Pinched, Panning) on the element; false when the
-        /// element has no such event.
-        /// </summary>
-        public static bool Raise(BindableObject element, string gesture, EventArgs args)
-        {
-            return Xamarin.Forms.Platform.Android.TextScreen.Raise(element, gesture, args);
-        }
     }
 
     public class ViewCell : Xamarin.Forms.ViewCell

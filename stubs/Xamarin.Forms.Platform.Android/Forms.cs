@@ -28,8 +28,6 @@ namespace Xamarin.Forms
     {
         internal static Context Context { get; private set; }
 
-        public static bool IsInitialized { get; private set; }
-
         /// <summary>
         /// Makes the calling thread the main one (unless the host already made one), and sets
         /// Device.PlatformServices, Device.Info, the idiom and the system resources; then registers
@@ -46,7 +44,6 @@ namespace Xamarin.Forms
             Device.SetFlowDirection(FlowDirection.LeftToRight);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            IsInitialized = true;
         }
 
         private sealed class AndroidDeviceInfo : DeviceInfo

@@ -17,9 +17,6 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>The application the activity loaded, which the host's screen shows.</summary>
         public static Application LoadedApplication { get; private set; }
 
-        /// <summary>Raised when an activity loads its application.</summary>
-        public static event Action<Application> ApplicationLoaded;
-
         protected void LoadApplication(Application application)
         {
             if (application == null)
@@ -30,7 +27,6 @@ namespace Xamarin.Forms.Platform.Android
             application.ModalPopped += (sender, e) => Show();
             Watch(application.MainPage);
             Show();
-            ApplicationLoaded?.Invoke(application);
         }
 
         private static void OnApplicationPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -1,6 +1,6 @@
-// Stand-in for the renderer classes of Xamarin.Forms.Platform.Android: each renderer holds its
-// Forms element and a stand-in native control. Nothing draws them: the host's screen shows the
-// elements themselves.
+// Stand-in for the renderer classes of Xamarin.Forms.Platform.Android: Forms.Init registers the app's
+// renderers, but nothing is drawn here, so none is made for an element and none gets an element or a
+// native control: the host's screen shows the elements themselves.
 using System;
 using System.ComponentModel;
 using Android.Content;
@@ -10,33 +10,13 @@ namespace Xamarin.Forms.Platform.Android
 {
     public class ElementChangedEventArgs<TElement> : EventArgs where TElement : Element
     {
-        public ElementChangedEventArgs(TElement oldElement, TElement newElement)
-        {
-            OldElement = oldElement;
-            NewElement = newElement;
-        }
-
-        public TElement OldElement { get; }
-        public TElement NewElement { get; }
     }
 
     public abstract class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup where TElement : VisualElement
     {
         protected VisualElementRenderer(Context context) : base(context) { }
 
-        public TElement Element { get; private set; }
-
-        /// <summary>Attaches the renderer to an element, as the platform does when it shows the element.</summary>
-        public void SetElement(TElement element)
-        {
-            var old = Element;
-            if (old != null)
-                old.PropertyChanged -= OnElementPropertyChanged;
-            Element = element;
-            if (element != null)
-                element.PropertyChanged += OnElementPropertyChanged;
-            OnElementChanged(new ElementChangedEventArgs<TElement>(old, element));
-        }
+        public TElement Element { get; }
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e) { }
 
@@ -47,23 +27,7 @@ namespace Xamarin.Forms.Platform.Android
     {
         protected ViewRenderer(Context context) : base(context) { }
 
-        public TNativeView Control { get; private set; }
-
-        protected abstract TNativeView CreateNativeControl();
-
-        protected void SetNativeControl(TNativeView control)
-        {
-            Control = control;
-            AddView(control);
-        }
-
-        /// <summary>The native control is made when the renderer gets its first element.</summary>
-        protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
-        {
-            if (e.NewElement != null && Control == null)
-                SetNativeControl(CreateNativeControl());
-            base.OnElementChanged(e);
-        }
+        public TNativeView Control { get; }
     }
 
     public class FormsEditText : global::Android.Widget.EditText
@@ -74,36 +38,21 @@ namespace Xamarin.Forms.Platform.Android
     public class ButtonRenderer : ViewRenderer<Button, global::Android.Widget.Button>
     {
         public ButtonRenderer(Context context) : base(context) { }
-
-        protected override global::Android.Widget.Button CreateNativeControl() { return new global::Android.Widget.Button(Context); }
-
-        protected override void OnElementChanged(ElementChangedEventArgs<Button> e)
-        {
-            base.OnElementChanged(e);
-            if (Control != null && e.NewElement != null)
-                Control.Text = e.NewElement.Text;
-        }
     }
 
     public class EditorRenderer : ViewRenderer<Editor, FormsEditText>
     {
         public EditorRenderer(Context context) : base(context) { }
-
-        protected override FormsEditText CreateNativeControl() { return new FormsEditText(Context); }
     }
 
     public class EntryRenderer : ViewRenderer<Entry, FormsEditText>
     {
         public EntryRenderer(Context context) : base(context) { }
-
-        protected override FormsEditText CreateNativeControl() { return new FormsEditText(Context); }
     }
 
     public class SearchBarRenderer : ViewRenderer<SearchBar, global::Android.Widget.SearchView>
     {
         public SearchBarRenderer(Context context) : base(context) { }
-
-        protected override global::Android.Widget.SearchView CreateNativeControl() { return new global::Android.Widget.SearchView(Context); }
     }
 
     public class TableViewModelRenderer : Java.Lang.Object
@@ -115,18 +64,9 @@ namespace Xamarin.Forms.Platform.Android
     {
         public TableViewRenderer(Context context) : base(context) { }
 
-        protected override global::Android.Widget.ListView CreateNativeControl() { return new global::Android.Widget.ListView(Context); }
-
         protected virtual TableViewModelRenderer GetModelRenderer(global::Android.Widget.ListView listView, TableView view)
         {
             return new TableViewModelRenderer(Context, listView, view);
-        }
-
-        protected override void OnElementChanged(ElementChangedEventArgs<TableView> e)
-        {
-            base.OnElementChanged(e);
-            if (e.NewElement != null)
-                GetModelRenderer(Control, e.NewElement);
         }
     }
 

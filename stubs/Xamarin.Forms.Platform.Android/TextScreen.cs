@@ -171,24 +171,23 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>
         /// Raises the gesture event named <paramref name="gesture"/> that a gesture library's element
-        /// declares (an event outside Xamarin.Forms), with <paramref name="args"/> or new arguments of
-        /// the type its handlers take; false when the element has no such event.
+        /// declares (an event outside Xamarin.Forms), with new arguments of the type its handlers take;
+        /// nothing happens when the element has no such event.
         /// </summary>
-        public static bool Raise(BindableObject element, string gesture, EventArgs args = null)
+        private static void Raise(BindableObject element, string gesture)
         {
             var field = GestureField(element, gesture);
             if (field == null)
-                return false;
+                return;
             var handler = (Delegate)field.GetValue(element);
             try
             {
-                handler?.DynamicInvoke(element, args ?? (field.FieldType.IsGenericType ? Activator.CreateInstance(field.FieldType.GetGenericArguments()[0]) : EventArgs.Empty));
+                handler?.DynamicInvoke(element, field.FieldType.IsGenericType ? Activator.CreateInstance(field.FieldType.GetGenericArguments()[0]) : EventArgs.Empty);
             }
             catch (TargetInvocationException e)
             {
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
-            return true;
         }
 
         private static FieldInfo GestureField(BindableObject element, string gesture)
