@@ -6,17 +6,9 @@ using Plugin.Geolocator.Abstractions;
 
 namespace Plugin.Geolocator.Abstractions
 {
-    public enum GeolocationError
-    {
-        PositionUnavailable,
-        Unauthorized,
-    }
-
+    /// <summary>The stand-in device always knows where it is, so this is never thrown.</summary>
     public class GeolocationException : Exception
     {
-        public GeolocationException(GeolocationError error) : base("A geolocation error occurred: " + error) { Error = error; }
-
-        public GeolocationError Error { get; }
     }
 
     public class Position

@@ -24,22 +24,10 @@ namespace Rg.Plugins.Popup.Pages
     }
 }
 
-namespace Rg.Plugins.Popup.Events
-{
-    public class PopupNavigationEventArgs : EventArgs
-    {
-        public PopupNavigationEventArgs(PopupPage page) { Page = page; }
-
-        public PopupPage Page { get; }
-    }
-}
-
 namespace Rg.Plugins.Popup.Contracts
 {
     public interface IPopupNavigation
     {
-        event EventHandler<Events.PopupNavigationEventArgs> Pushed;
-        event EventHandler<Events.PopupNavigationEventArgs> Popped;
         IReadOnlyList<PopupPage> PopupStack { get; }
         Task PushAsync(PopupPage page, bool animate = true);
         Task PopAsync(bool animate = true);
@@ -56,9 +44,6 @@ namespace Rg.Plugins.Popup.Services
         {
             private readonly List<PopupPage> stack = new List<PopupPage>();
 
-            public event EventHandler<Events.PopupNavigationEventArgs> Pushed;
-            public event EventHandler<Events.PopupNavigationEventArgs> Popped;
-
             public IReadOnlyList<PopupPage> PopupStack { get { lock (stack) return stack.ToList(); } }
 
             public Task PushAsync(PopupPage page, bool animate = true)
@@ -71,7 +56,6 @@ namespace Rg.Plugins.Popup.Services
                 }
                 page.Parent = Application.Current;
                 page.SendAppearing();
-                Pushed?.Invoke(this, new Events.PopupNavigationEventArgs(page));
                 return Task.CompletedTask;
             }
 
@@ -87,7 +71,6 @@ namespace Rg.Plugins.Popup.Services
                 }
                 page.SendDisappearing();
                 page.Parent = null;
-                Popped?.Invoke(this, new Events.PopupNavigationEventArgs(page));
                 return Task.CompletedTask;
             }
         }

@@ -9,9 +9,7 @@ namespace Xamarin.Essentials
 {
     public static class Platform
     {
-        public static Activity CurrentActivity { get; private set; }
-
-        public static void Init(Activity activity, Bundle bundle) { CurrentActivity = activity; }
+        public static void Init(Activity activity, Bundle bundle) { }
 
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
     }

@@ -3,8 +3,6 @@ namespace Xamarin
 {
     public static class FormsMaps
     {
-        public static bool IsInitialized { get; private set; }
-
-        public static void Init(global::Android.App.Activity activity, global::Android.OS.Bundle bundle) { IsInitialized = true; }
+        public static void Init(global::Android.App.Activity activity, global::Android.OS.Bundle bundle) { }
     }
 }
