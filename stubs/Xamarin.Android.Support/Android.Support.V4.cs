@@ -94,14 +94,12 @@ namespace Android.Support.V4.App
 
         internal FragmentActivity Activity { get; }
 
-        public IList<Fragment> Fragments { get { lock (fragments) return fragments.ToList(); } }
-
         /// <summary>Adds the fragment: it is created and its view made.</summary>
-        internal void Add(Fragment fragment, string tag)
+        internal void Add(Fragment fragment)
         {
             lock (fragments)
                 fragments.Add(fragment);
-            fragment.Attach(this, tag);
+            fragment.Attach(this);
         }
 
         internal void Remove(Fragment fragment)
@@ -126,7 +124,6 @@ namespace Android.Support.V4.App
         public FragmentManager FragmentManager { get; private set; }
         public FragmentManager ChildFragmentManager { get { return childFragmentManager ?? (childFragmentManager = new FragmentManager(Activity)); } }
         public bool RetainInstance { get; set; }
-        public string Tag { get; private set; }
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
 
@@ -136,10 +133,9 @@ namespace Android.Support.V4.App
 
         public virtual void OnDestroy() { }
 
-        internal virtual void Attach(FragmentManager manager, string tag)
+        internal virtual void Attach(FragmentManager manager)
         {
             FragmentManager = manager;
-            Tag = tag;
             OnCreate(null);
             OnCreateView(LayoutInflater.From(Activity), null, null);
         }
@@ -164,7 +160,7 @@ namespace Android.Support.V4.App
 
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) { return new FragmentDialog(this); }
 
-        public virtual void Show(FragmentManager manager, string tag) { manager.Add(this, tag); }
+        public virtual void Show(FragmentManager manager, string tag) { manager.Add(this); }
 
         public virtual void Dismiss()
         {
@@ -179,10 +175,10 @@ namespace Android.Support.V4.App
 
         public virtual void OnDismiss(IDialogInterface dialog) { }
 
-        internal override void Attach(FragmentManager manager, string tag)
+        internal override void Attach(FragmentManager manager)
         {
             Dialog = OnCreateDialog(null);
-            base.Attach(manager, tag);
+            base.Attach(manager);
             Dialog?.Show();
         }
     }
