@@ -151,14 +151,14 @@ namespace MvvmCross.Droid.Views
 
         public IList<Assembly> AndroidViewAssemblies { get; }
 
-        void IMvxViewPresenter.Show(MvxViewModelRequest request)
+        void IMvxViewPresenter.Show(IMvxViewModel viewModel)
         {
-            var name = request.ViewModelType.Name;
+            var name = viewModel.GetType().Name;
             var view = name.EndsWith("ViewModel") ? AndroidViewAssemblies.SelectMany(a => a.GetTypes())
                 .FirstOrDefault(t => !t.IsAbstract && typeof(Activity).IsAssignableFrom(t) && t.Name == name.Substring(0, name.Length - "Model".Length)) : null;
-            if (view != null && request is MvxViewModelInstanceRequest instance)
-                MvxActivityHelper.Launch(view, instance.ViewModelInstance);
-            Show(request);
+            if (view != null)
+                MvxActivityHelper.Launch(view, viewModel);
+            Show(viewModel);
         }
 
         void IMvxViewPresenter.Close(IMvxViewModel viewModel)
@@ -363,7 +363,7 @@ namespace MvvmCross.Droid.Support.V4
             if (ViewModel == null)
                 return;
             lock (Shown) Shown[ViewModel] = this;
-            Mvx.Resolve<IMvxViewPresenter>().Show(new MvxViewModelInstanceRequest(ViewModel));
+            Mvx.Resolve<IMvxViewPresenter>().Show(ViewModel);
         }
 
         public override void OnDismiss(IDialogInterface dialog)

@@ -13,7 +13,6 @@ namespace MvvmCross.Core.ViewModels
         IDictionary<string, string> Data { get; }
         void Write(object toStore);
         T Read<T>() where T : new();
-        object Read(Type type);
     }
 
     public class MvxBundle : IMvxBundle
@@ -38,16 +37,11 @@ namespace MvvmCross.Core.ViewModels
             }
         }
 
+        /// <summary>A new <typeparamref name="T"/> whose settable properties take the values stored under their names.</summary>
         public T Read<T>() where T : new()
         {
-            return (T)Read(typeof(T));
-        }
-
-        /// <summary>A new <paramref name="type"/> whose settable properties take the values stored under their names.</summary>
-        public object Read(Type type)
-        {
-            var result = Activator.CreateInstance(type, true);
-            foreach (var property in Properties(type).Where(p => p.GetSetMethod(true) != null))
+            object result = new T();
+            foreach (var property in Properties(typeof(T)).Where(p => p.GetSetMethod(true) != null))
             {
                 string text;
                 if (!Data.TryGetValue(property.Name, out text) || text == null)
@@ -58,7 +52,7 @@ namespace MvvmCross.Core.ViewModels
                     : Convert.ChangeType(text, target, CultureInfo.InvariantCulture);
                 property.SetValue(result, value);
             }
-            return result;
+            return (T)result;
         }
 
         private static IEnumerable<PropertyInfo> Properties(Type type)

@@ -1,5 +1,5 @@
 // Stand-in for MvvmCross 5's commands (MvvmCross.Core.ViewModels): plain and asynchronous, with or
-// without a parameter. An asynchronous command can't run twice at once unless asked to.
+// without a parameter. An asynchronous command can't run twice at once.
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -55,38 +55,27 @@ namespace MvvmCross.Core.ViewModels
     public class MvxCommand<T> : MvxCommandBase, IMvxCommand
     {
         private readonly Action<T> _execute;
-        private readonly Func<T, bool> _canExecute;
 
-        public MvxCommand(Action<T> execute, Func<T, bool> canExecute = null)
+        public MvxCommand(Action<T> execute)
         {
             _execute = execute;
-            _canExecute = canExecute;
         }
 
-        public bool CanExecute(object parameter) { return _canExecute == null || _canExecute(Cast<T>(parameter)); }
+        public bool CanExecute(object parameter) { return true; }
 
         public void Execute(object parameter)
         {
-            if (CanExecute(parameter))
-                _execute(Cast<T>(parameter));
+            _execute(Cast<T>(parameter));
         }
     }
 
     public abstract class MvxAsyncCommandBase : MvxCommandBase, IMvxAsyncCommand
     {
-        private readonly bool _allowConcurrentExecutions;
         private int _running;
-
-        protected MvxAsyncCommandBase(bool allowConcurrentExecutions)
-        {
-            _allowConcurrentExecutions = allowConcurrentExecutions;
-        }
-
-        public bool IsRunning { get { return _running > 0; } }
 
         public bool CanExecute(object parameter = null)
         {
-            return (_allowConcurrentExecutions || !IsRunning) && CanExecuteImpl(parameter);
+            return _running == 0 && CanExecuteImpl(parameter);
         }
 
         /// <summary>Runs the command and lets an error it ends with surface, as an event handler's would.</summary>
@@ -121,8 +110,7 @@ namespace MvvmCross.Core.ViewModels
         private readonly Func<Task> _execute;
         private readonly Func<bool> _canExecute;
 
-        public MvxAsyncCommand(Func<Task> execute, Func<bool> canExecute = null, bool allowConcurrentExecutions = false)
-            : base(allowConcurrentExecutions)
+        public MvxAsyncCommand(Func<Task> execute, Func<bool> canExecute = null)
         {
             _execute = execute;
             _canExecute = canExecute;
@@ -135,16 +123,13 @@ namespace MvvmCross.Core.ViewModels
     public class MvxAsyncCommand<T> : MvxAsyncCommandBase
     {
         private readonly Func<T, Task> _execute;
-        private readonly Func<T, bool> _canExecute;
 
-        public MvxAsyncCommand(Func<T, Task> execute, Func<T, bool> canExecute = null, bool allowConcurrentExecutions = false)
-            : base(allowConcurrentExecutions)
+        public MvxAsyncCommand(Func<T, Task> execute)
         {
             _execute = execute;
-            _canExecute = canExecute;
         }
 
-        protected override bool CanExecuteImpl(object parameter) { return _canExecute == null || _canExecute(Cast<T>(parameter)); }
+        protected override bool CanExecuteImpl(object parameter) { return true; }
         protected override Task ExecuteImpl(object parameter) { return _execute(Cast<T>(parameter)); }
     }
 }

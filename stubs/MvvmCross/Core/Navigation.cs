@@ -15,21 +15,18 @@ namespace MvvmCross.Core.Navigation
 {
     public class MvxNavigateEventArgs : EventArgs
     {
-        public MvxNavigateEventArgs(IMvxViewModel viewModel, IMvxBundle presentationBundle = null)
+        public MvxNavigateEventArgs(IMvxViewModel viewModel)
         {
             ViewModel = viewModel;
-            PresentationBundle = presentationBundle;
         }
 
         public IMvxViewModel ViewModel { get; }
-        public IMvxBundle PresentationBundle { get; }
     }
 
     public interface IMvxNavigationService
     {
         event EventHandler<MvxNavigateEventArgs> BeforeNavigate;
         event EventHandler<MvxNavigateEventArgs> AfterNavigate;
-        event EventHandler<MvxNavigateEventArgs> AfterClose;
 
         Task Navigate(IMvxViewModel viewModel, IMvxBundle presentationBundle = null);
         Task Navigate<TParameter>(IMvxViewModel<TParameter> viewModel, TParameter param, IMvxBundle presentationBundle = null);
@@ -52,10 +49,6 @@ namespace MvvmCross.Core.Navigation
 
         public event EventHandler<MvxNavigateEventArgs> BeforeNavigate;
         public event EventHandler<MvxNavigateEventArgs> AfterNavigate;
-        public event EventHandler<MvxNavigateEventArgs> AfterClose;
-
-        /// <summary>The view models shown and not closed, the current one last.</summary>
-        public IReadOnlyList<IMvxViewModel> ViewModels { get { lock (_shown) return _shown.ToArray(); } }
 
         public Task Navigate(IMvxViewModel viewModel, IMvxBundle presentationBundle = null)
         {
@@ -123,8 +116,6 @@ namespace MvvmCross.Core.Navigation
             lock (_shown) removed = _shown.Remove(viewModel);
             Presenter?.Close(viewModel);
             completion?.TrySetResult(result);
-            if (removed)
-                AfterClose?.Invoke(this, new MvxNavigateEventArgs(viewModel));
             return Task.FromResult(removed);
         }
 
@@ -158,7 +149,7 @@ namespace MvvmCross.Core.Navigation
         /// BeforeNavigate even when the lifecycle fails, so a presenter can tell when navigations are over.</summary>
         protected virtual async Task Show(IMvxViewModel viewModel, Action prepareWithParameter, IMvxBundle presentationBundle)
         {
-            var args = new MvxNavigateEventArgs(viewModel, presentationBundle);
+            var args = new MvxNavigateEventArgs(viewModel);
             BeforeNavigate?.Invoke(this, args);
             try
             {
@@ -168,7 +159,7 @@ namespace MvvmCross.Core.Navigation
                 viewModel.Start();
                 await viewModel.Initialize();
                 lock (_shown) _shown.Add(viewModel);
-                Presenter?.Show(new MvxViewModelInstanceRequest(viewModel) { PresentationValues = presentationBundle?.Data });
+                Presenter?.Show(viewModel);
             }
             finally
             {

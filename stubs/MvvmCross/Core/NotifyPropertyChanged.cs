@@ -29,12 +29,7 @@ namespace MvvmCross.Core.ViewModels
 
         public void RaisePropertyChanged([CallerMemberName] string whichProperty = "")
         {
-            RaisePropertyChanged(new PropertyChangedEventArgs(whichProperty));
-        }
-
-        public virtual void RaisePropertyChanged(PropertyChangedEventArgs changedArgs)
-        {
-            PropertyChanged?.Invoke(this, changedArgs);
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(whichProperty));
         }
     }
 

@@ -18,9 +18,10 @@ namespace MvvmCross.Core.Platform
         public virtual void Initialize()
         {
             MvxSimpleIoCContainer.Initialize();
-            Mvx.RegisterSingleton<IMvxLog>(CreateLog());
+            Mvx.RegisterSingleton<IMvxLog>(new MvxConsoleLog());
             Mvx.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
-            Mvx.RegisterSingleton<IMvxPluginManager>(CreatePluginManager());
+            // Plug-ins' platform halves are looked up with the Android suffix, this app's only platform.
+            Mvx.RegisterSingleton<IMvxPluginManager>(new MvxPluginManager("Droid"));
             Mvx.RegisterSingleton<IMvxNavigationService>(new MvxNavigationService());
             // After the navigation service, which a presenter may follow.
             Mvx.RegisterSingleton<IMvxViewPresenter>(CreateViewPresenter());
@@ -34,17 +35,6 @@ namespace MvvmCross.Core.Platform
         protected abstract IMvxApplication CreateApp();
 
         protected abstract IMvxViewPresenter CreateViewPresenter();
-
-        protected virtual IMvxLog CreateLog()
-        {
-            return new MvxConsoleLog();
-        }
-
-        /// <summary>Plug-ins' platform halves are looked up with the Android suffix, this app's only platform.</summary>
-        protected virtual IMvxPluginManager CreatePluginManager()
-        {
-            return new MvxPluginManager("Droid");
-        }
 
         protected virtual void InitializeFirstChance() { }
 

@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross 5's view model contracts and base class (MvvmCross.Core.ViewModels): the
 // lifecycle a navigation runs (Init from a bundle, Prepare, Start, Initialize), the view's lifecycle
-// calls, saved state, and view models that take a parameter or give back a result.
+// calls, and view models that take a parameter or give back a result. Nothing saves or reloads a view
+// model's state here (no activity is ever torn down and rebuilt); the overridable hooks stay for the app.
 using System.Threading.Tasks;
 
 namespace MvvmCross.Core.ViewModels
@@ -15,8 +16,6 @@ namespace MvvmCross.Core.ViewModels
         void ViewDestroy();
 
         void Init(IMvxBundle parameters);
-        void ReloadState(IMvxBundle state);
-        void SaveState(IMvxBundle state);
         void Start();
         void Prepare();
         Task Initialize();
@@ -47,8 +46,6 @@ namespace MvvmCross.Core.ViewModels
         public virtual void ViewDestroy() { }
 
         public void Init(IMvxBundle parameters) { InitFromBundle(parameters); }
-        public void ReloadState(IMvxBundle state) { ReloadFromBundle(state); }
-        public void SaveState(IMvxBundle state) { SaveStateToBundle(state); }
 
         protected virtual void InitFromBundle(IMvxBundle parameters) { }
         protected virtual void ReloadFromBundle(IMvxBundle state) { }

@@ -26,29 +26,8 @@ namespace MvvmCross.Core.Views
 {
     public interface IMvxViewPresenter
     {
-        void Show(MvxViewModelRequest request);
+        void Show(IMvxViewModel viewModel);
         void Close(IMvxViewModel viewModel);
-    }
-
-    public class MvxViewModelRequest
-    {
-        public MvxViewModelRequest(Type viewModelType)
-        {
-            ViewModelType = viewModelType;
-        }
-
-        public Type ViewModelType { get; }
-        public IDictionary<string, string> PresentationValues { get; set; }
-    }
-
-    public class MvxViewModelInstanceRequest : MvxViewModelRequest
-    {
-        public MvxViewModelInstanceRequest(IMvxViewModel viewModel) : base(viewModel.GetType())
-        {
-            ViewModelInstance = viewModel;
-        }
-
-        public IMvxViewModel ViewModelInstance { get; }
     }
 
     /// <summary>
@@ -82,9 +61,8 @@ namespace MvvmCross.Core.Views
 
         public IMvxViewModel Top { get { lock (_gate) return _shown.LastOrDefault(); } }
 
-        public void Show(MvxViewModelRequest request)
+        public void Show(IMvxViewModel viewModel)
         {
-            var viewModel = (request as MvxViewModelInstanceRequest)?.ViewModelInstance ?? (IMvxViewModel)Mvx.IocConstruct(request.ViewModelType);
             var covered = Top;
             lock (_gate) _shown.Add(viewModel);
             if (covered != null)
@@ -207,7 +185,7 @@ namespace MvvmCross.Core.Views
                     dialog.Answer(int.Parse(answer[0]) - 1, answer.Length > 1 ? answer[1] : null);
                     return Task.CompletedTask;
                 case "open":
-                    Show(new MvxViewModelInstanceRequest(Find(Children(viewModel), rest)));
+                    Show(Find(Children(viewModel), rest));
                     return Task.CompletedTask;
                 case "more":
                     return Track(_loads, before, LoadMore(Find(Lists(viewModel), rest)));

@@ -16,7 +16,6 @@ namespace MvvmCross.Localization
     public interface IMvxLanguageBinder
     {
         string GetText(string entryKey);
-        string GetText(string entryKey, params object[] args);
     }
 
     public class MvxLanguageBinder : IMvxLanguageBinder
@@ -44,11 +43,6 @@ namespace MvvmCross.Localization
         public string GetText(string entryKey)
         {
             return TextProvider.GetText(_namespaceName, _typeName, entryKey);
-        }
-
-        public string GetText(string entryKey, params object[] args)
-        {
-            return TextProvider.GetText(_namespaceName, _typeName, entryKey, args);
         }
     }
 }

@@ -18,7 +18,6 @@ namespace MvvmCross.Platform.IoC
         void RegisterSingleton(Type type, object theObject);
         void RegisterSingleton(Type type, Func<object> theConstructor);
         void RegisterType(Type type, Func<object> constructor);
-        void RegisterType(Type from, Type to);
     }
 
     /// <summary>A container keeping, for each registered type, how to get its instance.</summary>
@@ -100,11 +99,6 @@ namespace MvvmCross.Platform.IoC
             Register(type, constructor);
         }
 
-        public void RegisterType(Type from, Type to)
-        {
-            Register(from, () => IoCConstruct(to));
-        }
-
         private void Register(Type type, Func<object> resolver)
         {
             lock (_lock) _resolvers[type] = resolver;
@@ -170,8 +164,6 @@ namespace MvvmCross.Platform
 
         public static T Resolve<T>() where T : class { return (T)Container.Resolve(typeof(T)); }
 
-        public static object Resolve(Type type) { return Container.Resolve(type); }
-
         public static bool TryResolve<T>(out T resolved) where T : class
         {
             object found;
@@ -185,16 +177,6 @@ namespace MvvmCross.Platform
             Container.RegisterSingleton(typeof(TInterface), theObject);
         }
 
-        public static void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class
-        {
-            Container.RegisterSingleton(typeof(TInterface), () => theConstructor());
-        }
-
-        public static void ConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
-        {
-            RegisterSingleton<TInterface>(IocConstruct<TType>());
-        }
-
         public static void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
         {
             Container.RegisterSingleton(typeof(TInterface), () => Container.IoCConstruct(typeof(TType)));
@@ -202,20 +184,8 @@ namespace MvvmCross.Platform
 
         public static void LazyConstructAndRegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class
         {
-            RegisterSingleton(theConstructor);
+            Container.RegisterSingleton(typeof(TInterface), () => theConstructor());
         }
-
-        public static void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
-        {
-            Container.RegisterType(typeof(TFrom), typeof(TTo));
-        }
-
-        public static void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class
-        {
-            Container.RegisterType(typeof(TInterface), () => constructor());
-        }
-
-        public static void RegisterType(Type from, Type to) { Container.RegisterType(from, to); }
 
         public static T IocConstruct<T>() where T : class { return (T)Container.IoCConstruct(typeof(T)); }
 
