@@ -214,6 +214,14 @@ namespace MvvmCross.Binding.BindingContext
             return names.ToArray();
         }
 
+        /// <summary>The value at the end of the names from <paramref name="value"/>, or null where one is missing.</summary>
+        private static object Follow(object value, IEnumerable<string> names)
+        {
+            foreach (var name in names)
+                value = value?.GetType().GetProperty(name)?.GetValue(value);
+            return value;
+        }
+
         private void OnSourceChanged(object sender, PropertyChangedEventArgs e)
         {
             if (_path.Length == 0 || string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == _path[0])
@@ -224,9 +232,7 @@ namespace MvvmCross.Binding.BindingContext
         {
             if (_dataContext == null)
                 return;
-            object value = _dataContext;
-            foreach (var name in _path)
-                value = value?.GetType().GetProperty(name)?.GetValue(value);
+            var value = Follow(_dataContext, _path);
             if (_converter != null)
                 value = _converter.Convert(value, _target.TargetType, _parameter, CultureInfo.CurrentUICulture);
             else if (_target.TargetType == typeof(string) && value != null && !(value is string))
@@ -249,9 +255,7 @@ namespace MvvmCross.Binding.BindingContext
                 return;
             try
             {
-                object owner = _dataContext;
-                foreach (var name in _path.Take(_path.Length - 1))
-                    owner = owner?.GetType().GetProperty(name)?.GetValue(owner);
+                var owner = Follow(_dataContext, _path.Take(_path.Length - 1));
                 var property = owner?.GetType().GetProperty(_path[_path.Length - 1]);
                 if (property == null || !property.CanWrite)
                     return;

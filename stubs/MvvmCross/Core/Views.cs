@@ -364,7 +364,7 @@ namespace MvvmCross.Core.Views
         private static List<KeyValuePair<string, T>> Values<T>(object viewModel, string kind)
         {
             return Properties(viewModel).Where(p => Kind(p.PropertyType) == kind)
-                .Select(p => new KeyValuePair<string, T>(p.Name.EndsWith("Command") ? p.Name.Substring(0, p.Name.Length - 7) : p.Name, (T)p.GetValue(viewModel)))
+                .Select(p => new KeyValuePair<string, T>(WithoutCommand(p.Name), (T)p.GetValue(viewModel)))
                 .Where(p => p.Value != null).ToList();
         }
 
@@ -378,8 +378,14 @@ namespace MvvmCross.Core.Views
             int number;
             if (int.TryParse(key, out number))
                 return number >= 1 && number <= entries.Count ? entries[number - 1].Value : null;
-            key = key.EndsWith("Command") ? key.Substring(0, key.Length - 7) : key;
+            key = WithoutCommand(key);
             return entries.FirstOrDefault(e => e.Key.Equals(key, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        /// <summary>A command's name as the screen shows it: SaveCommand is Save.</summary>
+        private static string WithoutCommand(string name)
+        {
+            return name.EndsWith("Command") ? name.Substring(0, name.Length - "Command".Length) : name;
         }
 
         private static T Find<T>(IList<KeyValuePair<string, T>> entries, string key) where T : class

@@ -88,10 +88,7 @@ namespace MvvmCross.Platform.IoC
 
         public void RegisterSingleton(Type type, Func<object> theConstructor)
         {
-            // Built on first resolve, then kept; a constructor that throws is tried again next time.
-            object instance = null;
-            var gate = new object();
-            Register(type, () => { lock (gate) return instance ?? (instance = theConstructor()); });
+            Register(type, Once(theConstructor));
         }
 
         public void RegisterType(Type type, Func<object> constructor)
@@ -102,6 +99,14 @@ namespace MvvmCross.Platform.IoC
         private void Register(Type type, Func<object> resolver)
         {
             lock (_lock) _resolvers[type] = resolver;
+        }
+
+        /// <summary>Builds on the first call, then gives that instance; a constructor that throws is tried again next time.</summary>
+        internal static Func<object> Once(Func<object> construct)
+        {
+            object instance = null;
+            var gate = new object();
+            return () => { lock (gate) return instance ?? (instance = construct()); };
         }
     }
 }
@@ -144,9 +149,7 @@ namespace MvvmCross.Platform.IoC
         {
             foreach (var pair in pairs)
             {
-                object instance = null;
-                var gate = new object();
-                Func<object> get = () => { lock (gate) return instance ?? (instance = Mvx.IocConstruct(pair.ImplementationType)); };
+                var get = MvxSimpleIoCContainer.Once(() => Mvx.IocConstruct(pair.ImplementationType));
                 foreach (var serviceType in pair.ServiceTypes)
                     MvxSimpleIoCContainer.Instance.RegisterType(serviceType, get);
             }
