@@ -84,7 +84,7 @@ namespace MvvmCross.Droid.Platform
         protected override void InitializeLastChance()
         {
             var converters = new MvxValueConverterRegistry();
-            FillValueConverters(converters);
+            converters.Fill(ValueConverterAssemblies);
             Mvx.RegisterSingleton<IMvxValueConverterRegistry>(converters);
             var targets = new MvxTargetBindingFactoryRegistry();
             FillTargetFactories(targets);
@@ -94,11 +94,6 @@ namespace MvvmCross.Droid.Platform
 
         /// <summary>Loads the plug-ins the app uses (their portable loaders find the Android halves).</summary>
         protected virtual void LoadPlugins(IMvxPluginManager pluginManager) { }
-
-        protected virtual void FillValueConverters(IMvxValueConverterRegistry registry)
-        {
-            ((MvxValueConverterRegistry)registry).Fill(ValueConverterAssemblies);
-        }
 
         protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)
         {
@@ -112,8 +107,6 @@ namespace MvvmCross.Droid.Platform
     {
         private static readonly object Gate = new object();
         private static MvxAndroidSetup _initialized;
-
-        public static MvxAndroidSetup Setup { get { lock (Gate) return _initialized; } }
 
         internal static void Initialized(MvxAndroidSetup setup)
         {
@@ -167,11 +160,6 @@ namespace MvvmCross.Droid.Views
             if (!MvvmCross.Droid.Support.V4.MvxDialogFragment.Dismiss(viewModel))
                 Close(viewModel);
         }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class MvxActivityPresentationAttribute : Attribute
-    {
     }
 
     /// <summary>What each Mvx activity does beside its own work: it takes the view model it was started for,
@@ -239,8 +227,6 @@ namespace MvvmCross.Droid.Views
 
         public MvxActivity() { BindingContext = new MvxAndroidBindingContext(this, new MvxSimpleLayoutInflaterHolder(LayoutInflater.From(this))); }
 
-        protected MvxActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
         public IMvxBindingContext BindingContext { get; set; }
 
         public IMvxViewModel ViewModel
@@ -286,20 +272,14 @@ namespace MvvmCross.Droid.Views
 
 namespace MvvmCross.Droid.Views.Attributes
 {
-    /// <summary>Where a fragment would be shown: in the view of the host view model's activity.</summary>
+    /// <summary>Where a fragment would be shown: in the view of the host view model's activity. The text
+    /// presenter shows view models, not fragments, so nothing reads it.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class MvxFragmentPresentationAttribute : Attribute
     {
-        public MvxFragmentPresentationAttribute(Type activityHostViewModelType = null, int fragmentContentId = global::Android.Resource.Id.Content, bool addToBackStack = false)
+        public MvxFragmentPresentationAttribute(Type activityHostViewModelType = null, int fragmentContentId = global::Android.Resource.Id.Content)
         {
-            ActivityHostViewModelType = activityHostViewModelType;
-            FragmentContentId = fragmentContentId;
-            AddToBackStack = addToBackStack;
         }
-
-        public Type ActivityHostViewModelType { get; }
-        public int FragmentContentId { get; }
-        public bool AddToBackStack { get; }
     }
 }
 
@@ -317,17 +297,11 @@ namespace MvvmCross.Droid.Support.V4
         {
             if (fragment.BindingContext == null)
                 fragment.BindingContext = new MvxAndroidBindingContext(inflater.Context, new MvxSimpleLayoutInflaterHolder(inflater), fragment.ViewModel);
-            else if (fragment.BindingContext is MvxAndroidBindingContext context && context.LayoutInflaterHolder == null)
-                fragment.BindingContext = new MvxAndroidBindingContext(inflater.Context, new MvxSimpleLayoutInflaterHolder(inflater), fragment.ViewModel);
         }
     }
 
     public class MvxFragment : Android.Support.V4.App.Fragment, IMvxFragmentView
     {
-        public MvxFragment() { }
-
-        protected MvxFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
         public IMvxBindingContext BindingContext { get; set; }
 
         /// <summary>Set before the view is made: EnsureBindingContextIsSet binds to it.</summary>
@@ -336,10 +310,6 @@ namespace MvvmCross.Droid.Support.V4
 
     public class MvxFragment<TViewModel> : MvxFragment where TViewModel : class, IMvxViewModel
     {
-        public MvxFragment() { }
-
-        protected MvxFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
         public new TViewModel ViewModel { get { return (TViewModel)base.ViewModel; } set { base.ViewModel = value; } }
     }
 
@@ -347,10 +317,6 @@ namespace MvvmCross.Droid.Support.V4
     public class MvxDialogFragment : Android.Support.V4.App.DialogFragment, IMvxFragmentView
     {
         private static readonly Dictionary<IMvxViewModel, MvxDialogFragment> Shown = new Dictionary<IMvxViewModel, MvxDialogFragment>();
-
-        public MvxDialogFragment() { }
-
-        protected MvxDialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public IMvxBindingContext BindingContext { get; set; }
 
@@ -392,30 +358,21 @@ namespace MvvmCross.Droid.Support.V4
 
     public class MvxDialogFragment<TViewModel> : MvxDialogFragment where TViewModel : class, IMvxViewModel
     {
-        public MvxDialogFragment() { }
-
-        protected MvxDialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
         public new TViewModel ViewModel { get { return (TViewModel)base.ViewModel; } set { base.ViewModel = value; } }
     }
 
+    /// <summary>A page of a view pager: its title, and the fragment and view model a drawn pager would make.</summary>
     public class MvxViewPagerFragmentInfo
     {
-        public MvxViewPagerFragmentInfo(string title, Type fragmentType, Type viewModelType, object parameterValuesObject = null)
+        public MvxViewPagerFragmentInfo(string title, Type fragmentType, Type viewModelType)
         {
             Title = title;
-            FragmentType = fragmentType;
-            ViewModelType = viewModelType;
-            ParameterValuesObject = parameterValuesObject;
         }
 
         public string Title { get; }
-        public Type FragmentType { get; }
-        public Type ViewModelType { get; }
-        public object ParameterValuesObject { get; }
     }
 
-    /// <summary>The pages of a view pager: one fragment (with its view model) per page, titled.</summary>
+    /// <summary>The pages of a view pager, titled; nothing is drawn, so no page's fragment is made.</summary>
     public class MvxCachingFragmentStatePagerAdapter : Android.Support.V4.View.PagerAdapter
     {
         public MvxCachingFragmentStatePagerAdapter(Context context, Android.Support.V4.App.FragmentManager fragmentManager, IEnumerable<MvxViewPagerFragmentInfo> fragments)
@@ -436,17 +393,10 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
     /// <summary>The AppCompat activity: here every Mvx activity rests on AppCompat, so it is MvxActivity.</summary>
     public class MvxAppCompatActivity : MvvmCross.Droid.Views.MvxActivity
     {
-        public MvxAppCompatActivity() { }
-
-        protected MvxAppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 
     public class MvxAppCompatActivity<TViewModel> : MvxAppCompatActivity where TViewModel : class, IMvxViewModel
     {
-        public MvxAppCompatActivity() { }
-
-        protected MvxAppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
         public new TViewModel ViewModel { get { return (TViewModel)base.ViewModel; } set { base.ViewModel = value; } }
     }
 
@@ -455,10 +405,6 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
     public class MvxSplashScreenAppCompatActivity : MvxAppCompatActivity
     {
         private bool _started;
-
-        public MvxSplashScreenAppCompatActivity() { }
-
-        protected MvxSplashScreenAppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -612,8 +558,5 @@ namespace MvvmCross.Droid.Support.Design
     /// <summary>A bottom sheet: shown, its view model is shown on the presenter.</summary>
     public class MvxBottomSheetDialogFragment : MvvmCross.Droid.Support.V4.MvxDialogFragment
     {
-        public MvxBottomSheetDialogFragment() { }
-
-        protected MvxBottomSheetDialogFragment(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 }
