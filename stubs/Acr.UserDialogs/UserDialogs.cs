@@ -23,10 +23,6 @@ namespace Acr.UserDialogs
     public interface IProgressDialog : IDisposable
     {
         string Title { get; set; }
-        int PercentComplete { get; set; }
-        bool IsShowing { get; }
-        void Show();
-        void Hide();
     }
 
     /// <summary>An open dialog: its text, the choices it offers and the way to answer it.</summary>
@@ -189,9 +185,6 @@ namespace Acr.UserDialogs
                     }
                 }
             }
-
-            public int PercentComplete { get; set; }
-            public bool IsShowing { get { return _dialog != null; } }
 
             public void Show()
             {

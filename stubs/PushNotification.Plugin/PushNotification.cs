@@ -1,6 +1,6 @@
 // Stand-in for the push-notification plug-in (namespaces PushNotification.Plugin and
-// PushNotification.Plugin.Abstractions). There is no push service here: registering is recorded and
-// printed, no token is handed out and no message arrives.
+// PushNotification.Plugin.Abstractions). There is no push service here: registering is printed, no
+// token is handed out and no message arrives.
 using System;
 using Newtonsoft.Json.Linq;
 using PushNotification.Plugin.Abstractions;
@@ -37,23 +37,19 @@ namespace PushNotification.Plugin
         public static IPushNotification Current { get; set; } = new PushNotificationImplementation();
     }
 
-    /// <summary>Records whether the app asked to be registered.</summary>
+    /// <summary>Prints what the app asks of the push service.</summary>
     public class PushNotificationImplementation : IPushNotification
     {
         /// <summary>Always null: no push service hands out a token here.</summary>
-        public string Token { get; private set; }
-
-        public bool IsRegistered { get; private set; }
+        public string Token { get; }
 
         public void Register()
         {
-            IsRegistered = true;
             Console.Error.WriteLine("[push] register asked (no push service here)");
         }
 
         public void Unregister()
         {
-            IsRegistered = false;
             Console.Error.WriteLine("[push] unregister asked");
         }
     }

@@ -9,8 +9,6 @@ namespace Splat
     {
         public static IBitmap FromNative(this Bitmap value, bool copy = false) { return new AndroidBitmap(new BitmapDrawable(value)); }
 
-        public static IBitmap FromNative(this Drawable value) { return new AndroidBitmap(value); }
-
         public static Drawable ToNative(this IBitmap value) { return ((AndroidBitmap)value).Drawable; }
 
         private sealed class AndroidBitmap : IBitmap

@@ -26,21 +26,16 @@ namespace Square.Picasso
     public interface IDownloader : IJavaObject
     {
         DownloaderResponse Load(Android.Net.Uri uri, int networkPolicy);
-        void Shutdown();
     }
 
     public class DownloaderResponse : Java.Lang.Object
     {
-        public DownloaderResponse(Stream stream, bool loadedFromCache, long contentLength)
+        public DownloaderResponse(Stream stream)
         {
             InputStream = stream;
-            Cached = loadedFromCache;
-            ContentLength = contentLength;
         }
 
         public Stream InputStream { get; }
-        public bool Cached { get; }
-        public long ContentLength { get; }
     }
 
     public class OkHttpDownloader : Java.Lang.Object, IDownloader
@@ -61,10 +56,8 @@ namespace Square.Picasso
             if (!response.IsSuccessStatusCode)
                 throw new IOException((int)response.StatusCode + " " + response.ReasonPhrase);
             var bytes = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-            return new DownloaderResponse(new MemoryStream(bytes), false, bytes.Length);
+            return new DownloaderResponse(new MemoryStream(bytes));
         }
-
-        public virtual void Shutdown() { }
     }
 
     public class Picasso : Java.Lang.Object

@@ -51,24 +51,15 @@ namespace Xamarin.Facebook
         }
     }
 
+    /// <summary>None is made: nobody signs in here.</summary>
     public class AccessToken : Java.Lang.Object
     {
-        public AccessToken(string token, string userId)
-        {
-            Token = token;
-            UserId = userId;
-        }
-
-        public static AccessToken CurrentAccessToken { get; internal set; }
-
         public string Token { get; }
         public string UserId { get; }
     }
 
     public class Profile : Java.Lang.Object
     {
-        public Profile(string name) { Name = name; }
-
         /// <summary>None: nobody signs in here.</summary>
         public static Profile CurrentProfile { get; internal set; }
 
@@ -78,13 +69,11 @@ namespace Xamarin.Facebook
     /// <summary>Hears of profile changes while tracking; with nobody signed in, there are none.</summary>
     public abstract class ProfileTracker : Java.Lang.Object
     {
-        public bool IsTracking { get; private set; }
-
         protected abstract void OnCurrentProfileChanged(Profile oldProfile, Profile currentProfile);
 
-        public void StartTracking() { IsTracking = true; }
+        public void StartTracking() { }
 
-        public void StopTracking() { IsTracking = false; }
+        public void StopTracking() { }
     }
 }
 
@@ -92,8 +81,6 @@ namespace Xamarin.Facebook.Login
 {
     public class LoginResult : Java.Lang.Object
     {
-        public LoginResult(AccessToken accessToken) { AccessToken = accessToken; }
-
         public AccessToken AccessToken { get; }
     }
 
@@ -124,7 +111,6 @@ namespace Xamarin.Facebook.Login
 
         public void LogOut()
         {
-            AccessToken.CurrentAccessToken = null;
             Profile.CurrentProfile = null;
         }
     }
