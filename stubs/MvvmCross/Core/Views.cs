@@ -95,8 +95,12 @@ namespace MvvmCross.Core.Views
                 if (!_shown.Remove(viewModel))
                     return;
             }
-            viewModel.ViewDisappearing();
-            viewModel.ViewDisappeared();
+            // One that was covered has disappeared already, when it was covered.
+            if (wasTop)
+            {
+                viewModel.ViewDisappearing();
+                viewModel.ViewDisappeared();
+            }
             viewModel.ViewDestroy();
             var uncovered = Top;
             if (wasTop && uncovered != null)
