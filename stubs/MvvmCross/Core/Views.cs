@@ -26,29 +26,8 @@ namespace MvvmCross.Core.Views
 {
     public interface IMvxViewPresenter
     {
-        void Show(MvxViewModelRequest request);
+        void Show(IMvxViewModel viewModel);
         void Close(IMvxViewModel viewModel);
-    }
-
-    public class MvxViewModelRequest
-    {
-        public MvxViewModelRequest(Type viewModelType)
-        {
-            ViewModelType = viewModelType;
-        }
-
-        public Type ViewModelType { get; }
-        public IDictionary<string, string> PresentationValues { get; set; }
-    }
-
-    public class MvxViewModelInstanceRequest : MvxViewModelRequest
-    {
-        public MvxViewModelInstanceRequest(IMvxViewModel viewModel) : base(viewModel.GetType())
-        {
-            ViewModelInstance = viewModel;
-        }
-
-        public IMvxViewModel ViewModelInstance { get; }
     }
 
     /// <summary>
@@ -82,9 +61,8 @@ namespace MvvmCross.Core.Views
 
         public IMvxViewModel Top { get { lock (_gate) return _shown.LastOrDefault(); } }
 
-        public void Show(MvxViewModelRequest request)
+        public void Show(IMvxViewModel viewModel)
         {
-            var viewModel = (request as MvxViewModelInstanceRequest)?.ViewModelInstance ?? (IMvxViewModel)Mvx.IocConstruct(request.ViewModelType);
             var covered = Top;
             lock (_gate) _shown.Add(viewModel);
             if (covered != null)
@@ -117,8 +95,12 @@ namespace MvvmCross.Core.Views
                 if (!_shown.Remove(viewModel))
                     return;
             }
-            viewModel.ViewDisappearing();
-            viewModel.ViewDisappeared();
+            // One that was covered has disappeared already, when it was covered.
+            if (wasTop)
+            {
+                viewModel.ViewDisappearing();
+                viewModel.ViewDisappeared();
+            }
             viewModel.ViewDestroy();
             var uncovered = Top;
             if (wasTop && uncovered != null)
@@ -207,7 +189,7 @@ namespace MvvmCross.Core.Views
                     dialog.Answer(int.Parse(answer[0]) - 1, answer.Length > 1 ? answer[1] : null);
                     return Task.CompletedTask;
                 case "open":
-                    Show(new MvxViewModelInstanceRequest(Find(Children(viewModel), rest)));
+                    Show(Find(Children(viewModel), rest));
                     return Task.CompletedTask;
                 case "more":
                     return Track(_loads, before, LoadMore(Find(Lists(viewModel), rest)));
@@ -386,7 +368,7 @@ namespace MvvmCross.Core.Views
         private static List<KeyValuePair<string, T>> Values<T>(object viewModel, string kind)
         {
             return Properties(viewModel).Where(p => Kind(p.PropertyType) == kind)
-                .Select(p => new KeyValuePair<string, T>(p.Name.EndsWith("Command") ? p.Name.Substring(0, p.Name.Length - 7) : p.Name, (T)p.GetValue(viewModel)))
+                .Select(p => new KeyValuePair<string, T>(WithoutCommand(p.Name), (T)p.GetValue(viewModel)))
                 .Where(p => p.Value != null).ToList();
         }
 
@@ -400,8 +382,14 @@ namespace MvvmCross.Core.Views
             int number;
             if (int.TryParse(key, out number))
                 return number >= 1 && number <= entries.Count ? entries[number - 1].Value : null;
-            key = key.EndsWith("Command") ? key.Substring(0, key.Length - 7) : key;
+            key = WithoutCommand(key);
             return entries.FirstOrDefault(e => e.Key.Equals(key, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        /// <summary>A command's name as the screen shows it: SaveCommand is Save.</summary>
+        private static string WithoutCommand(string name)
+        {
+            return name.EndsWith("Command") ? name.Substring(0, name.Length - "Command".Length) : name;
         }
 
         private static T Find<T>(IList<KeyValuePair<string, T>> entries, string key) where T : class

@@ -18,7 +18,6 @@ namespace MvvmCross.Platform.IoC
         void RegisterSingleton(Type type, object theObject);
         void RegisterSingleton(Type type, Func<object> theConstructor);
         void RegisterType(Type type, Func<object> constructor);
-        void RegisterType(Type from, Type to);
     }
 
     /// <summary>A container keeping, for each registered type, how to get its instance.</summary>
@@ -89,10 +88,7 @@ namespace MvvmCross.Platform.IoC
 
         public void RegisterSingleton(Type type, Func<object> theConstructor)
         {
-            // Built on first resolve, then kept; a constructor that throws is tried again next time.
-            object instance = null;
-            var gate = new object();
-            Register(type, () => { lock (gate) return instance ?? (instance = theConstructor()); });
+            Register(type, Once(theConstructor));
         }
 
         public void RegisterType(Type type, Func<object> constructor)
@@ -100,14 +96,17 @@ namespace MvvmCross.Platform.IoC
             Register(type, constructor);
         }
 
-        public void RegisterType(Type from, Type to)
-        {
-            Register(from, () => IoCConstruct(to));
-        }
-
         private void Register(Type type, Func<object> resolver)
         {
             lock (_lock) _resolvers[type] = resolver;
+        }
+
+        /// <summary>Builds on the first call, then gives that instance; a constructor that throws is tried again next time.</summary>
+        internal static Func<object> Once(Func<object> construct)
+        {
+            object instance = null;
+            var gate = new object();
+            return () => { lock (gate) return instance ?? (instance = construct()); };
         }
     }
 }
@@ -150,9 +149,7 @@ namespace MvvmCross.Platform.IoC
         {
             foreach (var pair in pairs)
             {
-                object instance = null;
-                var gate = new object();
-                Func<object> get = () => { lock (gate) return instance ?? (instance = Mvx.IocConstruct(pair.ImplementationType)); };
+                var get = MvxSimpleIoCContainer.Once(() => Mvx.IocConstruct(pair.ImplementationType));
                 foreach (var serviceType in pair.ServiceTypes)
                     MvxSimpleIoCContainer.Instance.RegisterType(serviceType, get);
             }
@@ -170,8 +167,6 @@ namespace MvvmCross.Platform
 
         public static T Resolve<T>() where T : class { return (T)Container.Resolve(typeof(T)); }
 
-        public static object Resolve(Type type) { return Container.Resolve(type); }
-
         public static bool TryResolve<T>(out T resolved) where T : class
         {
             object found;
@@ -185,16 +180,6 @@ namespace MvvmCross.Platform
             Container.RegisterSingleton(typeof(TInterface), theObject);
         }
 
-        public static void RegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class
-        {
-            Container.RegisterSingleton(typeof(TInterface), () => theConstructor());
-        }
-
-        public static void ConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
-        {
-            RegisterSingleton<TInterface>(IocConstruct<TType>());
-        }
-
         public static void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
         {
             Container.RegisterSingleton(typeof(TInterface), () => Container.IoCConstruct(typeof(TType)));
@@ -202,20 +187,8 @@ namespace MvvmCross.Platform
 
         public static void LazyConstructAndRegisterSingleton<TInterface>(Func<TInterface> theConstructor) where TInterface : class
         {
-            RegisterSingleton(theConstructor);
+            Container.RegisterSingleton(typeof(TInterface), () => theConstructor());
         }
-
-        public static void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom
-        {
-            Container.RegisterType(typeof(TFrom), typeof(TTo));
-        }
-
-        public static void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class
-        {
-            Container.RegisterType(typeof(TInterface), () => constructor());
-        }
-
-        public static void RegisterType(Type from, Type to) { Container.RegisterType(from, to); }
 
         public static T IocConstruct<T>() where T : class { return (T)Container.IoCConstruct(typeof(T)); }
 
