@@ -1,6 +1,5 @@
 using System.Resources;
 using Families.Core.Providers;
-using Families.Plugins.Scrolling.Factories;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Localization;
 using MvvmCross.Platform;
@@ -18,10 +17,6 @@ namespace Families.Core
         {
             // One lazy singleton per service, under each interface it implements.
             CreatableTypes().EndingWith("Service").AsInterfaces().RegisterAsLazySingleton();
-
-            // The scrolling plug-in's platform half registers the factory where it is loaded.
-            if (!Mvx.CanResolve<IIncrementalCollectionFactory>())
-                Mvx.LazyConstructAndRegisterSingleton<IIncrementalCollectionFactory, IncrementalCollectionFactory>();
 
             Mvx.RegisterSingleton<IMvxTextProvider>(new ResxTextProvider(new ResourceManager("Families.Localization.Resources.AppResources", typeof(App).Assembly)));
 
