@@ -25,14 +25,13 @@ namespace Families.Core.ViewModels
         private readonly MvxAsyncCommand _loginWithFacebookCommand;
 
         /// <summary>
-        /// The Facebook service comes from the authentication plug-in's platform half; it is looked up
-        /// when used, so the screen opens where that half is not loaded.
+        /// The Facebook service comes from the authentication plug-in's platform half.
         /// </summary>
         public LoginViewModel(IAuthenticationService authenticationService = null,
             IExternalAuthenticationProviderService externalAuthenticationService = null)
         {
             _authenticationService = authenticationService ?? Mvx.Resolve<IAuthenticationService>();
-            _externalAuthenticationService = externalAuthenticationService;
+            _externalAuthenticationService = externalAuthenticationService ?? Mvx.Resolve<IExternalAuthenticationProviderService>();
 
             _loginCommand = new MvxAsyncCommand(() => SignInAsync(async () =>
             {
@@ -91,7 +90,7 @@ namespace Families.Core.ViewModels
         /// </summary>
         private async Task<bool> LoginWithFacebookAsync()
         {
-            var externalToken = await (_externalAuthenticationService ?? Mvx.Resolve<IExternalAuthenticationProviderService>()).AuthenticateFacebookAsync();
+            var externalToken = await _externalAuthenticationService.AuthenticateFacebookAsync();
             if (externalToken == null)
             {
                 return false;
