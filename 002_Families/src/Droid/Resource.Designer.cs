@@ -5,7 +5,7 @@ namespace Families.Droid
 	public partial class Resource
 	{
 		
-		public partial class Id
+		public class Id
 		{
 			
 			public const int ALT = 2131558490;
@@ -1094,7 +1094,7 @@ namespace Families.Droid
 			}
 		}
 		
-		public partial class Drawable
+		public class Drawable
 		{
 			
 			// aapt resource value: 0x7f020000
@@ -1113,7 +1113,7 @@ namespace Families.Droid
 			}
 		}
 		
-		public partial class Layout
+		public class Layout
 		{
 			
 			// aapt resource value: 0x7f040000
