@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Families.Data;
 using Xunit;
 
@@ -8,12 +7,6 @@ namespace Families.Tests
     /// <summary>The event page, for a person's and a marriage's events, and the dates it takes.</summary>
     public class EventTests
     {
-        /// <summary>Taps the bottom toolbar's forward arrow: the last one shown.</summary>
-        private static void Forward(FamiliesApp app)
-        {
-            app.Run("tap " + Regex.Matches(app.Text, @"\[(\d+)\] \(forward\)").Last().Groups[1].Value);
-        }
-
         [Fact]
         public void AnEventsEditsAndSharersReachTheFileUntilItIsDeleted()
         {
@@ -35,7 +28,7 @@ namespace Families.Tests
                 app.Do("tap", "(off)");
                 app.Do("tap", "(backward)");
                 Assert.Contains(SR.Get("Type") + " | " + SR.Get("Birth"), app.Text);
-                Forward(app);
+                SearchTests.Tap(app, "(forward)", true);
                 app.Do("tap", SR.Get("SharedWith"));
                 app.Do("tap", string.Format(SR.Get("Add"), "").Trim());
                 app.Answer(SR.Get("JustEnterName"));
@@ -72,7 +65,7 @@ namespace Families.Tests
                 app.Run("back");
                 app.Do("tap", SR.Get("Date"));
                 PersonTests.Enter(app, "4 Jan 1990");
-                Forward(app);
+                SearchTests.Tap(app, "(forward)", true);
                 app.Do("tap", "(off)");
                 var john = PersonTests.Stored(1);
                 Assert.Equal(new object[] { "Heart failure", 19900104, (byte)1, 1 }, new object[] { john.DeathCause, john.DeathSD, john.Living, john.Cremated });
