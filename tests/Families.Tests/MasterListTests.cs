@@ -6,7 +6,8 @@ namespace Families.Tests
     /// <summary>The master lists: adding, editing, renaming, deleting and the people an entry is used by.</summary>
     public class MasterListTests
     {
-        private static void OpenList(FamiliesApp app, string list)
+        /// <summary>Opens the master list named by the text key <paramref name="list"/> from the family page's menu.</summary>
+        internal static void OpenList(FamiliesApp app, string list)
         {
             app.Do("tap", "(more)");
             app.Answer(SR.Get("MasterLists"));

@@ -13,9 +13,7 @@ namespace Families.Tests
             using (var app = new FamiliesApp())
             {
                 app.Do("tap", "family");
-                app.Do("tap", "(more)");
-                app.Answer(SR.Get("MasterLists"));
-                SearchTests.Tap(app, SR.Get("Location"));
+                MasterListTests.OpenList(app, "Location");
                 app.Do("tap", string.Format(SR.Get("Add"), ""));
                 app.Do("type", "\"\"", "Paris, , Ile-de-France, France");
                 app.Do("tap", SR.Get("OK"));
@@ -62,11 +60,8 @@ namespace Families.Tests
         [Fact]
         public void AddressesAreLinkedPlacedCalledAndUnlinked()
         {
-            using (var app = new FamiliesApp())
+            using (var app = PersonTests.OpenForEditing("Mary JONES"))
             {
-                app.Do("tap", "family");
-                app.Do("tap", "Mary JONES");
-                app.Do("tap", SR.Get("Edit"));
                 SearchTests.Tap(app, SR.Get("Address"));
                 app.Answer(SR.Get("SelectMasterAddress"));
                 app.Do("tap", "12 Elm Street");

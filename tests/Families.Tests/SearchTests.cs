@@ -27,7 +27,8 @@ namespace Families.Tests
             return AppContext.DB.GetSearchList(Database.SortBy.RIN).Select(p => p.IDIR).Distinct().OrderBy(i => i).ToArray();
         }
 
-        private static void Search(FamiliesApp app, string kind)
+        /// <summary>Opens the search menu's entry named by the text key <paramref name="kind"/>.</summary>
+        internal static void Search(FamiliesApp app, string kind)
         {
             app.Do("tap", "(search)");
             app.Answer(SR.Get(kind));

@@ -24,9 +24,7 @@ namespace Families.Tests
                 var farmers = AppContext.DB.Query<Hashtag>("SELECT * FROM tblGP WHERE GroupName = 'Farmers'").Single();
                 Assert.Equal(new[] { 1, farmers.IDGP }, AppContext.DB.GetHashtagsAssigned(5).OrderBy(i => i));
 
-                app.Do("tap", "(more)");
-                app.Answer(SR.Get("MasterLists"));
-                app.Do("tap", SR.Get("Hashtags"));
+                MasterListTests.OpenList(app, "Hashtags");
                 app.Do("tap", "Veterans");
                 app.Do("tap", "(trash)");
                 app.Answer(SR.Get("Yes"));
@@ -34,8 +32,7 @@ namespace Families.Tests
                 Assert.Equal(new[] { farmers.IDGP }, AppContext.DB.GetHashtagsAssigned(5));
 
                 app.Run("back", "back");
-                app.Do("tap", "(search)");
-                app.Answer(SR.Get("SearchByHashtag"));
+                SearchTests.Search(app, "SearchByHashtag");
                 app.Run("tap " + (app.Number("Farmers") + 1));
                 app.Do("tap", SR.Get("CreateList"));
                 Assert.IsType<SearchListView>(app.Page);
