@@ -29,12 +29,6 @@ namespace Families.Tests
             }
         }
 
-        private static Person Read(int idir)
-        {
-            using (var file = new SQLiteConnection(AppContext.DB.DatabasePath))
-                return file.Query<Person>("SELECT * FROM tblIR WHERE IDIR = ?", idir).Single();
-        }
-
         private static Couple ReadCouple(int idmr)
         {
             using (var file = new SQLiteConnection(AppContext.DB.DatabasePath))
@@ -71,8 +65,8 @@ namespace Families.Tests
                 app.Answer(SR.Get("AddNewPerson"));
                 app.Do("type", "\"\"", "Henry");
                 app.Do("tap", SR.Get("Save"));
-                var parents = ReadCouple(Read(2).IDMRParents);
-                Assert.Equal("Henry", Read(parents.IDIRHusb).GivenName);
+                var parents = ReadCouple(PersonTests.Stored(2).IDMRParents);
+                Assert.Equal("Henry", PersonTests.Stored(parents.IDIRHusb).GivenName);
                 app.Do("tap", SR.GetForGender("XAddParent", false));
                 app.Answer(SR.Get("LinkExistingPerson"));
                 app.Do("tap", "Brown");
@@ -83,7 +77,7 @@ namespace Families.Tests
 
                 // The arrow shows John's other parents; a long press on the wife offers his other wife.
                 app.Do("tap", "(arrow_down)");
-                Assert.Equal(102, Read(1).IDMRParents);
+                Assert.Equal(102, PersonTests.Stored(1).IDMRParents);
                 Assert.Contains(db.GetPerson(102).DisplayName, app.Text);
                 app.Do("long", db.GetPerson(2).ToString(true));
                 app.Do("tap", db.GetPerson(101).ToString(true));
@@ -139,7 +133,7 @@ namespace Families.Tests
                 app.Answer(SR.Get("AddNewPerson"));
                 app.Do("type", "\"\"", "Henry");
                 app.Do("tap", SR.Get("Save"));
-                Assert.Equal("Henry", Read(ReadCouple(Read(2).IDMRParents).IDIRHusb).GivenName);
+                Assert.Equal("Henry", PersonTests.Stored(ReadCouple(PersonTests.Stored(2).IDMRParents).IDIRHusb).GivenName);
                 Assert.Equal(1, AppContext.CurrentCouple.IDMR);
 
                 // The descendants of Mary, then of John through his segment.
