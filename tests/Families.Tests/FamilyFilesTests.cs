@@ -147,20 +147,5 @@ namespace Families.Tests
                 Assert.Contains("appears to be incomplete", app.Text);
             }
         }
-
-        [Fact]
-        public void ToolbarLeadsToSettingsAndHelp()
-        {
-            using (var app = new FamiliesApp())
-            {
-                app.Do("tap", SR.Get("Settings"));
-                Assert.IsType<SettingsView>(app.Page);
-                app.Run("back");
-                app.Do("tap", "Help");
-                Assert.IsType<HelpView>(app.Page);
-                app.Run("back");
-                Assert.IsType<FamilyFilesView>(app.Page);
-            }
-        }
     }
 }

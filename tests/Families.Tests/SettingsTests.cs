@@ -19,6 +19,7 @@ namespace Families.Tests
                 var card = Path.Combine(Android.App.Application.DeviceFolder, "extsdcard", "Android", "data", "families", "files");
                 Directory.CreateDirectory(Path.Combine(Android.App.Application.DeviceFolder, "extsdcard"));
                 app.Do("tap", SR.Get("Settings"));
+                Assert.IsType<SettingsView>(app.Page);
                 app.Do("tap", SR.Get("Credits"));
                 Assert.Contains("Xamarin.Forms", app.Text);
                 app.Run("back");
@@ -31,6 +32,7 @@ namespace Families.Tests
                 app.Answer("Green");
                 app.Run("tap " + (app.Number(SR.Get("UseExternalStorage")) + 1));
                 app.Run("back");
+                Assert.IsType<FamilyFilesView>(app.Page);
                 app.Restart();
                 Assert.Equal(card, AppContext.DocumentsRoot);
                 app.Do("tap", SR.Get("Settings"));
