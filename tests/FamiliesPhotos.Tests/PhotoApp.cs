@@ -12,6 +12,7 @@ using Android.Graphics.Drawables;
 using Android.Runtime;
 using Families.Core.Services;
 using Families.Core.Services.Authentication;
+using Families.Core.Services.Storage;
 using Families.Droid;
 using Families.Droid.Views;
 using Families.Plugins.BarCodeScanner.Contract;
@@ -132,13 +133,15 @@ namespace FamiliesPhotos.Tests
             }
         }
 
-        /// <summary>Ends the session this process holds, so the next app starts signed out, and drops the device.</summary>
+        /// <summary>Ends the session the device holds, so the next app starts signed out, and drops the device.</summary>
         public async ValueTask DisposeAsync()
         {
             await Task.WhenAny(Screen.WhenIdle(), Task.Delay(Timeout));
             foreach (var dialog in UserDialogs.Open)
                 dialog.Answer(dialog.Choices.Count - 1);
-            await new AuthenticationService().ClearAsync();
+            // Signs out as the app does, only when signed in: before any sign-in the Android service has nothing to clear.
+            if (await Mvx.Resolve<IStorageService>().LoadObjectFromStoreAsync<Families.Core.Models.ConnectionContext>("Token") != null)
+                await new AuthenticationService().ClearAsync();
             if (Directory.Exists(Device))
                 Directory.Delete(Device, true);
         }
