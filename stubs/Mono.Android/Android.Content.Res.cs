@@ -49,6 +49,13 @@ namespace Android.Content.Res
         /// <summary>A 720 x 1280 pixel phone screen at density 2 (360 x 640 dp).</summary>
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics { WidthPixels = 720, HeightPixels = 1280, Density = 2f };
 
+        /// <summary>The id of the app's resource NAME of type DEFTYPE ("drawable"...), 0 when it has none.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage)
+        {
+            int id;
+            return Android.Views.AppResources.Ids(char.ToUpperInvariant(defType[0]) + defType.Substring(1)).TryGetValue(name, out id) ? id : 0;
+        }
+
         public string GetString(int id)
         {
             Load();

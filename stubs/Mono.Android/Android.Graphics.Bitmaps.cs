@@ -89,6 +89,12 @@ namespace Android.Graphics
             }
         }
 
+        /// <summary>The app's drawable ID: Resources/drawable/NAME.png beside the app's assembly.</summary>
+        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id)
+        {
+            return DecodeFile(Path.Combine(Android.Views.AppResources.Folder, "drawable", Android.Views.AppResources.Name("Drawable", id) + ".png"));
+        }
+
         public static Bitmap DecodeFile(string pathName)
         {
             if (!File.Exists(pathName))

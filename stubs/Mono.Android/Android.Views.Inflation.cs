@@ -164,7 +164,7 @@ namespace Android.Views
             return Ids("Id").TryGetValue(name, out id) ? id : throw new InvalidOperationException("No id " + name + " in the app's Resource.Id");
         }
 
-        private static Dictionary<string, int> Ids(string kind)
+        internal static Dictionary<string, int> Ids(string kind)
         {
             lock (ids)
             {

@@ -11,7 +11,7 @@ namespace Splat
         float Height { get; }
     }
 
-    /// <summary>Loads bitmaps; a platform sets <see cref="BitmapLoader.Current"/>.</summary>
+    /// <summary>Loads bitmaps; <see cref="BitmapLoader.Current"/> is the platform's loader.</summary>
     public interface IBitmapLoader
     {
         Task<IBitmap> LoadFromResource(string source, float? desiredWidth, float? desiredHeight);
@@ -19,6 +19,6 @@ namespace Splat
 
     public static class BitmapLoader
     {
-        public static IBitmapLoader Current { get; set; }
+        public static IBitmapLoader Current { get; set; } = new PlatformBitmapLoader();
     }
 }

@@ -20,7 +20,9 @@ namespace FamiliesPhotos.Tests
             var photos = app.Top<PhotosViewModel>();
             Assert.Equal(new[] { dog.Id, cat.Id }, photos.Items.Select(p => p.Id));
 
-            await app.Do("run DeletePicture Items.1", "answer 1");
+            // The photo's actions (with their delete icon), then the confirmation; the delete runs outside the command.
+            await app.Do("run DisplayActions Items.1", "answer 1", "answer 1");
+            await app.Until(() => photos.Items.Count() == 1);
 
             Assert.Equal(new[] { cat.Id }, photos.Items.Select(p => p.Id));
             Assert.Equal(new[] { cat.Id }, album.Pictures);

@@ -1103,6 +1103,9 @@ namespace Families.Droid
 			// aapt resource value: 0x7f020001
 			public const int ic_empty_albums = 2130837505;
 			
+			// aapt resource value: 0x7f020002
+			public const int ic_delete_black_48dp = 2130837506;
+			
 			static Drawable()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
