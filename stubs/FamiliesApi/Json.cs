@@ -142,13 +142,6 @@ namespace FamiliesApi
         public string NewConfirmPassword { get; set; }
     }
 
-    public class ExternalTokenBody
-    {
-        public string UserId { get; set; }
-        public string AccessToken { get; set; }
-        public string Username { get; set; }
-    }
-
     public class ContactBody
     {
         public string Subject { get; set; }

@@ -112,11 +112,8 @@ namespace FamiliesApi
                 var member = s.Register(b.Email, b.Username, b.Password, b.ConfirmPassword);
                 return s.Json(member, member, true);
             }, true);
-            On("POST", "/api/authenticate/{provider}", async (c, _) =>
-            {
-                var b = await Body<ExternalTokenBody>(c);
-                return new { access_token = s.SignInExternal((string)c.Request.RouteValues["provider"], b.UserId, b.AccessToken, b.Username) };
-            }, true);
+            // No sign-in service here can check an external token: every external sign-in is refused.
+            On("POST", "/api/authenticate/{provider}", (c, _) => throw new ApiException(401, "External sign-in cannot be checked by this server"), true);
             On("POST", "/api/profiles/passwords/forgot", async (c, _) => { s.RequestPasswordReset(await Text(c)); return null; }, true);
             On("GET", "/api/members", async (c, me) => s.Json(me, me, true));
             On("PUT", "/api/profiles/passwords", async (c, me) =>

@@ -36,7 +36,6 @@ namespace FamiliesApi
         public string Email { get; set; }
         public string Name { get; set; }
         public string Password { get; set; }
-        public string FacebookId { get; set; }
         public string InvitationCode { get; set; }
         public string NotificationLevel { get; set; } = "TOTAL";
         public HashSet<int> Relatives { get; } = new HashSet<int>();
@@ -195,16 +194,6 @@ namespace FamiliesApi
             if (grantType != "password") throw new ApiException(400, "Unsupported grant type");
             var member = Members.FirstOrDefault(m => Same(m.Email, username));
             if (member?.Password == null || member.Password != password) throw new ApiException(400, "Bad credentials");
-            return NewToken(member);
-        }
-
-        /// <summary>Any external token is a sign-in of the user it names; a new user gets an account.</summary>
-        public string SignInExternal(string provider, string userId, string accessToken, string username)
-        {
-            if (provider != "facebook") throw new ApiException(400, "Unknown sign-in provider");
-            if (string.IsNullOrEmpty(userId) || string.IsNullOrEmpty(accessToken)) throw new ApiException(400, "The external token is incomplete");
-            var member = Members.FirstOrDefault(m => m.FacebookId == userId)
-                ?? AddMember(new Member { FacebookId = userId, Name = string.IsNullOrWhiteSpace(username) ? "Facebook user" : username });
             return NewToken(member);
         }
 
