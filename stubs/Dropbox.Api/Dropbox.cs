@@ -1,9 +1,8 @@
-// Stand-in for Dropbox.Api: the Dropbox account is the folder DEVICE/Dropbox of the stand-in
-// device, whatever the token. Sign-in is plain: the authorize URI is built and the token fragment
-// parsed, with no service behind them.
+// Stand-in for Dropbox.Api: there is no Dropbox service here, so each call of the client fails as a
+// call to an unreachable service does (HttpRequestException). Sign-in is plain: the authorize URI is
+// built and the token fragment parsed, with no service behind them.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -13,9 +12,8 @@ namespace Dropbox.Api
 {
     public class DropboxClientConfig
     {
-        public DropboxClientConfig(string userAgent) { UserAgent = userAgent; }
+        public DropboxClientConfig(string userAgent) { }
 
-        public string UserAgent { get; }
         public HttpClient HttpClient { get; set; }
     }
 
@@ -25,7 +23,7 @@ namespace Dropbox.Api
 
         public DropboxClient(string oauth2AccessToken, DropboxClientConfig config)
         {
-            Files = new FilesUserRoutes(Path.Combine(Android.App.Application.DeviceFolder, "Dropbox"));
+            Files = new FilesUserRoutes();
         }
 
         public FilesUserRoutes Files { get; }
@@ -78,94 +76,40 @@ namespace Dropbox.Api.Files
 {
     public abstract class Metadata
     {
-        public string Name { get; internal set; }
-        public string PathLower { get; internal set; }
+        public string Name { get; }
+        public string PathLower { get; }
     }
 
     public class FileMetadata : Metadata
     {
     }
 
-    public class FolderMetadata : Metadata
-    {
-    }
-
     public class ListFolderResult
     {
-        public IList<Metadata> Entries { get; internal set; }
+        public IList<Metadata> Entries { get; }
     }
 
     public interface IDownloadResponse<T> : IDisposable
     {
-        T Response { get; }
         Task<byte[]> GetContentAsByteArrayAsync();
     }
 
     public sealed class FilesUserRoutes
     {
-        private readonly string root;
-
-        internal FilesUserRoutes(string root) { this.root = root; }
+        internal FilesUserRoutes() { }
 
         public Task<ListFolderResult> ListFolderAsync(string path, bool recursive, bool includeMediaInfo, bool includeDeleted, bool includeHasExplicitSharedMembers, bool includeMountedFolders)
         {
-            var folder = Find(path);
-            if (!Directory.Exists(folder))
-                throw new DirectoryNotFoundException("path/not_found/: " + path);
-            var entries = Directory.EnumerateFileSystemEntries(folder, "*", recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly)
-                .Select(entry => Describe(entry)).ToList();
-            return Task.FromResult(new ListFolderResult { Entries = entries });
+            return Task.FromException<ListFolderResult>(Unreachable());
         }
 
-        public Task<IDownloadResponse<FileMetadata>> DownloadAsync(string path) { return Download(path); }
+        public Task<IDownloadResponse<FileMetadata>> DownloadAsync(string path) { return Task.FromException<IDownloadResponse<FileMetadata>>(Unreachable()); }
 
-        /// <summary>The picture itself stands as its thumbnail.</summary>
-        public Task<IDownloadResponse<FileMetadata>> GetThumbnailAsync(string path) { return Download(path); }
+        public Task<IDownloadResponse<FileMetadata>> GetThumbnailAsync(string path) { return Task.FromException<IDownloadResponse<FileMetadata>>(Unreachable()); }
 
-        private Task<IDownloadResponse<FileMetadata>> Download(string path)
+        private static HttpRequestException Unreachable()
         {
-            var file = Find(path);
-            if (!File.Exists(file))
-                throw new FileNotFoundException("path/not_found/: " + path);
-            return Task.FromResult<IDownloadResponse<FileMetadata>>(new DownloadResponse((FileMetadata)Describe(file), file));
-        }
-
-        private Metadata Describe(string entry)
-        {
-            Metadata metadata = File.Exists(entry) ? new FileMetadata() : new FolderMetadata();
-            metadata.Name = Path.GetFileName(entry);
-            metadata.PathLower = "/" + Path.GetRelativePath(root, entry).Replace(Path.DirectorySeparatorChar, '/').ToLowerInvariant();
-            return metadata;
-        }
-
-        /// <summary>The local entry of a Dropbox path, whose letter case does not matter.</summary>
-        private string Find(string path)
-        {
-            var current = Directory.CreateDirectory(root).FullName;
-            foreach (var part in (path ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries))
-            {
-                var match = Directory.Exists(current) ? Directory.EnumerateFileSystemEntries(current)
-                    .FirstOrDefault(e => string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase)) : null;
-                current = match ?? Path.Combine(current, part);
-            }
-            return current;
-        }
-
-        private sealed class DownloadResponse : IDownloadResponse<FileMetadata>
-        {
-            private readonly string file;
-
-            public DownloadResponse(FileMetadata response, string file)
-            {
-                Response = response;
-                this.file = file;
-            }
-
-            public FileMetadata Response { get; }
-
-            public Task<byte[]> GetContentAsByteArrayAsync() { return File.ReadAllBytesAsync(file); }
-
-            public void Dispose() { }
+            return new HttpRequestException("No Dropbox service can be reached from here");
         }
     }
 }
