@@ -51,6 +51,8 @@ namespace Families.Tests
                     if (name != "Smiths")
                     {
                         Assert.True(File.Exists(FamilyFile));
+                        if (name == " ")
+                            Assert.Contains("Enter a new name for the family file.", app.Text);
                         app.Answer(SR.Get("OK"));
                     }
                 }
