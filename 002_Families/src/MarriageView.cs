@@ -738,6 +738,7 @@ namespace Families
 			}
 			else if (result == SR.Get("LinkExistingSon") || result == SR.Get("LinkExistingDaughter"))
 			{
+				action = result == SR.Get("LinkExistingDaughter") ? Person.Action.AddDaughter : Person.Action.AddSon;
 				LinkExistingChild(action, AppContext.CurrentCouple.IDMR, Layout);
 			}
 		}

@@ -24,6 +24,13 @@ namespace Families.Tests
                 PersonTests.Enter(app, "M-1");
                 app.Do("tap", "(add)");
                 app.Answer(SR.Get("AddChild"));
+                app.Answer(SR.Get("LinkExistingDaughter"));
+                Assert.Contains("] Jones", app.Text);
+                app.Do("tap", "Jones");
+                Assert.Contains("JONES, Mary", app.Text);
+                app.Run("back", "back");
+                app.Do("tap", "(add)");
+                app.Answer(SR.Get("AddChild"));
                 app.Answer(SR.Get("AddNewDaughter"));
                 app.Do("type", "\"\"", "Susan");
                 app.Do("tap", SR.Get("Save"));
