@@ -207,6 +207,7 @@ namespace Families {
 				return;
 			}
 			SetCurrentCouple (couple);
+			if (person.IDIR == couple.IDIRHusb || person.IDIR == couple.IDIRWife) CurrentPersonId = person.IDIR;
 		}
 
 		// get home couple or person or null

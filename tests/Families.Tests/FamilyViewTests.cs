@@ -196,6 +196,15 @@ namespace Families.Tests
                 Assert.Equal(3, AppContext.CurrentPersonId);
                 app.Do("tap", "(backward)");
                 Assert.Equal(1, AppContext.CurrentCouple.IDMR);
+
+                // Back shows the person the history recorded: Mary, made the pedigree's root.
+                app.Do("tap", "(selectview)");
+                app.Answer(SR.Get("PedigreeView"));
+                app.Do("tap", "Mary JONES");
+                app.Do("tap", "(arrow_left)");
+                app.Do("tap", "(backward)");
+                Assert.Equal(2, AppContext.CurrentPersonId);
+                Assert.InRange(app.Text.IndexOf("Mary JONES"), 0, app.Text.IndexOf("John SMITH"));
             }
         }
     }
