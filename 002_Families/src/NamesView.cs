@@ -81,6 +81,7 @@ namespace Families
 						db.Delete(names[index]);
 						names.RemoveAt(index);
 						Layout();
+						if (update != null) { update(null, 0); }
 					}
 					else
 					{

@@ -55,7 +55,14 @@ namespace Families.Tests
                 app.Do("tap", "Johnny");
                 app.Do("type", "\"Johnny\"", "Jon");
                 app.Do("tap", SR.Get("Save"));
+                app.Do("tap", string.Format(SR.Get("Add"), "").Trim());
+                app.Do("type", "\"\"", "Jake");
+                app.Do("tap", SR.Get("Save"));
+                app.Do("tap", "Jake");
+                app.Do("type", "\"Jake\"", "");
+                app.Do("tap", SR.Get("Save"));
                 app.Run("back");
+                Assert.DoesNotContain("Jake", app.Text);
                 app.Do("tap", SR.Get("Relationship"));
                 app.Answer(SR.Get("OK"));
                 Assert.Contains(SR.Get("Name") + " | Jack SMITH", app.Text);
