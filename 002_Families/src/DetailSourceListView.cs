@@ -249,6 +249,7 @@ namespace Families
 
         /// <summary>
         /// The update callback runs as soon as the pushed page is shown, not when it is closed.
+        /// The pages' own callbacks update again once the source is saved.
         /// </summary>
         private async Task AddDetailSource(string addAction)
         {
@@ -324,7 +325,7 @@ namespace Families
             ds.IDIME = newId;
             ds.Type = (byte)newType;
             ds.OrderX = nextOrder;
-            await PushPageAsync(new DetailSourceView(title, ds, new UpdateDelegate((object item, int action) => { Layout(); })));
+            await PushPageAsync(new DetailSourceView(title, ds, new UpdateDelegate((object item, int action) => { if (update != null) { update.Invoke(); } Layout(); })));
         }
     }
 }

@@ -39,6 +39,9 @@ namespace Families.Tests
                 app.Run("back", "back", "back");
                 Assert.IsType<DetailSourceListView>(app.Page);
                 Assert.Contains("Smith family bible", app.Text);
+                app.Run("back");
+                Assert.Contains(SR.Get("Sources") + " | 2", app.Text);
+                SearchTests.Tap(app, SR.Get("Sources") + " | 2");
                 var bible = AppContext.DB.GetMasterSources().Single(s => s.SrcName == "Smith family bible");
                 Assert.Equal("Births and marriages", bible.SrcTitle);
                 Assert.Equal(new[] { 1, bible.IDSR }, Citations().Select(c => c.IDSR));
