@@ -130,6 +130,10 @@ namespace Families
                 todo.OpenedSD = today.Year * 10000 + today.Month * 100 + today.Day;
                 db.Update(todo);
                 ReloadFilteredList();
+                if (update != null)
+                {
+                    update.Invoke();
+                }
             })));    
         }
 

@@ -32,7 +32,9 @@ namespace Families.Tests
                 Assert.Contains("Find the death certificate", app.Text);
                 Assert.Contains("2 " + SR.Get("of") + " 2", app.Text);
 
-                app.Run("back");
+                app.Run("back", "back");
+                Assert.Contains(SR.Get("ToDo") + " | 2", app.Text);
+                app.Do("tap", SR.Get("ToDo") + " | 2");
                 app.Do("tap", SR.Get("FilterAndSort"));
                 app.Do("tap", SR.Get("PrimarySortField"));
                 app.Do("tap", SR.Get("OpenDate"));
