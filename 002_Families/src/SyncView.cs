@@ -341,7 +341,7 @@ namespace Families
                             bool GEDCOM = false;
                             try
                             {
-                                if (Database.GetFileStatus(file)?.ReadOnly != false)
+                                if (Database.GetFileStatus(file).ReadOnly)
                                     continue;
                             }
                             catch { }

@@ -67,12 +67,12 @@ namespace Families.Tests
             {
                 app.Do("tap", SR.Get("Sync"));
                 Get("");
-                // Any bytes come through; a file that is not a family file is listed but not offered to the PC.
+                // Any bytes come through; a file whose status can't be read is listed, for the PC too.
                 var data = Encoding.ASCII.GetBytes("notes\r\n--\r\n").Concat(new byte[] { 0, 255, 13, 10 }).ToArray();
                 Upload("notes.sqlite", data);
                 Assert.Equal(data, File.ReadAllBytes(Path.Combine(AppContext.DocumentsRoot, "notes.sqlite")));
                 Assert.Contains("notes.sqlite", Get("").Content.ReadAsStringAsync().Result);
-                Assert.DoesNotContain("notes.sqlite", Get("?format=xml").Content.ReadAsStringAsync().Result);
+                Assert.Contains("<File>notes.sqlite</File>", Get("?format=xml").Content.ReadAsStringAsync().Result);
                 Upload("bad.sqlite", data, false);
                 Upload("../outside.sqlite", data);
                 Assert.False(File.Exists(Path.Combine(AppContext.DocumentsRoot, "..", "outside.sqlite")));
