@@ -89,8 +89,8 @@ namespace Families
                     // each time it disappears; once the detail source has its row it keeps it.
                     if (detailSource.IDSX == 0)
                     {
-                    DetailSource ds = db.InsertDefault<DetailSource>();
-                    detailSource.IDSX = ds.IDSX;
+                        DetailSource ds = db.InsertDefault<DetailSource>();
+                        detailSource.IDSX = ds.IDSX;
                     }
                     db.Update(detailSource);
                     update(detailSource, 1);
