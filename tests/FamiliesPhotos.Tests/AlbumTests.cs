@@ -47,6 +47,9 @@ namespace FamiliesPhotos.Tests
             var detail = await CreateAlbum(app, "Holidays");
 
             app.PhotoInLibrary("photo.jpg");
+            // Backing out of the picker starts no upload.
+            await app.Do("run ImportImages", "back");
+            Assert.Same(detail, app.Screen.Top);
             await app.Do("run ImportImages", "select Pictures.1", "run SelectPictures");
             Assert.Same(detail, app.Screen.Top);
             var album = app.Store.Containers.Single(c => c.OwnerId == me.Id);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
@@ -80,8 +81,10 @@ namespace Families.Core.ViewModels
         {
             var selectionData = await NavigationService.Navigate<PicturePickerViewModel, SelectedPicturesData>();
 
-            // Not awaited; the upload job runs in the background.
-            _uploadBackgroundService.GenerateUploadJobAsync(GetUploadServiceType(), Item, selectionData.SelectedPictures);
+            // Not awaited; the upload job runs in the background. A cancelled pick (null) or an
+            // empty one starts none.
+            if (selectionData?.SelectedPictures.Any() == true)
+                _uploadBackgroundService.GenerateUploadJobAsync(GetUploadServiceType(), Item, selectionData.SelectedPictures);
         }
 
         public override async void ViewAppeared()

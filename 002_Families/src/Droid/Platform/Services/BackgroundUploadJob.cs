@@ -86,7 +86,7 @@ namespace Families.Droid.Platform.Services
 
             // Integer share of 100 per picture. For example, 3 pictures give 33 each, so Progress
             // tops out at 1 + 99 = 100. With 7 pictures it reaches only 1 + 98 = 99. An empty list
-            // throws DivideByZeroException here.
+            // would divide by zero, so an empty pick starts no job (ImportImages).
             var picturesToUploadPercent = 100 / localPicturesToUpload.Count();
             var failedPictures = new List<LocalPictureInfo>();
 
