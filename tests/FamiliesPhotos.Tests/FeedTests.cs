@@ -25,6 +25,10 @@ namespace FamiliesPhotos.Tests
             var publication = feed.Items.Last();
             Assert.Equal(new[] { photo.Id }, publication.Pictures.Select(p => p.Id));
 
+            await app.Do($"run NavigateToMemberPage Items.{feed.Items.Count()}.Poster");
+            Assert.Equal(bob.Id, app.Top<MemberDetailViewModel>().Item.Id);
+            await app.Do("back");
+
             await app.Do($"run NavigateToSlideShow {publication.Id} {photo.Id}");
             Assert.Equal(photo.Id, app.Top<SlideShowViewModel>().SelectedPicture.Id);
             await app.Do("run DisplayComments", "set NewComment Lovely beach", "run SendComment");

@@ -31,14 +31,14 @@ namespace MvvmCross.Core.Views
     }
 
     /// <summary>
-    /// Typed commands: <c>run C [L.K | text]</c> runs command C (number or name) with item K of list L or a
-    /// text as argument; <c>set P value</c>; <c>select L.K</c> toggles an item of a selectable list;
-    /// <c>answer N [text]</c> answers the newest open dialog; <c>open S</c> shows a child screen;
+    /// Typed commands: <c>run C [L.K[.P] | text]</c> runs command C (number or name) with item K of list L,
+    /// its property P, or a text as argument; <c>set P value</c>; <c>select L.K</c> toggles an item of a
+    /// selectable list; <c>answer N [text]</c> answers the newest open dialog; <c>open S</c> shows a child screen;
     /// <c>more L</c> loads the next page of a list; <c>back</c> closes the top view model; <c>quit</c>.
     /// </summary>
     public class MvxTextPresenter : IMvxViewPresenter
     {
-        private static readonly Regex ItemReference = new Regex(@"^(\S+)\.(\d+)$");
+        private static readonly Regex ItemReference = new Regex(@"^(\S+)\.(\d+)(?:\.(\w+))?$");
         private readonly TextWriter _output;
         private readonly object _gate = new object();
         private readonly List<IMvxViewModel> _shown = new List<IMvxViewModel>();
@@ -308,6 +308,9 @@ namespace MvvmCross.Core.Views
                 var type = command.GetType();
                 parameter = list != null ? Item(list, reference.Groups[2].Value)
                     : Parse(words[1].Trim(), type.IsGenericType && type.GetGenericArguments().Length == 1 ? type.GetGenericArguments()[0] : typeof(string));
+                if (list != null && reference.Groups[3].Success)
+                    parameter = (parameter.GetType().GetProperty(reference.Groups[3].Value, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase)
+                        ?? throw new ArgumentException("Item " + reference.Groups[2].Value + " has no " + reference.Groups[3].Value)).GetValue(parameter);
             }
             if (!command.CanExecute(parameter))
                 throw new InvalidOperationException("The command " + words[0] + " can't run now");
