@@ -1,7 +1,8 @@
 // Stand-in for MvvmCross 5's Android views and setup (MvvmCross.Droid.Platform, MvvmCross.Droid.Views,
 // MvvmCross.Droid.Support.*). The Android view presenter is the text presenter: every view model it is
 // asked to show is shown there, since no activity or fragment is drawn here; an activity of the app's
-// for the view model is started as well, for what goes through it, such as activity results. The setup
+// for the view model is started as well, for what goes through it, such as activity results, and a
+// presented fragment's view is made, whose view pagers' pages are the screen's child screens. The setup
 // registers the Android services (the app's context, the activity on top, activity results, value
 // converters and target bindings, the plug-ins' Android halves) around the portable setup; the splash
 // screen initializes it once and then starts the app. Activities and fragments hold a binding context
@@ -134,9 +135,13 @@ namespace MvvmCross.Droid.Views
 {
     /// <summary>The text presenter, showing the view models the Android views would show. A view model
     /// whose view is one of the app's activities (LoginView for LoginViewModel) starts it too, and
-    /// closing the view model finishes it; closing one shown by a dialog fragment dismisses the fragment.</summary>
+    /// closing the view model finishes it; closing one shown by a dialog fragment dismisses the fragment.
+    /// One whose view is a fragment with MvxFragmentPresentation has that fragment made and its view
+    /// created; the pages of its view pagers are offered as child screens.</summary>
     public class MvxAndroidViewPresenter : MvxTextPresenter, IMvxViewPresenter
     {
+        private readonly Dictionary<IMvxViewModel, List<KeyValuePair<string, IMvxViewModel>>> _pages = new Dictionary<IMvxViewModel, List<KeyValuePair<string, IMvxViewModel>>>();
+
         public MvxAndroidViewPresenter(IEnumerable<Assembly> androidViewAssemblies) : base(Console.Out)
         {
             AndroidViewAssemblies = androidViewAssemblies.ToList();
@@ -147,15 +152,46 @@ namespace MvvmCross.Droid.Views
         void IMvxViewPresenter.Show(IMvxViewModel viewModel)
         {
             var name = viewModel.GetType().Name;
-            var view = name.EndsWith("ViewModel") ? AndroidViewAssemblies.SelectMany(a => a.GetTypes())
-                .FirstOrDefault(t => !t.IsAbstract && typeof(Activity).IsAssignableFrom(t) && t.Name == name.Substring(0, name.Length - "Model".Length)) : null;
+            var views = AndroidViewAssemblies.SelectMany(a => a.GetTypes()).Where(t => !t.IsAbstract).ToList();
+            var view = name.EndsWith("ViewModel") ? views
+                .FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.Name == name.Substring(0, name.Length - "Model".Length)) : null;
             if (view != null)
                 MvxActivityHelper.Launch(view, viewModel);
+            var fragmentView = typeof(MvvmCross.Droid.Support.V4.MvxFragment<>).MakeGenericType(viewModel.GetType());
+            var fragment = views.FirstOrDefault(t => fragmentView.IsAssignableFrom(t) && t.IsDefined(typeof(Attributes.MvxFragmentPresentationAttribute)));
+            if (fragment != null)
+                ShowFragment(fragment, viewModel);
             Show(viewModel);
+        }
+
+        /// <summary>Makes the fragment for the view model and its view, as the activity on top would.</summary>
+        private void ShowFragment(Type fragmentType, IMvxViewModel viewModel)
+        {
+            var fragment = (MvvmCross.Droid.Support.V4.MvxFragment)Activator.CreateInstance(fragmentType, true);
+            fragment.ViewModel = viewModel;
+            var view = fragment.OnCreateView(LayoutInflater.From(Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity), null, null);
+            var pages = Views(view).OfType<Android.Support.V4.View.ViewPager>().Select(p => p.Adapter)
+                .OfType<MvvmCross.Droid.Support.V4.MvxCachingFragmentStatePagerAdapter>().SelectMany(a => a.Pages).ToList();
+            lock (_pages) _pages[viewModel] = pages;
+        }
+
+        /// <summary>The view and the views it holds, all the way down.</summary>
+        private static IEnumerable<View> Views(View view)
+        {
+            var group = view as ViewGroup;
+            return new[] { view }.Concat(Enumerable.Range(0, int.MaxValue).Select(i => group?.GetChildAt(i)).TakeWhile(v => v != null).SelectMany(Views));
+        }
+
+        protected override List<KeyValuePair<string, IMvxViewModel>> Children(IMvxViewModel viewModel)
+        {
+            List<KeyValuePair<string, IMvxViewModel>> pages;
+            lock (_pages) _pages.TryGetValue(viewModel, out pages);
+            return base.Children(viewModel).Concat(pages ?? new List<KeyValuePair<string, IMvxViewModel>>()).ToList();
         }
 
         void IMvxViewPresenter.Close(IMvxViewModel viewModel)
         {
+            lock (_pages) _pages.Remove(viewModel);
             MvxActivityHelper.Finish(viewModel);
             if (!MvvmCross.Droid.Support.V4.MvxDialogFragment.Dismiss(viewModel))
                 Close(viewModel);
@@ -272,8 +308,9 @@ namespace MvvmCross.Droid.Views
 
 namespace MvvmCross.Droid.Views.Attributes
 {
-    /// <summary>Where a fragment would be shown: in the view of the host view model's activity. The text
-    /// presenter shows view models, not fragments, so nothing reads it.</summary>
+    /// <summary>Where a fragment would be shown: in the view of the host view model's activity. The
+    /// presenter makes a fragment that has it when its view model is shown; nothing is drawn, so where
+    /// it would go is not read.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class MvxFragmentPresentationAttribute : Attribute
     {
@@ -361,26 +398,35 @@ namespace MvvmCross.Droid.Support.V4
         public new TViewModel ViewModel { get { return (TViewModel)base.ViewModel; } set { base.ViewModel = value; } }
     }
 
-    /// <summary>A page of a view pager: its title, and the fragment and view model a drawn pager would make.</summary>
+    /// <summary>A page of a view pager: its title, and the fragment (not made here) and view model type.</summary>
     public class MvxViewPagerFragmentInfo
     {
         public MvxViewPagerFragmentInfo(string title, Type fragmentType, Type viewModelType)
         {
             Title = title;
+            ViewModelType = viewModelType;
         }
 
         public string Title { get; }
+        public Type ViewModelType { get; }
     }
 
-    /// <summary>The pages of a view pager, titled; nothing is drawn, so no page's fragment is made.</summary>
+    /// <summary>The pages of a view pager, titled; each page's view model is loaded by its type through the
+    /// view model loader, at once since nothing is drawn; no page's fragment is made.</summary>
     public class MvxCachingFragmentStatePagerAdapter : Android.Support.V4.View.PagerAdapter
     {
         public MvxCachingFragmentStatePagerAdapter(Context context, Android.Support.V4.App.FragmentManager fragmentManager, IEnumerable<MvxViewPagerFragmentInfo> fragments)
         {
             Fragments = fragments.ToList();
+            var loader = Mvx.Resolve<IMvxViewModelLoader>();
+            Pages = Fragments.Select(f => new KeyValuePair<string, IMvxViewModel>(f.Title ?? f.ViewModelType.Name,
+                loader.LoadViewModel(new MvxViewModelRequest(f.ViewModelType), null))).ToList();
         }
 
         public IList<MvxViewPagerFragmentInfo> Fragments { get; }
+
+        /// <summary>Each page's view model, under the page's title (else its type's name).</summary>
+        public IList<KeyValuePair<string, IMvxViewModel>> Pages { get; }
 
         public override int Count { get { return Fragments.Count; } }
 

@@ -1,7 +1,8 @@
 // Stand-in for MvvmCross 5's setup (MvvmCross.Core.Platform.MvxSetup): what a platform runs before its
 // first screen. It starts a new container with MvvmCross' own services (log, messenger, plug-in manager,
-// navigation service, the platform's view presenter), then the platform's first registrations, the app's
-// Initialize and the platform's last registrations, which take precedence over the app's.
+// navigation service, view model loader, the platform's view presenter), then the platform's first
+// registrations, the app's Initialize and the platform's last registrations, which take precedence over
+// the app's.
 using MvvmCross.Core.Navigation;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
@@ -23,6 +24,7 @@ namespace MvvmCross.Core.Platform
             // Plug-ins' platform halves are looked up with the Android suffix, this app's only platform.
             Mvx.RegisterSingleton<IMvxPluginManager>(new MvxPluginManager("Droid"));
             Mvx.RegisterSingleton<IMvxNavigationService>(new MvxNavigationService());
+            Mvx.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
             // After the navigation service, which a presenter may follow.
             Mvx.RegisterSingleton<IMvxViewPresenter>(CreateViewPresenter());
             InitializeFirstChance();

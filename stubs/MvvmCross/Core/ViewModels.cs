@@ -2,7 +2,11 @@
 // lifecycle a navigation runs (Init from a bundle, Prepare, Start, Initialize), the view's lifecycle
 // calls, and view models that take a parameter or give back a result. Nothing saves or reloads a view
 // model's state here (no activity is ever torn down and rebuilt); the overridable hooks stay for the app.
+// The view model loader loads one for a view made without a navigation (a pager's page, an activity the
+// system starts).
+using System;
 using System.Threading.Tasks;
+using MvvmCross.Platform;
 
 namespace MvvmCross.Core.ViewModels
 {
@@ -54,5 +58,32 @@ namespace MvvmCross.Core.ViewModels
         public virtual void Start() { }
         public virtual void Prepare() { }
         public virtual Task Initialize() { return Task.CompletedTask; }
+    }
+
+    public class MvxViewModelRequest
+    {
+        public MvxViewModelRequest(Type viewModelType) { ViewModelType = viewModelType; }
+
+        public Type ViewModelType { get; }
+    }
+
+    public interface IMvxViewModelLoader
+    {
+        IMvxViewModel LoadViewModel(MvxViewModelRequest request, IMvxBundle savedState);
+    }
+
+    /// <summary>Builds the requested view model through the IoC container and runs its lifecycle as a
+    /// navigation does (Init, Prepare, Start, then Initialize, not waited for); no saved state is read.</summary>
+    public class MvxViewModelLoader : IMvxViewModelLoader
+    {
+        public IMvxViewModel LoadViewModel(MvxViewModelRequest request, IMvxBundle savedState)
+        {
+            var viewModel = (IMvxViewModel)Mvx.IocConstruct(request.ViewModelType);
+            viewModel.Init(new MvxBundle());
+            viewModel.Prepare();
+            viewModel.Start();
+            viewModel.Initialize();
+            return viewModel;
+        }
     }
 }

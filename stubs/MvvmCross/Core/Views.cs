@@ -377,7 +377,8 @@ namespace MvvmCross.Core.Views
 
         private static List<KeyValuePair<string, object>> Lists(object viewModel) { return Values<object>(viewModel, "list"); }
         private static List<KeyValuePair<string, ICommand>> Commands(object viewModel) { return Values<ICommand>(viewModel, "command"); }
-        private static List<KeyValuePair<string, IMvxViewModel>> Children(object viewModel) { return Values<IMvxViewModel>(viewModel, "child"); }
+        /// <summary>The child screens: the view model's own view models (a platform's presenter may add those its views show).</summary>
+        protected virtual List<KeyValuePair<string, IMvxViewModel>> Children(IMvxViewModel viewModel) { return Values<IMvxViewModel>(viewModel, "child"); }
 
         /// <summary>The entry numbered or named <paramref name="key"/> (a command's name may end in Command), or null.</summary>
         private static T Lookup<T>(IList<KeyValuePair<string, T>> entries, string key) where T : class
