@@ -1,13 +1,16 @@
 // Android's part of starting the photo app, and no more: the app's FamiliesApplication is created and
 // told it was created, then the launcher activity (SplashScreen) is created and resumed, as the system
-// does; the project's Setup, app start and view models do the rest, shown by the text presenter, which
-// reads commands from standard input until quit or the end.
-//   dotnet run --project examples/FamiliesPhotos -- ADDRESS
-// ADDRESS is the server's root (default the app's own server); the device lives in the folder
-// ANDROID_DEVICE_DIR names (default ~/.android-device).
+// does (for a link, DeepLinkView instead, with an Intent that views the link); the project's Setup, app
+// start and view models do the rest, shown by the text presenter, which reads commands from standard
+// input until quit or the end.
+//   dotnet run --project examples/FamiliesPhotos -- ADDRESS [LINK]
+// ADDRESS is the server's root (default the app's own server); LINK a link of the app's scheme
+// (families://event/CODE, families://member/CODE); the device lives in the folder ANDROID_DEVICE_DIR
+// names (default ~/.android-device).
 using System;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Content;
 using Android.Runtime;
 using Families.Core.Services;
 using Families.Droid;
@@ -25,10 +28,10 @@ namespace FamiliesPhotos.Example
                 OauthServiceBase.ApiRoot = args[0].TrimEnd('/') + "/";
             var application = new FamiliesApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             application.OnCreate();
-            var splash = new SplashScreen();
+            var launched = args.Length > 1 ? new DeepLinkView { Intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(args[1])) } : (Activity)new SplashScreen();
             var instrumentation = new Instrumentation();
-            instrumentation.CallActivityOnCreate(splash, null);
-            instrumentation.CallActivityOnResume(splash);
+            instrumentation.CallActivityOnCreate(launched, null);
+            instrumentation.CallActivityOnResume(launched);
             await ((MvxTextPresenter)Mvx.Resolve<IMvxViewPresenter>()).RunAsync(Console.In);
         }
     }

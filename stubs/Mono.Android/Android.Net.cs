@@ -23,6 +23,19 @@ namespace Android.Net
             }
         }
 
+        /// <summary>The authority after //: for families://event/CODE it is event.</summary>
+        public string Host
+        {
+            get
+            {
+                var rest = Scheme == null ? text : text.Substring(Scheme.Length + 1);
+                if (!rest.StartsWith("//"))
+                    return null;
+                var end = rest.IndexOfAny(new[] { '/', '?', '#' }, 2);
+                return end < 0 ? rest.Substring(2) : rest.Substring(2, end - 2);
+            }
+        }
+
         /// <summary>The decoded path: for file:///a/b.txt and content://authority/a/b.txt it is /a/b.txt.</summary>
         public string Path
         {

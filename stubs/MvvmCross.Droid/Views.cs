@@ -4,10 +4,10 @@
 // for the view model is started as well, for what goes through it, such as activity results, and a
 // presented fragment's view is made, whose view pagers' pages are the screen's child screens. The setup
 // registers the Android services (the app's context, the activity on top, activity results, value
-// converters and target bindings, the plug-ins' Android halves) around the portable setup; the splash
-// screen initializes it once and then starts the app. Activities and fragments hold a binding context
-// with their view model; a dialog fragment shown is its view model shown on the presenter, and closing
-// either closes both.
+// converters and target bindings, the plug-ins' Android halves) around the portable setup; the first
+// activity created (the splash screen, which then starts the app) initializes it once. Activities and
+// fragments hold a binding context with their view model (one the system started loads its own); a
+// dialog fragment shown is its view model shown on the presenter, and closing either closes both.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -227,6 +227,16 @@ namespace MvvmCross.Droid.Views
             activity.Finish();
         }
 
+        /// <summary>An activity the system started (no view model shown for it) loads the view model of its
+        /// type, MvxAppCompatActivity&lt;TViewModel&gt;; one without has none.</summary>
+        internal static IMvxViewModel Load(Activity activity)
+        {
+            for (var type = activity.GetType(); type != null; type = type.BaseType)
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(MvvmCross.Droid.Support.V7.AppCompat.MvxAppCompatActivity<>))
+                    return Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(new MvxViewModelRequest(type.GetGenericArguments()[0]), null);
+            return null;
+        }
+
         /// <summary>The view model the activity was started for, if any.</summary>
         internal static IMvxViewModel Created(Activity activity)
         {
@@ -278,10 +288,12 @@ namespace MvvmCross.Droid.Views
 
         protected virtual void OnViewModelSet() { }
 
+        /// <summary>Initializes the setup first, once per process.</summary>
         protected override void OnCreate(Bundle savedInstanceState)
         {
+            MvxAndroidSetupSingleton.EnsureInitialized(this);
             base.OnCreate(savedInstanceState);
-            var viewModel = MvxActivityHelper.Created(this);
+            var viewModel = MvxActivityHelper.Created(this) ?? MvxActivityHelper.Load(this);
             if (viewModel != null)
                 ViewModel = viewModel;
         }
@@ -446,17 +458,11 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
         public new TViewModel ViewModel { get { return (TViewModel)base.ViewModel; } set { base.ViewModel = value; } }
     }
 
-    /// <summary>The launcher: created, it initializes the setup (once per process); resumed, it starts the
-    /// app with the hint GetAppStartHint gives.</summary>
+    /// <summary>The launcher: created, it initializes the setup (once per process, as every Mvx activity
+    /// does); resumed, it starts the app with the hint GetAppStartHint gives.</summary>
     public class MvxSplashScreenAppCompatActivity : MvxAppCompatActivity
     {
         private bool _started;
-
-        protected override void OnCreate(Bundle bundle)
-        {
-            MvxAndroidSetupSingleton.EnsureInitialized(this);
-            base.OnCreate(bundle);
-        }
 
         protected override void OnResume()
         {

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Families.Core.ViewModels;
@@ -55,6 +56,34 @@ namespace FamiliesPhotos.Tests
             Assert.Same(list, app.Screen.Top);
             Assert.DoesNotContain(me.Id, picnic.Members);
             Assert.Contains(picnic, app.Store.Containers);
+        }
+
+        /// <summary>A link of the app's scheme to an event's code, opened as Android opens it.</summary>
+        [Fact]
+        public async Task ALinkJoinsAndOpensTheEventAtOnceOrAfterSignIn()
+        {
+            var (app, me) = await PhotoApp.SignedInAsync("Ann");
+            await using var _ = app;
+            var bob = app.Other("Bob");
+            var party = app.Store.Create(bob, true, "Party", null, true);
+            var link = "families://event/" + party.Code;
+
+            // The device holds a session: Home joins the event and opens it.
+            await using (var linked = await PhotoApp.StartAsync(app.Device, link))
+            {
+                await linked.Until(() => linked.Screen.Top is EventDetailViewModel);
+                Assert.Equal("Party", linked.Top<EventDetailViewModel>().Item.Name);
+                Assert.Contains(me.Id, party.Members);
+            }
+
+            // A new device has none: Login opens, and after registering the event does.
+            await using var signedOut = await PhotoApp.StartAsync(link: link);
+            signedOut.Top<LoginViewModel>();
+            var email = $"carl.{Guid.NewGuid():N}@example.org";
+            await signedOut.Do($"set Email {email}", "set Password secret", "set UserName Carl", "run Register");
+            await signedOut.Until(() => signedOut.Screen.Top is EventDetailViewModel);
+            Assert.Equal("Party", signedOut.Top<EventDetailViewModel>().Item.Name);
+            Assert.Contains(app.Store.Members.Single(m => m.Email == email).Id, party.Members);
         }
     }
 }

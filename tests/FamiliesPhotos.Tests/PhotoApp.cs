@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Android.App;
+using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Runtime;
@@ -42,8 +43,9 @@ namespace FamiliesPhotos.Tests
         /// <summary>The device's folder.</summary>
         public string Device { get; private set; }
 
-        /// <summary>Starts the app on <paramref name="device"/> (a new one when null) and waits for its first screen.</summary>
-        public static async Task<PhotoApp> StartAsync(string device = null)
+        /// <summary>Starts the app on <paramref name="device"/> (a new one when null), from the launcher or, as
+        /// Android opens a <paramref name="link"/>, from DeepLinkView, and waits for its first screen.</summary>
+        public static async Task<PhotoApp> StartAsync(string device = null, string link = null)
         {
             var app = new PhotoApp { Server = await SharedServer.Value, Device = device ?? Directory.CreateTempSubdirectory("families-photos-").FullName };
             Application.DeviceFolder = app.Device;
@@ -53,10 +55,10 @@ namespace FamiliesPhotos.Tests
             application.OnCreate();
             // The launcher initializes a setup only when the process has none: each start here brings its own, which it then takes.
             new Setup(application).Initialize();
-            var splash = new SplashScreen();
+            var launched = link == null ? new SplashScreen() : (Activity)new DeepLinkView { Intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(link)) };
             var instrumentation = new Instrumentation();
-            instrumentation.CallActivityOnCreate(splash, null);
-            instrumentation.CallActivityOnResume(splash);
+            instrumentation.CallActivityOnCreate(launched, null);
+            instrumentation.CallActivityOnResume(launched);
             app.Screen = (MvxTextPresenter)Mvx.Resolve<IMvxViewPresenter>();
             await app.Until(() => app.Screen.Top != null);
             await app.Settle("the start");
