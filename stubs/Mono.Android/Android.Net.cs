@@ -23,12 +23,15 @@ namespace Android.Net
             }
         }
 
+        /// <summary>What follows the scheme and its colon.</summary>
+        private string Rest { get { return Scheme == null ? text : text.Substring(Scheme.Length + 1); } }
+
         /// <summary>The authority after //: for families://event/CODE it is event.</summary>
         public string Host
         {
             get
             {
-                var rest = Scheme == null ? text : text.Substring(Scheme.Length + 1);
+                var rest = Rest;
                 if (!rest.StartsWith("//"))
                     return null;
                 var end = rest.IndexOfAny(new[] { '/', '?', '#' }, 2);
@@ -41,7 +44,7 @@ namespace Android.Net
         {
             get
             {
-                var rest = Scheme == null ? text : text.Substring(Scheme.Length + 1);
+                var rest = Rest;
                 if (rest.StartsWith("//"))
                 {
                     var slash = rest.IndexOf('/', 2);

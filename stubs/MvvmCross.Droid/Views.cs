@@ -179,7 +179,7 @@ namespace MvvmCross.Droid.Views
         private static IEnumerable<View> Views(View view)
         {
             var group = view as ViewGroup;
-            return new[] { view }.Concat(Enumerable.Range(0, int.MaxValue).Select(i => group?.GetChildAt(i)).TakeWhile(v => v != null).SelectMany(Views));
+            return new[] { view }.Concat(Enumerable.Range(0, group?.ChildCount ?? 0).Select(i => group.GetChildAt(i)).SelectMany(Views));
         }
 
         protected override List<KeyValuePair<string, IMvxViewModel>> Children(IMvxViewModel viewModel)

@@ -153,11 +153,7 @@ namespace MvvmCross.Core.Navigation
             BeforeNavigate?.Invoke(this, args);
             try
             {
-                viewModel.Init(presentationBundle ?? new MvxBundle());
-                viewModel.Prepare();
-                prepareWithParameter?.Invoke();
-                viewModel.Start();
-                await viewModel.Initialize();
+                await MvxViewModelLoader.RunLifecycle(viewModel, presentationBundle, prepareWithParameter);
                 lock (_shown) _shown.Add(viewModel);
                 Presenter?.Show(viewModel);
             }

@@ -79,11 +79,19 @@ namespace MvvmCross.Core.ViewModels
         public IMvxViewModel LoadViewModel(MvxViewModelRequest request, IMvxBundle savedState)
         {
             var viewModel = (IMvxViewModel)Mvx.IocConstruct(request.ViewModelType);
-            viewModel.Init(new MvxBundle());
-            viewModel.Prepare();
-            viewModel.Start();
-            viewModel.Initialize();
+            RunLifecycle(viewModel, null, null);
             return viewModel;
+        }
+
+        /// <summary>The lifecycle a navigation runs: Init from the bundle, Prepare, Prepare(parameter), Start,
+        /// Initialize, whose task is handed back.</summary>
+        internal static Task RunLifecycle(IMvxViewModel viewModel, IMvxBundle bundle, Action prepareWithParameter)
+        {
+            viewModel.Init(bundle ?? new MvxBundle());
+            viewModel.Prepare();
+            prepareWithParameter?.Invoke();
+            viewModel.Start();
+            return viewModel.Initialize();
         }
     }
 }
