@@ -19,7 +19,7 @@ namespace Families.Core.Converters
         {
             // An "album" object that carries an "albums" field is read as an event; anything else,
             // including a missing "album" field, falls back to an album publication.
-            if (FieldExists("album", jObject) && jObject["album"]["albums"] != null)
+            if (FieldExists("album", jObject) && jObject["album"].Type == JTokenType.Object && jObject["album"]["albums"] != null)
             {
                 return jObject.ToObject<PublicationEvent>();
             }
