@@ -49,6 +49,7 @@ namespace Families.Core.Models
             return Observable.Create<TO>(async observer =>
 			{
 				IsWorking = true;
+				var errors = new List<Exception>();
 
 				foreach (var elementToUpload in elementsToUpload)
 				{
@@ -66,14 +67,16 @@ namespace Families.Core.Models
 					}
 					catch (Exception exception)
 					{
-						// The loop continues after an error, and OnCompleted is still called
-						// afterwards.
-						observer.OnError(exception);
+						// A failed item does not stop the others; the errors are reported once all are tried.
+						errors.Add(exception);
 					}
 				}
 
 				IsWorking = false;
-				observer.OnCompleted();
+				if (errors.Count > 0)
+					observer.OnError(new AggregateException(errors));
+				else
+					observer.OnCompleted();
 			});
 
 		}
