@@ -44,7 +44,7 @@ namespace Families.Core.Providers
             {
                 var result = GetText(namespaceKey, typeKey, name);
                 textValue = result;
-                return true;
+                return result != null;
             }
             catch (Exception)
             {
@@ -59,7 +59,7 @@ namespace Families.Core.Providers
             {
                 var result = GetText(namespaceKey, typeKey, name, formatArgs);
                 textValue = result;
-                return true;
+                return result != null;
             }
             catch (Exception)
             {
