@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -115,15 +116,24 @@ namespace Families.Core.Services
 
             // The picture stream is not disposed here, and it is always sent as JPEG whatever the
             // file name says.
-            var streamContent = new StreamContent (pictureInfo.Stream);
-            streamContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue ("image/jpeg");
+            byte[] pictureBytes;
+            using (var buffer = new MemoryStream ())
+            {
+                await pictureInfo.Stream.CopyToAsync (buffer).ConfigureAwait (false);
+                pictureBytes = buffer.ToArray ();
+            }
 
-            var content = new MultipartFormDataContent ();
-            content.Add (streamContent, "attachment", pictureInfo.FileName);
+            // The picture is read once and a fresh content object is built for every attempt.
+            var response = await this.ExecuteRetryRequest(() =>
+            {
+                var streamContent = new ByteArrayContent (pictureBytes);
+                streamContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue ("image/jpeg");
 
-            // The same content object is reused on every retry, so a retry may resend a stream
-            // that has already been read to the end.
-            var response = await this.ExecuteRetryRequest(() => authenticatedClient.PostAsync(new Uri(uploadUri), content)).ConfigureAwait(false);
+                var content = new MultipartFormDataContent ();
+                content.Add (streamContent, "attachment", pictureInfo.FileName);
+
+                return authenticatedClient.PostAsync(new Uri(uploadUri), content);
+            }).ConfigureAwait(false);
 
             // Checked before reading the body, so an error response never reaches deserialization.
             await EnsureResponseMessageStatusCode (response);
