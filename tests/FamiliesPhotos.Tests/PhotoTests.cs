@@ -44,5 +44,23 @@ namespace FamiliesPhotos.Tests
 
             Assert.Equal(Enumerable.Range(1, 80).Reverse().Select(i => "Album " + i), albums.Items.Select(a => a.Name));
         }
+
+        [Fact]
+        public async Task APhotoTheServerKeepsIsNotDeleted()
+        {
+            var (app, me) = await PhotoApp.SignedInAsync("Ann");
+            await using var _ = app;
+            var album = app.Store.Create(me, false, "Home", null, false);
+            var cat = app.Store.Upload(me, album.Id, false, "cat.jpg", "image/jpeg", PhotoApp.Jpeg);
+            await app.Do("run NavigateToView PhotoBoxViewModel", "open Photos");
+            var photos = app.Top<PhotosViewModel>();
+            // Deleted meanwhile from another device: the server answers 404.
+            app.Store.DeleteDocument(me, cat.Id);
+
+            await app.Do("run DisplayActions Items.1", "answer 1", "answer 1");
+            await app.Until(() => Acr.UserDialogs.UserDialogs.Toasts.Count > 0);
+
+            Assert.Equal(new[] { "This photo does not exist" }, Acr.UserDialogs.UserDialogs.Toasts);
+        }
     }
 }

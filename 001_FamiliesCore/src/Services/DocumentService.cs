@@ -19,8 +19,8 @@ namespace Families.Core.Services
 
             var deleteUri = new Uri($"{this.ApiBase}api/documents/{pictureId}");
 
-            // The response status is never checked, so a failed delete finishes without an error.
-            await authenticatedClient.DeleteAsync(deleteUri);
+            var response = await authenticatedClient.DeleteAsync(deleteUri);
+            await EnsureResponseMessageStatusCode(response);
         }
 
         public async Task<Picture> GetPictureDocumentAsync(int pictureId)
