@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -171,7 +172,8 @@ namespace Families.Core.Services
 			// as an album.
 			await EnsureResponseMessageStatusCode(response);
 
-			var evt = JsonConvert.DeserializeObject<Event>(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
+			var evt = JsonConvert.DeserializeObject<Event>(await response.Content.ReadAsStringAsync().ConfigureAwait(false),
+				new EventJsonCreationConverter());
 
 			return evt;
 		}
@@ -196,7 +198,7 @@ namespace Families.Core.Services
 		    // text replacement, which only matches the compact form "ownsAlbum":false with no
 		    // spaces.
 		    strEvent = strEvent.Replace("\"ownsAlbum\":false", "\"ownsAlbum\":true");
-			var evt = JsonConvert.DeserializeObject<Event>(strEvent);
+			var evt = JsonConvert.DeserializeObject<Event>(strEvent, new EventJsonCreationConverter());
 
 			return evt;
 		}
@@ -206,14 +208,22 @@ namespace Families.Core.Services
 			var authenticatedClient = await GetAuthenticatedClient();
 		    var uploadUri = $"{ApiBase}api/{ResourceName}/{eventId}";
 
-			// The picture is always sent as JPEG in the "attachment" form field. The same content
-			// object is reused if the policy retries, and the stream may already have been read by
-			// then.
-			var streamContent = new StreamContent(pictureInfo.Stream);
-			streamContent.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
-			var content = new MultipartFormDataContent {{streamContent, "attachment", pictureInfo.FileName}};
+			// The picture is always sent as JPEG in the "attachment" form field. The stream is read
+			// once, and each attempt builds its own content from those bytes.
+			byte[] pictureBytes;
+			using (var memoryStream = new MemoryStream())
+			{
+				await pictureInfo.Stream.CopyToAsync(memoryStream).ConfigureAwait(false);
+				pictureBytes = memoryStream.ToArray();
+			}
 			var response =
-                await ExecuteRetryRequest(() => authenticatedClient.PostAsync(new Uri(uploadUri), content))
+                await ExecuteRetryRequest(() =>
+                {
+                    var streamContent = new ByteArrayContent(pictureBytes);
+                    streamContent.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
+                    var content = new MultipartFormDataContent {{streamContent, "attachment", pictureInfo.FileName}};
+                    return authenticatedClient.PostAsync(new Uri(uploadUri), content);
+                })
 					.ConfigureAwait(false);
 			await EnsureResponseMessageStatusCode(response);
 			var responseAsString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
