@@ -108,14 +108,14 @@ namespace Families.Core.Services
             HttpClient httpClient = await GetAuthenticatedClient();
             var uri = new Uri($"{ApiBase}api/{ResourceName}/{familyId}/members");
             // HttpClient.DeleteAsync takes no body, so the DELETE is built by hand to carry the
-            // member id. The same request object is reused by every retry.
-            var request = new HttpRequestMessage
+            // member id. A new request object is built for every retry.
+            Func<HttpRequestMessage> request = () => new HttpRequestMessage
             {
                 Content = new StringContent(memberId.ToString(), Encoding.UTF8, "application/json"),
                 Method = HttpMethod.Delete,
                 RequestUri = uri,
             };
-            HttpResponseMessage response = await ExecuteRetryRequest(() => httpClient.SendAsync(request)).ConfigureAwait(false);
+            HttpResponseMessage response = await ExecuteRetryRequest(() => httpClient.SendAsync(request())).ConfigureAwait(false);
 
             await EnsureResponseMessageStatusCode(response);
         }
@@ -193,13 +193,13 @@ namespace Families.Core.Services
             // Same "[3,7]" id-array body as AddMembersToFamilyAsync, sent on a DELETE to the same
             // members route.
             string idsToRemove = JsonConvert.SerializeObject(membersToRemove.Select(member => member.Id).ToArray());
-            var request = new HttpRequestMessage
+            Func<HttpRequestMessage> request = () => new HttpRequestMessage
             {
                 Content = new StringContent(idsToRemove, Encoding.UTF8, "application/json"),
                 Method = HttpMethod.Delete,
                 RequestUri = uri,
             };
-            HttpResponseMessage response = await ExecuteRetryRequest(() => authenticatedClient.SendAsync(request)).ConfigureAwait(false);
+            HttpResponseMessage response = await ExecuteRetryRequest(() => authenticatedClient.SendAsync(request())).ConfigureAwait(false);
 
             await EnsureResponseMessageStatusCode(response);
         }
