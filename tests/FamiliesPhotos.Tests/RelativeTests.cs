@@ -85,5 +85,22 @@ namespace FamiliesPhotos.Tests
             Assert.Equal(new[] { carl.Id }, me.Relatives);
             Assert.Empty(app.Store.PendingInvitations(me));
         }
+
+        [Fact]
+        public async Task RemovingAMemberFromAFamilyGoneElsewhereShowsTheError()
+        {
+            var (app, me) = await PhotoApp.SignedInAsync("Ann");
+            await using var _ = app;
+            var bob = app.Other("Bob", me);
+            await app.Do("run NavigateToView MemberListViewModel", "run NavigateToFamilies", "run CreateFamily", "answer 1 Cousins");
+            await app.Do("run UpdateMembers", "select Members.1", "run UpdateMembers");
+            var detail = app.Top<FamilyDetailViewModel>();
+            app.Store.DeleteFamily(me, app.Store.Families.Single(f => f.OwnerId == me.Id).Id);
+
+            await app.Do("run RemoveMemberFromFamily Members.1", "answer 1");
+
+            Assert.Same(detail, app.Screen.Top);
+            Assert.Contains("This family does not exist", Acr.UserDialogs.UserDialogs.Toasts);
+        }
     }
 }

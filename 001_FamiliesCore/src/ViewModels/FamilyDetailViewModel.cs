@@ -140,6 +140,10 @@ namespace Families.Core.ViewModels
                 _dialogService.ShowLoading("[Removing user]");
                 await _relativeService.RemoveMemberFromFamilyAsync(ItemIdentifier, memberToRemove.Id);
             }
+            catch (Exception exception)
+            {
+                await HandleException(exception);
+            }
             finally
             {
                 _dialogService.HideLoading();
