@@ -65,5 +65,24 @@ namespace FamiliesPhotos.Tests
             await app.Do("back", "run NavigateToPage Items.3");
             Assert.Equal("Trip", app.Top<AlbumDetailViewModel>().Item.Name);
         }
+
+        [Fact]
+        public async Task CommentsOpenForTheShownPhotoWhenTheChosenOneIsGone()
+        {
+            var (app, me) = await PhotoApp.SignedInAsync("Ann");
+            await using var _ = app;
+            var bob = app.Other("Bob", me);
+            var trip = app.Store.Create(bob, false, "Trip", null, false);
+            var photo = app.Store.Upload(bob, trip.Id, false, "beach.jpg", "image/jpeg", PhotoApp.Jpeg);
+            app.Store.Share(bob, trip.Id, false, false, new[] { me.Id }, true);
+            await app.Do("run NavigateToView PublicationListViewModel");
+            var publication = app.Top<PublicationListViewModel>().Items.Last();
+
+            await app.Do($"run NavigateToSlideShow {publication.Id} {photo.Id + 1000}");
+            Assert.Null(app.Top<SlideShowViewModel>().SelectedPicture);
+            await app.Do("run DisplayComments");
+
+            Assert.IsType<CommentListViewModel>(app.Screen.Top);
+        }
     }
 }

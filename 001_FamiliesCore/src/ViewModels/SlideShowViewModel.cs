@@ -152,13 +152,18 @@ namespace Families.Core.ViewModels
         private async Task<PaginationResult<Picture>> GetPicturesAsync(int pageIndex, int pageSize) => await _slideShowService.GetPicturesAsync(Parameter.ItemIdentifier, pageIndex, pageSize);
 
         /// <summary>
-        /// async void: exceptions thrown here are not caught by the command. SelectedPicture must
-        /// be set or building the dictionary throws.
+        /// async void: exceptions thrown here are not caught by the command. With no
+        /// SelectedPicture the picture shown at SelectedIndex 0 is used; with no pictures nothing is shown.
         /// </summary>
         private async void DisplayCommand()
         {
+            var picture = SelectedPicture ?? _items.FirstOrDefault();
+            if (picture == null)
+            {
+                return;
+            }
             var parameters = new Dictionary<string, string> {
-                { "PictureIdentifier", SelectedPicture.Id.ToString() },
+                { "PictureIdentifier", picture.Id.ToString() },
                 { nameof(Parameter.AlbumIdentifier), Parameter.AlbumIdentifier.ToString() }
             };
             // The handle is kept so SaveStateToBundle can dismiss the dialog.
