@@ -50,14 +50,12 @@ namespace Families
 
 			AddTopToolbarAndMenu();
 
-			// A new address opens straight in edit mode. This runs after AddTopToolbarAndMenu,
-			// which built the button while editing was still false, so its caption is corrected
-			// here.
-			if (address.IDAR == 0)
+			// A new address opens straight in edit mode when the database is writable (editButton
+			// exists only then). This runs after AddTopToolbarAndMenu, which built the button while
+			// editing was still false, so its caption is corrected here.
+			if (address.IDAR == 0 && editButton != null)
 			{
 				editing = true;
-				// editButton is only created when the database is writable, so with a read-only
-				// database this line meets a null button.
 				editButton.Text = SR.Get("View");
 			}
 
@@ -522,6 +520,7 @@ namespace Families
 				ad.Email = address.Email;
 				ad.HomePage = address.HomePage;
 				ad.AddrNotes = address.AddrNotes;
+				ad.Private = address.Private;
 				// The position is copied through Latitude and Longitude rather than GeoAddress.
 				ad.Latitude = address.Latitude;
 				ad.Longitude = address.Longitude;
