@@ -391,6 +391,9 @@ namespace Families
             // Once a child is preferred its switch stays disabled. Picking another child as
             // preferred is the only way to change it.
             prefChildCell.IsEnabled = child.PrefChild == 0;
+            if (!canEdit) {
+                prefChildCell.Enable (false);
+            }
             section1.Add (prefChildCell);
             
             // The badge shows the number of sources. The callback below re-reads them so the count
