@@ -121,10 +121,10 @@ namespace Families.Data {
             Person spouse = AppContext.DB.GetPerson(spouseId);
             // get parents-in-law
             GetInlaws(spouse);
-            GetStepParents(startPerson, 0, 1, path);
             GetStepChildren(startPerson, spouse);
           }
         }
+        GetStepParents(startPerson, 0, 1, startPerson.IDIR.ToString());
 
         TraceIt.WriteLine("Getting descendants");
         idStack.Clear();
@@ -1889,7 +1889,7 @@ namespace Families.Data {
             sb.Append(personIsMale ? "bror" : "syster");
           }
           else if (relationship.D1 == 2 && relationship.D2 == 3) {
-            Person par = db.GetPerson(int.Parse(array[3]));
+            Person par = db.GetPerson(int.Parse(array[1]));
             sb.Append(par.Gender == Person.FEMALE ? "Mors " : "Fars ");
             sb.Append("søskenbarn");
           }
