@@ -485,6 +485,7 @@ namespace Families
             TraceIt.WriteLine("Deleting person " + IDIR + " and all references");
 
             // Delete any reference in other tables
+            Person deletedPerson = GetPerson(IDIR);
             this.Delete("tblIR", "IDIR", IDIR);
             this.Delete("tblBR", "IDIR", IDIR);
             this.Delete("tblCR", "IDIR", IDIR);            
@@ -494,10 +495,10 @@ namespace Families
             this.Delete("tblNX", "IDIR", IDIR);
             this.Delete("tblTD", "IDIR", IDIR);
 
-            if (AppContext.DB.Legacy8Plus)
+            if (AppContext.DB.Legacy8Plus && deletedPerson != null)
             {
                 // Delete the event links
-                DeleteEventLinks(GetPerson(IDIR));
+                DeleteEventLinks(deletedPerson);
             }
 
             // Delete any marriages with no other spouse or with no children; otherwise just clear this person from them
@@ -889,7 +890,7 @@ namespace Families
                         {
                             Person person = GetPersonById(evt.IDIDOwner);
                             // A person row ID that does not exist gives null here.
-                            if (person.IDIR != 0 && !idirs.Contains(person.IDIR))
+                            if (person != null && person.IDIR != 0 && !idirs.Contains(person.IDIR))
                             {
                                 idirs.Add(person.IDIR);
                             }
@@ -1226,7 +1227,7 @@ namespace Families
                     if (itemEvent.IDType == (int)EventIdType.Individual)
                     {
                         Person person = GetPersonById(itemEvent.IDIDOwner);
-                        if (person.IDIR != 0)
+                        if (person != null && person.IDIR != 0)
                         {
                             if (!idirs.Contains(person.IDIR))
                             {
