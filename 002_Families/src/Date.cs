@@ -53,7 +53,9 @@ namespace Families
 		{
 			// Validate and GetDate share the static fields displayPrefix, date1Parsed and
 			// date2Parsed, so GetDate must follow a successful Validate of the same text. These
-			// three keywords return early and leave those fields as an earlier call set them.
+			// three keywords return early after clearing date1Parsed; the other fields stay as an
+			// earlier call set them.
+			date1Parsed = null;
 			if (date.ToLower().Equals("unknown")) { return "Unknown"; }
          if (date.ToLower().Equals("see notes")) { return "See Notes"; }
          if (date.ToLower().Equals("pre-1970")) { return "Pre-1970"; }
@@ -256,7 +258,7 @@ namespace Families
 				{
 					//try adding dummy day:
 					dateFormatWithoutDay = dateFormat.Replace("dd ", "");
-					dateFormatWithoutDay = dateFormat.Replace("d ", "");
+					dateFormatWithoutDay = dateFormatWithoutDay.Replace("d ", "");
 					dateFormatWithoutDay = dateFormatWithoutDay.Replace("dd, ", "");
 					dateFormatWithoutDay = dateFormatWithoutDay.Replace("dd/", "");
 					dateFormatWithoutDay = dateFormatWithoutDay.Replace("/dd", "");
