@@ -31,20 +31,20 @@ namespace Families.Droid
             // Text scrolls sideways in one line instead of wrapping.
             view.SetHorizontallyScrolling(true);
             CustomEntry cEntry = Element as CustomEntry;
-            // Each assignment replaces the whole InputType with one capitalization flag, dropping
-            // the base text class. The else-less third test is harmless since the values differ.
+            // Each test adds one capitalization flag to the InputType the keyboard set, keeping its
+            // class. The else-less third test is harmless since the values differ.
             // cEntry is not checked for null, so the renderer must only be used with CustomEntry.
             if (cEntry.Capitalization == CapitalizationType.AllCharacters)
             {
-                view.InputType = Android.Text.InputTypes.TextFlagCapCharacters;
+                view.InputType |= Android.Text.InputTypes.TextFlagCapCharacters;
             }
             else if (cEntry.Capitalization == CapitalizationType.Words)
             {
-                view.InputType = Android.Text.InputTypes.TextFlagCapWords;
+                view.InputType |= Android.Text.InputTypes.TextFlagCapWords;
             }
             if (cEntry.Capitalization == CapitalizationType.Sentences)
             {
-                view.InputType = Android.Text.InputTypes.TextFlagCapSentences;
+                view.InputType |= Android.Text.InputTypes.TextFlagCapSentences;
             }
         }
     }
