@@ -24,14 +24,14 @@ namespace Families.Example
         }
 
         /// <summary>Makes the calling thread the main one, starts the app with FILE (or none) and returns its screen.</summary>
-        public static TextScreen Start(string file)
+        public static TextScreen Start(string file, Bundle bundle = null)
         {
             Looper.PrepareMainLooper();
             var intent = new Intent(Intent.ActionMain);
             if (file != null)
                 intent = new Intent(Intent.ActionView) { Data = Android.Net.Uri.FromFile(new Java.IO.File(Path.GetFullPath(file))) };
             var activity = new MainActivity { Intent = intent };
-            new Instrumentation().CallActivityOnCreate(activity, null);
+            new Instrumentation().CallActivityOnCreate(activity, bundle);
             return new TextScreen(FormsAppCompatActivity.LoadedApplication);
         }
     }

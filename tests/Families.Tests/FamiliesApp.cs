@@ -85,10 +85,10 @@ namespace Families.Tests
         }
 
         /// <summary>Closes the app and starts it again from the launcher on the same device.</summary>
-        public void Restart()
+        public void Restart(string launchFile = null, Android.OS.Bundle bundle = null)
         {
             Close();
-            Screen = Example.Program.Start(null);
+            Screen = Example.Program.Start(launchFile, bundle);
             Text = Screen.Render();
         }
 

@@ -23,6 +23,31 @@ namespace Families.Tests
         }
 
         [Fact]
+        public void OpeningAFileOfATakenNameKeepsTheDocumentUntilOk()
+        {
+            using (var app = new FamiliesApp())
+            {
+                using (var db = new SQLiteConnection(FamilyFile))
+                    db.Execute("CREATE TABLE edited (x)");
+                app.Restart(Path.Combine(app.Folder, "family.sqlite"));
+                using (var db = new SQLiteConnection(FamilyFile))
+                    Assert.Equal(1, db.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master WHERE name = 'edited'"));
+            }
+        }
+
+        [Fact]
+        public void ARecreatedActivityLoadsTheApplication()
+        {
+            using (var app = new FamiliesApp())
+            {
+                var old = Xamarin.Forms.Platform.Android.FormsAppCompatActivity.LoadedApplication;
+                app.Restart(null, new Android.OS.Bundle());
+                Assert.NotSame(old, Xamarin.Forms.Platform.Android.FormsAppCompatActivity.LoadedApplication);
+                Assert.IsType<FamilyFilesView>(app.Page);
+            }
+        }
+
+        [Fact]
         public void OpeningTheFileShowsTheHomeCouplesFamily()
         {
             using (var app = new FamiliesApp())

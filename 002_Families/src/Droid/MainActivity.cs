@@ -56,12 +56,11 @@ namespace Families.Droid
             Instance = this;
             ToolbarResource = Resource.Layout.toolbar;
             base.OnCreate(bundle);
-            // A saved-state bundle means the activity is being recreated, and the start-up below,
-            // including LoadApplication, is skipped.
+            // A saved-state bundle means the activity is being recreated; the start-up below,
+            // including LoadApplication, still runs.
             if (bundle != null)
             {
                 TraceIt.TrackError(null, "MainActivity", "OnCreate called > once", "");
-                return; // Activity gets restarted when going to sleep
             }
 
             Xamarin.Essentials.Platform.Init(this, bundle);
@@ -91,8 +90,9 @@ namespace Families.Droid
                 TraceIt.Initialize(this);
                 TraceIt.WriteHeader();
                 // Handles the intent that launched the app, so a .families file opened from
-                // elsewhere is imported on a cold start as well.
-                OnNewIntent(Intent);
+                // elsewhere is imported on a cold start as well; a recreated activity has imported it.
+                if (bundle == null)
+                    OnNewIntent(Intent);
 
                 MainWindow = Window;
             }
@@ -182,22 +182,20 @@ namespace Families.Droid
                 destination = Path.Combine(AppContext.DocumentsRoot, filename);
                 try
                 {
-                    // The dialog does not wait for an answer: the copy below runs at once and
-                    // overwrites the file whichever button is pressed.
+                    // An existing file is overwritten only when OK is pressed in the dialog.
                     if (File.Exists(destination))
                     {
                         Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(this);
                         builder.SetCancelable(true);
                         builder.SetTitle(SR.Get("ImportingFile") + " " + filename);
                         builder.SetMessage(SR.Get("ConfirmOverwrite"));
-                        builder.SetPositiveButton(SR.Get("OK"), delegate (object sender, DialogClickEventArgs e) { ((AlertDialog)sender).Dismiss(); });
+                        builder.SetPositiveButton(SR.Get("OK"), delegate (object sender, DialogClickEventArgs e) { ((AlertDialog)sender).Dismiss(); CopyIntoDocuments(uri, destination); });
                         builder.SetNegativeButton(SR.Get("Cancel"), delegate (object sender, DialogClickEventArgs e) { ((AlertDialog)sender).Dismiss(); });
                         builder.Create().Show();
                     }
-                    using (Stream input = ContentResolver.OpenInputStream(uri))
-                    using (Stream output = File.Open(destination, FileMode.Create))
+                    else
                     {
-                        input.CopyTo(output);
+                        CopyIntoDocuments(uri, destination);
                     }
                 }
                 catch (Exception ex)
@@ -208,6 +206,23 @@ namespace Families.Droid
                 return filename;
             }
             return null;
+        }
+
+        private void CopyIntoDocuments(Android.Net.Uri uri, string destination)
+        {
+            try
+            {
+                using (Stream input = ContentResolver.OpenInputStream(uri))
+                using (Stream output = File.Open(destination, FileMode.Create))
+                {
+                    input.CopyTo(output);
+                }
+            }
+            catch (Exception ex)
+            {
+                TraceIt.WriteLine(String.Format("DestinationPath = {0}", destination));
+                TraceIt.WriteException(ex);
+            }
         }
         #endregion
 
@@ -302,6 +317,22 @@ namespace Families.Droid
                                 string oldPath = AppContext.AppSettings.BaseFolder;
                                 AppContext.AppSettings.BaseFolder = extCardsPath + "/Android/data/uk.co.sylevio." + AppContext.AppName.ToLower() + "/files";
                                 AppContext.AppSettings.UseExternalStorage = true;
+                                try
+                                {
+                                    Directory.CreateDirectory(AppContext.AppSettings.BaseFolder);
+                                    if (Directory.Exists(oldPath))
+                                    {
+                                        foreach (var currentFile in Directory.GetFiles(oldPath))
+                                        {
+                                            File.Copy(currentFile, Path.Combine(AppContext.AppSettings.BaseFolder, Path.GetFileName(currentFile)), true);
+                                        }
+                                    }
+                                }
+                                catch
+                                {
+                                    AppContext.AppSettings.BaseFolder = oldPath;
+                                    AppContext.AppSettings.UseExternalStorage = false;
+                                }
                             }
                         }
                     }
