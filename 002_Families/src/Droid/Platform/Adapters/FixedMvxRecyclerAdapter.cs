@@ -33,8 +33,7 @@ namespace Families.Droid.Platform.Adapters
                 switch (e.Action)
                 {
                     case NotifyCollectionChangedAction.Add:
-                        // The indices are passed as object, so GetPosition looks them up as items
-                        // in the source rather than using them as positions.
+                        // The indices are positions in the source and are used as such.
                         NotifyItemRangeInserted(GetViewPosition(e.NewStartingIndex), e.NewItems.Count);
                         break;
                     case NotifyCollectionChangedAction.Move:
@@ -62,6 +61,11 @@ namespace Families.Droid.Platform.Adapters
         private int GetViewPosition(object item)
         {
             return ItemsSource.GetPosition(item);
+        }
+
+        private int GetViewPosition(int position)
+        {
+            return position;
         }
     }
 }
