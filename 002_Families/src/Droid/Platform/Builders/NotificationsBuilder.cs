@@ -10,6 +10,7 @@ namespace Families.Droid.Platform.Builders
 {
     public abstract class NotificationsBuilder
     {
+        private static int _nextRequestCode;
         /// <summary>
         /// Builds a notification whose tap opens launchViewType in a new, cleared task, carrying
         /// the given extras.
@@ -51,9 +52,10 @@ namespace Families.Droid.Platform.Builders
                 }
             }
 
-            // Request code 0 with OneShot means every notification built here uses the same
-            // PendingIntent identity.
-            var pendingIntent = PendingIntent.GetActivity(Application.Context, 0, backIntent, PendingIntentFlags.OneShot);
+            // Each notification built here gets its own request code, so each keeps its own
+            // PendingIntent identity and extras.
+            var requestCode = System.Threading.Interlocked.Increment(ref _nextRequestCode);
+            var pendingIntent = PendingIntent.GetActivity(Application.Context, requestCode, backIntent, PendingIntentFlags.OneShot);
 
             var notificationBuilder = new NotificationCompat.Builder(Application.Context, channelId);
 
