@@ -103,13 +103,15 @@ namespace Families.Droid.Platform.Builders
             var uploadService = new Intent(FamiliesApplication.AppContext, typeof(UploadJobIntentService));
             // Re-sends the same extras that UploadJobIntentService.OnHandleIntent reads, listing
             // only the failed picture paths.
-            uploadService.PutExtra("UploadData", JsonConvert.SerializeObject(pictureContainer));
+            var uploadData = JsonConvert.SerializeObject(pictureContainer);
+            uploadService.PutExtra("UploadData", uploadData);
             uploadService.PutExtra("UploadType", containerType.ToString());
             uploadService.PutExtra("PicturesPaths", uploadPictures.Select(p => p.FilePath).ToArray());
 
-            // Fixed request code 3000 means retry intents from different containers share one
-            // PendingIntent identity.
-            var pendingIntent = PendingIntent.GetService(Application.Context, 3000, uploadService, PendingIntentFlags.OneShot);
+            // The request code is derived from the container, so retry intents from different
+            // containers get their own PendingIntent identity.
+            var requestCode = (containerType.ToString() + uploadData).GetHashCode();
+            var pendingIntent = PendingIntent.GetService(Application.Context, requestCode, uploadService, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
             return new NotificationCompat.Action(2130837706, _mvxLanguageBinder.GetText("Retry"), pendingIntent);
         }
