@@ -40,6 +40,8 @@ namespace Families.Droid.Platform.Services
         }
 
         public int PictureContainerId { get; }
+
+        public ContainerType ContainerType => _containerType;
         /// <summary>
         /// Zero means idle or finished and 100 means complete. Any value in between counts as an
         /// upload in progress.

@@ -19,7 +19,7 @@ using Thread = Java.Lang.Thread;
 namespace Families.Droid.Platform.Services
 {
     /// <summary>
-    /// Jobs are cached per container id for the lifetime of this service instance.
+    /// Jobs are cached per container type and id for the lifetime of this service instance.
     /// </summary>
     [Service(Name = "com.families.UploadService")]
     internal class UploadJobIntentService : IntentService, IDroidUploadIntentService
@@ -33,9 +33,9 @@ namespace Families.Droid.Platform.Services
 
         public BackgroundUploadJob GetUploadJobByAlbum(ContainerType containerType, int albumId)
         {
-            // The lookup matches on id only, so an album and an event with the same id share one
-            // job.
-            var uploadJob = _backgroundUploadJob.FirstOrDefault(b => b.PictureContainerId == albumId);
+            // The lookup matches on container type and id, so an album and an event with the same
+            // id get separate jobs.
+            var uploadJob = _backgroundUploadJob.FirstOrDefault(b => b.PictureContainerId == albumId && b.ContainerType == containerType);
             if (uploadJob != null)
             {
                 return uploadJob;
