@@ -140,6 +140,9 @@ namespace Android.App
         }
 
         public virtual void Dismiss() { IsShowing = false; }
+
+        /// <summary>Raised when the user backs out of a dialog; no one can here, so it never is.</summary>
+        public event EventHandler CancelEvent { add { } remove { } }
     }
 
     public class AlertDialog : Dialog

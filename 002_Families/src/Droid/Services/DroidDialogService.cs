@@ -29,13 +29,15 @@ namespace Families.Droid.Services
     {
         public Task ShowAlertAsync(string message)
         {
-            // The returned task completes when the neutral button is tapped.
+            // The returned task completes when the neutral button is tapped or the alert is cancelled.
             var tcs = new TaskCompletionSource<object>();
 
             var builder = new Android.Support.V7.App.AlertDialog.Builder(Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity);
             builder.SetMessage(message);
             builder.SetNeutralButton("ok", (sender, args) => { tcs.SetResult(null); });
-            builder.Create().Show();
+            var dialog = builder.Create();
+            dialog.CancelEvent += (sender, args) => { tcs.TrySetResult(null); };
+            dialog.Show();
             return tcs.Task;
         }
 
@@ -48,10 +50,9 @@ namespace Families.Droid.Services
             // TrySetResult lets a late action after cancellation pass without throwing.
             config.OnAction = x => { tcs.TrySetResult(null); };
             var disposable = ShowCustomDialog<T, TI>(config);
-            using (cancelToken?.Register(() => Cancel(disposable, tcs)))
-            {
-                return tcs.Task;
-            }
+            var registration = cancelToken?.Register(() => Cancel(disposable, tcs));
+            tcs.Task.ContinueWith(t => registration?.Dispose());
+            return tcs.Task;
         }
 
         public Task<IDismissDialog> ShowBottomDialog<T>(IDictionary<string, string> parameters)
