@@ -1049,7 +1049,7 @@ namespace Families
 						};
 					}
 
-					if (sharedWith)
+					if (sharedWith && allowChanges)
 					{
 						sharerCell.LongPressing += async (a, c) =>
 						{
