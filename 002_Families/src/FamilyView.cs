@@ -451,11 +451,6 @@ namespace Families
                 StackLayout infoLayout = new StackLayout { Margin = new Thickness(1, 0, 1, 0), BackgroundColor = Color.Black };
                 infoLayout.Children.Add(infoGrid);
 
-                if (family.Wife != null && !tablet)
-				{
-					infoLayout.Children.Add(cachedWifeImage);
-				}
-
 				if (tablet)
 				{
 					grid.Children.Add(infoLayout, 3, 4, 4, 5);
@@ -984,7 +979,7 @@ namespace Families
             else if (!db.ReadOnly)
             {
                 // Parents can only be attached to an existing husband.
-                if (AppContext.CurrentCouple.IDIRHusb <= 0)
+                if (AppContext.CurrentCouple == null || AppContext.CurrentCouple.IDIRHusb <= 0)
                 {
                     await DisplayAlert(SR.Get("AddHusbandFirst"), SR.Get("AddHusbandBeforeParents"), SR.Get("OK"));
                 }
@@ -1026,7 +1021,7 @@ namespace Families
             }
             else if (!db.ReadOnly)
             {
-                if (AppContext.CurrentCouple.IDIRWife <= 0)
+                if (AppContext.CurrentCouple == null || AppContext.CurrentCouple.IDIRWife <= 0)
                 {
                     await DisplayAlert(SR.Get("AddWifeFirst"), SR.Get("AddWifeBeforeParents"), SR.Get("OK"));
                 }
@@ -1219,7 +1214,7 @@ namespace Families
 		private async void MarriageTapped(object sender, EventArgs eventArgs)
 		{
 			// Marriage details need at least one spouse; an ID of 0 means the slot is empty.
-			if (AppContext.CurrentCouple.IDIRHusb == 0 && AppContext.CurrentCouple.IDIRWife == 0)
+			if (AppContext.CurrentCouple == null || AppContext.CurrentCouple.IDIRHusb == 0 && AppContext.CurrentCouple.IDIRWife == 0)
 			{
 				await DisplayAlert(SR.Get("AddHusbandOrWife"), SR.Get("AddSpouseBeforeMarriageInfo"), SR.Get("OK"));
 			}
@@ -1243,7 +1238,7 @@ namespace Families
 			else if (!db.ReadOnly)
 			{
 				// Children need at least one parent in the current couple.
-				if (AppContext.CurrentCouple.IDIRHusb == 0 && AppContext.CurrentCouple.IDIRWife == 0)
+				if (AppContext.CurrentCouple == null || AppContext.CurrentCouple.IDIRHusb == 0 && AppContext.CurrentCouple.IDIRWife == 0)
 				{
 					await DisplayAlert(SR.Get("AddParentFirst"), SR.Get("AddParentBeforeChildren"), SR.Get("OK"));
 				}
