@@ -176,9 +176,8 @@ namespace Families
             while (text.Contains("{="))
             {
                 int i1 = text.IndexOf("{=");
-                // This takes the first '}' in the whole text, not the one after i1, so any earlier
-                // '}' would break the cut.
-                int i2 = text.IndexOf("}");
+                // Finds the '}' after the marker, so an earlier '}' elsewhere does not count.
+                int i2 = i1 + text.Substring(i1).IndexOf("}");
                 string start = text.Substring(0, i1);
                 string icon = text.Substring(i1 + 2, i2 - i1 - 2);
                 string end = text.Substring(i2 + 1);
@@ -186,18 +185,22 @@ namespace Families
                 path = Path.Combine(path, icon);
                 text = string.Format("{0}<img  style=\"width: 20px; height: 20px; vertical-align: middle;\" src=\"{1}\">{2}", start, path, end);
             }
-            while (text.Contains("{@"))
+            int at = 0;
+            while (text.IndexOf("{@", at) >= 0)
             {
-                int i1 = text.IndexOf("{@");
+                int i1 = text.IndexOf("{@", at);
                 int i2 = i1 + text.Substring(i1).IndexOf("}");
                 string start = text.Substring(0, i1);
                 string sr = text.Substring(i1 + 2, i2 - i1 - 2);
                 string end = text.Substring(i2 + 1);
-                // Only "{@1}" is replaced. Any other {@...} leaves text unchanged, so the loop
-                // never ends.
+                // Only "{@1}" is replaced. Any other {@...} is left as it is and skipped.
                 if (sr == "1")
                 {
                     text = string.Format("{0}<span  style=\"color: rgb(46, 145, 254);\">{1}</span>{2}", start, AppContext.HelpText1, end);
+                }
+                else
+                {
+                    at = i2 + 1;
                 }
             }
             return text;
