@@ -155,6 +155,8 @@ namespace Families
            update();
 
       });
+      if (!enable)
+        preferredPictureCell.Enable(false);
       section.Add(preferredPictureCell);
 
 			toolbar = AddBottomToolbar(this);
