@@ -27,9 +27,8 @@ namespace Families
 
 			if (family.Husband != null)
 			{
-				// Marriage is read here before its own null check further down, so this branch
-				// expects a family with a husband to also carry a marriage.
-				string name = family.Marriage.HPhrase;
+				// Marriage may be null here, as its own check further down allows.
+				string name = family.Marriage?.HPhrase;
 				// Falls back to the generic spouse label for the male form when the marriage holds
 				// no custom phrase for him.
 				if (String.IsNullOrEmpty(name))
@@ -63,7 +62,7 @@ namespace Families
 
 			if (family.Wife != null)
 			{
-				string name = family.Marriage.WPhrase;
+				string name = family.Marriage?.WPhrase;
 				if (String.IsNullOrEmpty(name))
 					name = SR.GetForGender("XSpouse", false);
 				name += " - " + family.Wife.ToString(true);
