@@ -111,7 +111,7 @@ namespace Families
             for (int i = 0; i < 60; i++) pickerMinutesLat.Items.Add(i.ToString("d2"));
 
             pickerSecondsLat = new Picker { VerticalOptions = LayoutOptions.CenterAndExpand, WidthRequest = minSecWidth };
-            for (int i = 0; i < 90; i++) pickerSecondsLat.Items.Add(i.ToString("d2"));
+            for (int i = 0; i < 60; i++) pickerSecondsLat.Items.Add(i.ToString("d2"));
 
             period = new Label { Text = ".", VerticalTextAlignment = TextAlignment.Center, FontAttributes = FontAttributes.Bold };
 
@@ -159,7 +159,7 @@ namespace Families
             for (int i = 0; i < 60; i++) pickerMinutesLong.Items.Add(i.ToString("d2"));
 
             pickerSecondsLong = new Picker { VerticalOptions = LayoutOptions.CenterAndExpand, WidthRequest = minSecWidth };
-            for (int i = 0; i < 90; i++) pickerSecondsLong.Items.Add(i.ToString("d2"));
+            for (int i = 0; i < 60; i++) pickerSecondsLong.Items.Add(i.ToString("d2"));
 
             period = new Label { Text = ".", VerticalTextAlignment = TextAlignment.Center, FontAttributes = FontAttributes.Bold };
 
