@@ -94,7 +94,8 @@ namespace Families {
                 Placeholder = SR.Get("Location"),
             };
             searchBar.TextChanged += (a, b) => {
-                listView.ItemsSource = SetupList(searchBar.Text);
+                listItems = SetupList(searchBar.Text);
+                listView.ItemsSource = listItems;
                 // Stores the search text and type so the search can be restored after returning
                 // from the location edit screen.
                 if (selectPerson) { // used to maintain search when returning from location edit screen
