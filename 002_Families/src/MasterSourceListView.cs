@@ -159,9 +159,9 @@ namespace Families
                     List<MasterSource> filtered = new List<MasterSource>();
                     foreach (var c in categories)
                     {
-                        // A source with a null SrcName throws at this point while filtering, so
-                        // the empty-name check further down only guards the unfiltered path.
-                        if (c.SrcName.ToLower().Contains(searchText.ToLower()))
+                        // A source with a null SrcName is skipped while filtering; the empty-name
+                        // check further down also drops such sources on the unfiltered path.
+                        if (c.SrcName != null && c.SrcName.ToLower().Contains(searchText.ToLower()))
                         {
                             filtered.Add(c);
                         }
