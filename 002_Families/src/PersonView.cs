@@ -275,6 +275,7 @@ namespace Families
                             person.NeverMarried = on ? (byte)1 : (byte)0;
                             db.UpdatePerson(person);
                         });
+                        neverMarriedCell.Enable(editable);
                         ts.Add(neverMarriedCell);
                     }
                 }
