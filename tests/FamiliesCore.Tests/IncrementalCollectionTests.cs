@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Net.Http;
 using System.Linq;
 using System.Threading.Tasks;
 using Families.Plugins.Scrolling.Factories;
@@ -50,6 +52,54 @@ namespace FamiliesCore.Tests
 
             Assert.Equal(2, _requests.Count);
             Assert.Equal(Enumerable.Range(0, 15), items);
+        }
+
+        [Fact]
+        public async Task AFailedPageIsAskedAgain()
+        {
+            var failOnce = true;
+            var items = new IncrementalCollectionFactory().GetCollection<int>((page, size) =>
+            {
+                _requests.Add((page, size));
+                if (page == 2 && failOnce) { failOnce = false; throw new HttpRequestException("offline"); }
+                return Task.FromResult(new PaginationResult<int>(Enumerable.Range((page - 1) * size, size).ToList(), page >= 3));
+            }, 10);
+
+            await items.LoadMoreItemsAsync();
+            await Assert.ThrowsAsync<HttpRequestException>(() => items.LoadMoreItemsAsync());
+            await items.LoadMoreItemsAsync();
+
+            Assert.Equal(new[] { (1, 10), (2, 10), (2, 10) }, _requests);
+            Assert.Equal(Enumerable.Range(0, 20), items);
+        }
+
+        [Fact]
+        public async Task AFailedSplitLoadAnnouncesNothing()
+        {
+            var added = 0;
+            var items = new IncrementalCollectionFactory().GetCollection<int>((page, size) =>
+            {
+                if (page == 2) throw new HttpRequestException("offline");
+                return Task.FromResult(new PaginationResult<int>(Enumerable.Range((page - 1) * size, size).ToList(), false));
+            }, 10);
+            ((INotifyCollectionChanged)items).CollectionChanged += (s, e) => { if (e.Action == NotifyCollectionChangedAction.Add) added += e.NewItems.Count; };
+
+            await Assert.ThrowsAsync<HttpRequestException>(() => items.InitialLoadingAsync(200));
+
+            Assert.Empty(items);
+            Assert.Equal(0, added);
+        }
+
+        [Fact]
+        public async Task AfterAnInitialLoadOfWholeHundredsTheNextPageFollows()
+        {
+            var items = Collection(300, 10);
+
+            Assert.Equal(200, await items.InitialLoadingAsync(120));
+            await items.LoadMoreItemsAsync();
+
+            Assert.Equal((21, 10), _requests.Last());
+            Assert.Equal(Enumerable.Range(0, 210), items);
         }
     }
 }

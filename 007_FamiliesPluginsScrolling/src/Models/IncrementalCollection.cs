@@ -80,6 +80,7 @@ namespace Families.Plugins.Scrolling.Models
                 return 0;
 
             PaginationResult<T> posts = null;
+            int startPage = _currentPage;
             try
             {
                 IsLoading = true;
@@ -93,14 +94,15 @@ namespace Families.Plugins.Scrolling.Models
                 {
                     var totalCalls = Math.Ceiling(pageSize / 100f);
                     var newPayload = new List<T>();
+                    var isLast = false;
                     for (int i = 0; i < totalCalls; i++)
                     {
                         var result = await _getMethodAsync(_currentPage++, 100);
                         newPayload.AddRange(result.Payload);
-                        // Every pass rebuilds the result from the items gathered so far, so IsLast
-                        // is taken from the final call.
-                        posts = new PaginationResult<T>(newPayload, result.IsLast);
+                        // IsLast is taken from the final call.
+                        isLast = result.IsLast;
                     }
+                    posts = new PaginationResult<T>(newPayload, isLast);
                 }
                 else
                 {
@@ -133,9 +135,9 @@ namespace Families.Plugins.Scrolling.Models
             }
             catch (HttpRequestException)
             {
-                // Steps the page counter back one after an HTTP failure so the same page can be
-                // retried, but only once, even after several split calls.
-                _currentPage--;
+                // Puts the page counter back where this load started after an HTTP failure so the
+                // same pages can be retried.
+                _currentPage = startPage;
                 throw;
             }
             finally
@@ -154,10 +156,11 @@ namespace Families.Plugins.Scrolling.Models
         public async Task<int> InitialLoadingAsync(int pageSize)
         {
             var responseLoading = await LoadMoreItemsAsync(pageSize);
+            var requestedSize = pageSize > 100 ? (int)Math.Ceiling(pageSize / 100f) * 100 : pageSize;
 
             // Points the counter at the page that follows, measured in the normal page size, so 30
             // items with a page size of 10 gives page 4.
-            _currentPage = (pageSize / _pageSize) + 1;
+            _currentPage = (requestedSize / _pageSize) + 1;
 
             return responseLoading;
         }
