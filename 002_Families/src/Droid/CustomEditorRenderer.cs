@@ -28,16 +28,16 @@ namespace Families.Droid {
 			if (customEditor == null)
 				return;
 			
-			// Each later assignment replaces the earlier one, so ReadOnly is checked last and wins
-			// over any capitalization.
+			// Capitalization adds its flag to the InputType the keyboard set; ReadOnly is checked last
+			// and replaces it, so it wins over any capitalization.
 			if (customEditor.Capitalization == CapitalizationType.AllCharacters) {
-				nativeEditText.InputType = InputTypes.TextFlagCapCharacters;
+				nativeEditText.InputType |= InputTypes.TextFlagCapCharacters;
 			} else if (customEditor.Capitalization == CapitalizationType.Words) {
-				nativeEditText.InputType = InputTypes.TextFlagCapWords;
+				nativeEditText.InputType |= InputTypes.TextFlagCapWords;
 			}
 
 			if (customEditor.Capitalization == CapitalizationType.Sentences) {
-				nativeEditText.InputType = InputTypes.TextFlagCapSentences;
+				nativeEditText.InputType |= InputTypes.TextFlagCapSentences;
 			}
 
 			if (customEditor.ReadOnly) {
