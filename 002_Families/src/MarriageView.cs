@@ -335,6 +335,7 @@ namespace Families
 						couple.NotMarried = on ? 1 : 0;
 						db.UpdateMarriage(couple);
 					});
+					switchCell.Enable(canEdit);
 					section.Add(switchCell);
 				}
 
@@ -345,6 +346,7 @@ namespace Families
 						couple.NoChildren = on ? 1 : 0;
 						db.UpdateMarriage(couple);
 					});
+					switchCell.Enable(canEdit);
 					section.Add(switchCell);
 				}
 
