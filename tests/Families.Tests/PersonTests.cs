@@ -77,6 +77,27 @@ namespace Families.Tests
         }
 
         [Fact]
+        public void NeverMarriedIsLockedInAReadOnlyFile()
+        {
+            using (var app = new FamiliesApp("family.sqlite", path =>
+            {
+                FamiliesApp.BuildSample(path);
+                using (var db = new SQLite.SQLiteConnection(path))
+                    db.Execute("UPDATE tblIR SET NeverMarried = 1 WHERE IDIR = 3");
+            }))
+            {
+                app.Do("actions", "family");
+                app.Answer(SR.Get("DisableUpdates"));
+                app.Do("tap", "family");
+                app.Do("tap", "Robert");
+                app.Do("tap", "Robert");
+
+                Assert.Contains(SR.Get("NeverMarried") + " | (on)", app.Text);
+                Assert.DoesNotMatch(@"\[\d+\] \(on\)", app.Text);
+            }
+        }
+
+        [Fact]
         public void RelationshipsToRobertAreCalculatedAndWritten()
         {
             using (var app = new FamiliesApp())

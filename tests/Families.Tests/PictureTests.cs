@@ -70,6 +70,32 @@ namespace Families.Tests
         }
 
         [Fact]
+        public void TheChoiceOfPreferredPictureIsLockedInAReadOnlyFile()
+        {
+            using (var app = PersonTests.OpenForEditing("John"))
+            {
+                MediaImplementation.PhotoToPick = Photo(app, "gallery.jpg", 640, 480);
+                MediaImplementation.PhotoToTake = Photo(app, "camera.jpg", 300, 400);
+                app.Do("tap", SR.Get("Pictures"));
+                app.Do("tap", "(add)");
+                app.Answer(SR.Get("ChoosePhoto"));
+                app.Do("tap", "(add)");
+                app.Answer(SR.Get("TakePhoto"));
+                app.Run("back", "back", "back");
+                app.Do("actions", "family");
+                app.Answer(SR.Get("DisableUpdates"));
+                app.Do("tap", "family");
+                app.Do("tap", "John");
+                app.Do("tap", SR.Get("Pictures"));
+                app.Do("tap", "(info)");
+                app.Do("tap", "(forward)");
+
+                Assert.DoesNotMatch(@"\[\d+\] \((on|off)\)", app.Text);
+                Assert.Equal(new[] { 1, 0 }, AppContext.DB.GetImages(1, Database.MediaIdType.Person).Select(p => p.PicPref));
+            }
+        }
+
+        [Fact]
         public void DocumentsAndVideosGoToTheDeviceAndAudioPlaysInTheApp()
         {
             using (var app = new FamiliesApp())

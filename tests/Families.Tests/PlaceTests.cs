@@ -91,6 +91,11 @@ namespace Families.Tests
                 app.Do("tap", "(location)");
                 app.Do("tap", "<51>");
                 app.Answer("39");
+                // Seconds run from 00 to 59.
+                app.Do("tap", "<36>");
+                Assert.Contains(") 59", app.Text);
+                Assert.DoesNotContain(") 60", app.Text);
+                app.Answer("36");
                 app.Do("tap", SR.Get("Save"));
                 var position = AppContext.DB.GetAddress(1).GeoAddress;
                 Assert.Equal((392836.84, -1.8), (Math.Round(position.Latitude, 2), Math.Round(position.Longitude, 2)));
