@@ -217,6 +217,7 @@ namespace Families {
 
 		private void IntegratePerson (Data.Person person, Data.Person relatedPerson, Data.Person.Action action) {
 			Database database = AppContext.DB;
+			if (AppContext.CurrentCouple == null) AppContext.CurrentCouple = new Data.Couple ();
 
 			switch (action) {
 				case Data.Person.Action.AddHusband:
