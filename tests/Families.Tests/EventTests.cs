@@ -54,6 +54,24 @@ namespace Families.Tests
         }
 
         [Fact]
+        public void ASharerStaysInAReadOnlyFile()
+        {
+            using (var app = new FamiliesApp())
+            {
+                app.Do("actions", "family");
+                app.Answer(SR.Get("DisableUpdates"));
+                app.Do("tap", "family");
+                app.Do("tap", "John");
+                app.Do("tap", "Residence");
+                app.Do("tap", SR.Get("SharedWith"));
+                app.Do("long", "Jones, Mary");
+
+                Assert.DoesNotContain(SR.Get("Delete"), app.Text);
+                Assert.Equal(2, AppContext.DB.ExecuteScalar<int>("SELECT count(*) FROM tblEX WHERE IDER = 1"));
+            }
+        }
+
+        [Fact]
         public void SpecialEventsAreWrittenToThePersonAndTheMarriage()
         {
             using (var app = PersonTests.OpenForEditing("John"))

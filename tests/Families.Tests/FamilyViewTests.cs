@@ -36,6 +36,17 @@ namespace Families.Tests
         }
 
         [Fact]
+        public void AnUnmarriedPersonHasTheStepParentOfAParentsOtherMarriage()
+        {
+            using (var app = new FamiliesApp(write: WithSecondWifeAndParents))
+            {
+                app.Do("tap", "family");
+                Relationship.Calculate(3, (title, number) => false);
+                Assert.Equal(SR.GetForGender("XStepParent", false), Relationship.GetRelationship(101));
+            }
+        }
+
+        [Fact]
         public void FamilyViewShowsTheFamilyMovesAddsLinksAndSwitches()
         {
             using (var app = new FamiliesApp(write: WithSecondWifeAndParents))

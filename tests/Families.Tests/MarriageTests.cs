@@ -53,6 +53,29 @@ namespace Families.Tests
         }
 
         [Fact]
+        public void ThePreferredChildIsLockedInAReadOnlyFile()
+        {
+            using (var app = new FamiliesApp(write: path =>
+            {
+                FamiliesApp.BuildSample(path);
+                using (var db = new SQLite.SQLiteConnection(path))
+                {
+                    db.Execute("INSERT INTO tblIR (IDIR, Surname, GivenName, Gender, IDMRParents) VALUES (103, 'Smith', 'Susan', 1, 1)");
+                    db.Execute("INSERT INTO tblCR (IDCR, IDMR, IDIR, OrderX, PrefChild) VALUES (3, 1, 103, 1, 0)");
+                }
+            }))
+            {
+                app.Do("actions", "family");
+                app.Answer(SR.Get("DisableUpdates"));
+                app.Do("tap", "family");
+                app.Do("tap", "15 Jun 1955");
+                app.Do("tap", "Susan");
+
+                Assert.DoesNotMatch(@"\[\d+\] \((on|off)\)", app.Text);
+            }
+        }
+
+        [Fact]
         public void ASingleParentsMarriageIsCreatedAndMadeTheStartupFamily()
         {
             using (var app = new FamiliesApp())
