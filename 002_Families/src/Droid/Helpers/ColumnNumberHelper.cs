@@ -8,10 +8,10 @@ namespace Families.Droid.Helpers
         {
             var resources = Application.Context.Resources;
 
-            // Without an argument, the span count comes from a fixed integer resource id.
+            // Without an argument, the span count comes from the gallery_columns integer resource.
             var spanCount = resourceId.HasValue
                 ? resources.GetInteger(resourceId.Value)
-                : resources.GetInteger(2131230731);
+                : resources.GetInteger(Resource.Integer.gallery_columns);
 
             return spanCount;
         }
