@@ -1,5 +1,5 @@
 // Stands in for the photo app's REST server: the JSON it answers, named as the client's models
-// read them ([JsonProperty] in 001_FamiliesCore/src/Models), and the bodies the client sends.
+// read them ([JsonProperty] in Families.Core/src/Models), and the bodies the client sends.
 using System;
 using System.Collections.Generic;
 using System.Linq;

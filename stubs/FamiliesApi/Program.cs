@@ -1,4 +1,4 @@
-// Stands in for the photo app's REST server: the calls of 001_FamiliesCore/src/Services, served on
+// Stands in for the photo app's REST server: the calls of Families.Core/src/Services, served on
 // 127.0.0.1 from memory. `dotnet run --project stubs/FamiliesApi -- 5080`, or
 // FamiliesApiServer.StartAsync() inside a test (a free port when none is given).
 using System;

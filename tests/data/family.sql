@@ -1,5 +1,5 @@
 -- Sample family file for the genealogy app, in the layout Families.Database expects
--- (002_Families/src/Database.cs and the mapped classes in 002_Families/src/Data).
+-- (Families/src/Database.cs and the mapped classes in Families/src/Data).
 -- Build it with:  sqlite3 family.sqlite < tests/data/family.sql
 --
 -- Every table holds each column its mapped class maps (sqlite-net writes them all) and each
