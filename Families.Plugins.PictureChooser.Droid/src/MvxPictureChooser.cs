@@ -213,9 +213,9 @@ namespace Families.Plugins.PictureChooser.Droid
                 
                 return rotatedBitmap;
             }
-            catch (Exception pokemon)
+            catch (Exception exception)
             {
-                Mvx.Resolve<IMvxLog>().Log(MvxLogLevel.Debug,()=>$"Problem seem in Exit Rotate {pokemon.ToLongString()}");
+                Mvx.Resolve<IMvxLog>().Log(MvxLogLevel.Debug,()=>$"Problem seem in Exit Rotate {exception.ToLongString()}");
                 return sampledBitmap;
             }
         }

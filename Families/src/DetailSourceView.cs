@@ -76,14 +76,14 @@ namespace Families
             // later runs the else branch instead of opening another one.
             if (addingNewSource) // IDSR was zero so show the Master Source View to enter data
             {
-                PushPageAsync(new MasterSourceView(0, SR.Get("MasterSource"), (idsr, action) =>
+                PushPageAsync(new MasterSourceView(0, SR.Get("MasterSource"), (newSource, action) =>
 
                 {
                     // The callback receives the master source created by MasterSourceView when
                     // that page disappears, passed as object and cast here.
-                    MasterSource masterSource = (MasterSource)idsr;
+                    MasterSource masterSource = (MasterSource)newSource;
 
-                    detailSource.IDSR = (int)((MasterSource)idsr).IDSR;
+                    detailSource.IDSR = masterSource.IDSR;
                     // A default row is inserted only to obtain a fresh IDSX, which is then copied
                     // onto the detail source before it is saved. The master source page reports
                     // each time it disappears; once the detail source has its row it keeps it.
@@ -197,7 +197,7 @@ namespace Families
             // Recorded date and filing id are left out for GEDCOM databases.
             if (!db.Gedcom)
             {
-                AddLabelValueDateEntry(section, SR.Get("RecordedDate"), detailSource.EnteredD, 0, 100, editable, (dateD, dateSD) => { detailSource.EnteredD = (string)dateD; detailSource.EnteredSD = (int)dateSD; db.Update(detailSource); });
+                AddLabelValueDateEntry(section, SR.Get("RecordedDate"), detailSource.EnteredD, 0, 100, editable, (dateD, dateSD) => { detailSource.EnteredD = (string)dateD; detailSource.EnteredSD = dateSD; db.Update(detailSource); });
                 AddLabelValueEntry(section, SR.Get("FileId"), detailSource.FilingRef, EntryPopup.EditType.Default, 0, 50, CapitalizationType.Sentences, editable, (text) => { detailSource.FilingRef = text; db.Update(detailSource); });
              
             }

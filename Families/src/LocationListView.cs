@@ -172,17 +172,17 @@ namespace Families {
         }
         private async Task Sort() {
             SetSortOrder();
-            string montage = SR.Get("Position");
+            string position = SR.Get("Position");
             string[] sortNames = {
-                montage + " 1 (" + SR.Get("City") + ")",
-                montage + " 2 (" + SR.Get("County") + ")",
-                montage + " 3 (" + SR.Get("StateProv") + ")",
-                montage + " 4 (" + SR.Get("Country") + ")",
-                montage + " 5",
-                montage + " 6",
-                montage + " 7",
-                montage + " 8",
-                montage + " 9"
+                position + " 1 (" + SR.Get("City") + ")",
+                position + " 2 (" + SR.Get("County") + ")",
+                position + " 3 (" + SR.Get("StateProv") + ")",
+                position + " 4 (" + SR.Get("Country") + ")",
+                position + " 5",
+                position + " 6",
+                position + " 7",
+                position + " 8",
+                position + " 9"
             };
             var sortItems = new NameItem[sortNames.Length];
             // sortOrder[i] holds the position shown in row i, and each NameItem stores that

@@ -135,9 +135,9 @@ namespace Families
 
 		public async void DeleteName(string name)
 		{
-			bool action = await DisplayAlert(name, SR.Get("Delete") + "?", SR.Get("Yes"), SR.Get("No"));
+			bool confirmed = await DisplayAlert(name, SR.Get("Delete") + "?", SR.Get("Yes"), SR.Get("No"));
 
-			if (! action)
+			if (! confirmed)
 				return;
 			
 			int index = displayNames.IndexOf(name);
@@ -194,7 +194,7 @@ namespace Families
 				string name = (string)mi.CommandParameter;
 				// The cell finds its page at runtime, so NameCell works only inside NamesView. Any
 				// other page throws an InvalidCastException here.
-				NamesView cp = (NamesView)(ContentPage)Util.GetContentPage(this);
+				NamesView cp = (NamesView)Util.GetContentPage(this);
 				cp.DeleteName(name);
 			};
 			ContextActions.Add(deleteAction);

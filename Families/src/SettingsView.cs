@@ -114,8 +114,8 @@ namespace Families
 
                 }
 
-                EditorView helpView = new EditorView(SR.Get("Credits"), text, true, CapitalizationType.None, 0, 0, null);
-                await PushPageAsync(helpView);
+                EditorView creditsView = new EditorView(SR.Get("Credits"), text, true, CapitalizationType.None, 0, 0, null);
+                await PushPageAsync(creditsView);
             };
 
             aboutSection.Add(valueCell);

@@ -73,24 +73,24 @@ namespace Families.Core.ViewModels.Publication
 
         private void ShowEventDetail(PublicationEvent publicationEvent)
         {
-            DetailData wishData = new DetailData
+            DetailData detailData = new DetailData
             {
                 IsMine = publicationEvent.Album.IsMine,
                 ItemIdentifier = publicationEvent.Album.Id
             };
 
-            NavigationService.Navigate<EventDetailViewModel, DetailData>(wishData);
+            NavigationService.Navigate<EventDetailViewModel, DetailData>(detailData);
         }
 
         private void ShowAlbumDetail(PublicationAlbum publicationAlbum)
         {
-            DetailData wishData = new DetailData
+            DetailData detailData = new DetailData
             {
                 IsMine = publicationAlbum.Album.IsMine,
                 ItemIdentifier = publicationAlbum.Album.Id
             };
 
-            NavigationService.Navigate<AlbumDetailViewModel, DetailData>(wishData);
+            NavigationService.Navigate<AlbumDetailViewModel, DetailData>(detailData);
         }
 
         private void NavigateToMemberPage(Models.Member member)
