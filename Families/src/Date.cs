@@ -67,7 +67,7 @@ namespace Families
 
 			// Only the first word is tested as a prefix. With a single word, such as "1900", split
 			// has length 1 and the whole input stays as date1.
-			string[] split = date.Split(new char[] { (char)' ' }, 2);
+			string[] split = date.Split(new char[] { ' ' }, 2);
 			string prefix = "";
 			displayPrefix = "";
 			string rest = date;

@@ -857,7 +857,7 @@ namespace Families
 				string fieldname = condition.FieldName;
 				int fieldIndex = DetailedSearchView.SearchCondition.FieldNames.IndexOf(fieldname);
 				SearchData data = this.searchDataList[fieldIndex];
-				if (((string)data.Name == "AltGivenName") || ((string)data.Name == "AltSurname"))
+				if ((data.Name == "AltGivenName") || (data.Name == "AltSurname"))
 				{
 					alt = true;
 				}

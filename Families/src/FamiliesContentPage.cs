@@ -221,7 +221,7 @@ namespace Families {
 
 			switch (action) {
 				case Data.Person.Action.AddHusband:
-					Data.Person husband = (Data.Person)person;
+					Data.Person husband = person;
 					// If the couple already had a husband, he is being replaced, so a new marriage
 					// record is created rather than overwriting the husband on the existing one.
 					bool hasMultipleMar = AppContext.CurrentCouple.IDIRHusb != 0;
@@ -269,7 +269,7 @@ namespace Families {
 					AppContext.DataValid = false;
 					break;
 				case Data.Person.Action.AddWife:
-					Data.Person wife2 = (Data.Person)person;
+					Data.Person wife2 = person;
 					// Same as AddHusband but from the wife's side: an existing wife means a new
 					// marriage is created instead of overwriting the current one.
 					bool hasMultipleMar2 = AppContext.CurrentCouple.IDIRWife != 0;

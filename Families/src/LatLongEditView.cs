@@ -268,7 +268,7 @@ namespace Families
                 catch (GeolocationException)
                 {
                     string s = SR.Get("LocationServicesDisabled");
-                    await ((page as ContentPage).DisplayAlert("", s, SR.Get("OK")));
+                    await page.DisplayAlert("", s, SR.Get("OK"));
                 }
                 catch (Exception)
                 {

@@ -132,7 +132,7 @@ namespace Families
 
             if (!db.Gedcom)
             {
-                AddLabelValueDateEntry(section, SR.Get("RecordedDate"), masterSource.EnteredD, 0, 50, editable, (dateD, dateSD) => { masterSource.EnteredD = (string)dateD; masterSource.EnteredSD = (int)dateSD; db.Update(masterSource); });
+                AddLabelValueDateEntry(section, SR.Get("RecordedDate"), masterSource.EnteredD, 0, 50, editable, (dateD, dateSD) => { masterSource.EnteredD = (string)dateD; masterSource.EnteredSD = dateSD; db.Update(masterSource); });
                 AddLabelValueEntry(section, SR.Get("FileId"), masterSource.FilingRef, EntryPopup.EditType.Default, 0, 50, CapitalizationType.Sentences, editable, (text) => { masterSource.FilingRef = text; db.Update(masterSource); });
             }
             AddLabelValueEntry(section, SR.Get("CallNumber"), masterSource.SrcCallNum, EntryPopup.EditType.Default, 0, 255, CapitalizationType.None, editable, (text) => { masterSource.SrcCallNum = text; db.Update(masterSource); });

@@ -49,7 +49,7 @@ namespace Families
             };
             // The section is fetched back from the root so the switch cells can be added and
             // counted afterwards.
-            TableSection tableSection = tableView.Root[0] as TableSection;
+            TableSection tableSection = tableView.Root[0];
 
             // Each switch starts from the stored setting, so reopening the popup shows the last
             // saved choice.

@@ -222,7 +222,7 @@ namespace Families
             AddLabelValueEntry(section, SR.Get("FileId"), toDo.FilingRef, EntryPopup.EditType.Default, 0, 50, CapitalizationType.Sentences, enabled,
                 delegate (string text)
                 {
-                    toDo.FilingRef = (string)text;
+                    toDo.FilingRef = text;
                     db.Update(toDo);
                     UpdateList();
                 });
@@ -324,7 +324,7 @@ namespace Families
         /// </summary>
         private void UpdateList()
         {
-            update(null, (int)UpdateType.Refresh);
+            update(null, UpdateType.Refresh);
             for (int i = 0; i < toDoList.Count; i++)
             {
                 if (toDoList[i].IDTD == toDo.IDTD)
@@ -403,7 +403,7 @@ namespace Families
             // caller is then told to drop it.
             db.Delete(toDo);
             toDoList.RemoveAt(index);
-            update(null, (int)UpdateType.Delete);
+            update(null, UpdateType.Delete);
             // After removing the last item, the index is moved back onto the new last item. For
             // example, deleting index 4 of 5 moves the view to index 3.
             if (index > toDoList.Count - 1)
