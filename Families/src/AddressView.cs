@@ -531,7 +531,7 @@ namespace Families
 			db.Update(address);
 
 			if (update != null)
-				update(address, 1);
+				update(address, UpdateType.Rename);
 		}
 
 		/// <summary>

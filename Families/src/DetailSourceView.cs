@@ -93,7 +93,7 @@ namespace Families
                         detailSource.IDSX = ds.IDSX;
                     }
                     db.Update(detailSource);
-                    update(detailSource, 1);
+                    update(detailSource, UpdateType.Rename);
                     Layout();
 
                 }));
@@ -171,7 +171,7 @@ namespace Families
             };
             section.Add(masterCell);
 
-            AddLabelValueEditor(section, SR.Get("Detail"), detailSource.SrcDetail, false, 0, 255, CapitalizationType.Sentences, editable, (text, ignore) => { detailSource.SrcDetail = (string)text; db.Update(detailSource); update(null, 1);});
+            AddLabelValueEditor(section, SR.Get("Detail"), detailSource.SrcDetail, false, 0, 255, CapitalizationType.Sentences, editable, (text, ignore) => { detailSource.SrcDetail = (string)text; db.Update(detailSource); update(null, UpdateType.Rename);});
 
             var suretyLevels = new string[] { SR.Get("NotDecidedYet"), SR.Get("MarginalEvidence"), SR.Get("ProbableConclusion"), SR.Get("AlmostCertainConclusion"), SR.Get("ConvincingEvidence") };
             // SrcSurety indexes the five labels directly, so stored values must stay between 0 and
@@ -338,7 +338,7 @@ namespace Families
             db.Delete(detailSource);
             // The list is shared with the caller, so removing here also shrinks the caller's list.
             sourceList.RemoveAt(index);
-            update(null, 0);
+            update(null, UpdateType.Delete);
 
             // if no more pages left because a page was deleted, return to the prior screen
             if (index > sourceList.Count - 1)

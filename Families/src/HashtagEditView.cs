@@ -184,7 +184,7 @@ namespace Families
             db.Delete(hashtag);
             // Unlike Save, this calls update without checking it for null, so a delete needs a
             // delegate to be passed in.
-            update(hashtag, 0);
+            update(hashtag, UpdateType.Delete);
             await Navigation.PopAsync();
         }
 
@@ -194,7 +194,7 @@ namespace Families
                 return;
             if (update != null)
             {
-                update(hashtag, 1);
+                update(hashtag, UpdateType.Rename);
             }
             Navigation.PopAsync();
         }

@@ -242,9 +242,9 @@ namespace Families
         {
             await PushPageAsync(new HashtagEditView(hashtag, delegate (object item, int action)
             {
-                if (action == 0)
+                if (action == UpdateType.Delete)
                     tableSection.Remove(hashtagCell);
-                else if (action == 1)
+                else if (action == UpdateType.Rename)
                     db.Update((Hashtag)item);
                 if (update != null)
                 {

@@ -81,7 +81,7 @@ namespace Families
 						db.Delete(names[index]);
 						names.RemoveAt(index);
 						Layout();
-						if (update != null) { update(null, 0); }
+						if (update != null) { update(null, UpdateType.Delete); }
 					}
 					else
 					{
@@ -148,7 +148,7 @@ namespace Families
 				int idnx = names[index + 1].IDNX;
 				db.Delete<NameRecord>(idnx);
 				names.RemoveAt(index + 1);
-				if (update != null) { update(null, 0); }
+				if (update != null) { update(null, UpdateType.Delete); }
 				// The ObservableCollection already reports the removal. Reassigning the same
 				// source only forces a refresh.
 				listView.ItemsSource = displayNames;

@@ -110,11 +110,11 @@ namespace Families
 				{
 					// Action 0 means the story was deleted and action 1 that it was changed; other
 					// values only trigger the refresh below.
-					if (action == 0)    // delete
+					if (action == UpdateType.Delete)
 					{
 						tableSection.Remove(storyCell);
 					}
-					else if (action == 1) // update
+					else if (action == UpdateType.Rename)
 					{
 						db.Update(item);
 					}
