@@ -262,7 +262,7 @@ namespace Families {
 			var couple = DB.GetDefaultMarriage ();
 			couple.IDMR = 0;
 			if (person != null) {
-				if (person.Gender != 1) {
+				if (person.Gender != Person.FEMALE) {
 					couple.IDIRHusb = person.IDIR;
 					couple.HusbSurname = person.Surname;
 					couple.HusbGivenName = person.GivenName;

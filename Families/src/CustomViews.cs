@@ -248,9 +248,9 @@ namespace Families
             string childString;
             // Gender 0 and 1 choose a gendered label. Any other value falls back to the neutral
             // "Child".
-            if ( person.Gender == 0 ) {
+            if ( person.Gender == Person.MALE ) {
                 childString = SR.GetForGender ("XChild", true);
-            } else if ( person.Gender == 1 ) {
+            } else if ( person.Gender == Person.FEMALE ) {
                 childString = SR.GetForGender ("XChild", false);
             } else {
                 childString = SR.Get ("Child");

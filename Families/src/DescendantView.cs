@@ -290,7 +290,7 @@ namespace Families
 					Person spouse;
 					// Gender 1 takes the husband as spouse and any other value takes the wife.
 					// Only a Gender of 1 is tested here.
-					if (person.Gender == 1)
+					if (person.Gender == Person.FEMALE)
 					{
 						spouse = db.GetPerson(marriage.IDIRHusb);
 					}

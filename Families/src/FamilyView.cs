@@ -220,7 +220,7 @@ namespace Families
 
 			button = GetCustomButton(family.Husband, "Husband", text, Util.GetPersonColor(family.Husband));
 			// Gender code 2 is drawn bold.
-			button.FontAttributes = family.Husband != null && family.Husband.Gender == 2 ? FontAttributes.Bold : FontAttributes.None;
+			button.FontAttributes = family.Husband != null && family.Husband.Gender == Person.NO_GENDER ? FontAttributes.Bold : FontAttributes.None;
 			button.Clicked += async (sender, e) =>
 			{
 				// Taps are ignored while AppContext.Selecting is set.
@@ -322,7 +322,7 @@ namespace Families
 			}
 
 			button = GetCustomButton(family.Wife, "Wife", text, Util.GetPersonColor(family.Wife));
-			button.FontAttributes = family.Wife != null && family.Wife.Gender == 2 ? FontAttributes.Bold : FontAttributes.None;
+			button.FontAttributes = family.Wife != null && family.Wife.Gender == Person.NO_GENDER ? FontAttributes.Bold : FontAttributes.None;
 			button.Clicked += async (sender, e) =>
 			{
 				if (!AppContext.Selecting)
@@ -906,8 +906,8 @@ namespace Families
 					Couple marriage = marriages[ii];
 					// Gender 0 matches on the husband's marriage order and gender 1 on the wife's.
 					// With no match selected stays 0 and the step lands on index 1.
-					if (person.Gender == 0 && AppContext.CurrentCouple.HusbOrder == marriage.HusbOrder ||
-						person.Gender == 1 && AppContext.CurrentCouple.WifeOrder == marriage.WifeOrder)
+					if (person.Gender == Person.MALE && AppContext.CurrentCouple.HusbOrder == marriage.HusbOrder ||
+						person.Gender == Person.FEMALE && AppContext.CurrentCouple.WifeOrder == marriage.WifeOrder)
 					{
 						selected = ii;
 						break;

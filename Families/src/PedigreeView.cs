@@ -302,14 +302,14 @@ namespace Families
 				nodeHeight = (height - 45) / 16;
 				// Two arrow columns of 32, five columns of nodes and six gaps of 3 share the
 				// width.
-				nodeWidth = (width - arrowButtonWidth * 2 - 6 * 3) / 5;
+				nodeWidth = (width - arrowButtonWidth * 2 - 6 * spacing) / 5;
 			}
 			else
 			{
 				// Eight nodes with seven gaps of 3 make 8h + 21 = height. For example, a height of
 				// 501 gives a node height of 60. The width holds four node columns plus five gaps.
 				nodeHeight = (height - (7 + 2 * 7)) / 8;
-				nodeWidth = (width - arrowButtonWidth * 2 - 5 * 3) / 4;
+				nodeWidth = (width - arrowButtonWidth * 2 - 5 * spacing) / 4;
 			}
 			double x;
 			double y0 = 0;

@@ -257,9 +257,9 @@ namespace Families
 		public static Xamarin.Forms.Color GetPersonColor(byte gender)
 		{
 			int color;
-			if (gender == 0)
+			if (gender == Person.MALE)
 				color = AppContext.AppSettings.MaleColor;
-			else if (gender == 1)
+			else if (gender == Person.FEMALE)
 				color = AppContext.AppSettings.FemaleColor;
 			else
 				color = AppContext.AppSettings.UnknownColor;

@@ -285,7 +285,7 @@ namespace Families.Data {
 			if (person == null) {
 				return;
 			}
-			if (person.Gender == 0) {
+			if (person.Gender == Person.MALE) {
 				IDIRHusb = person.IDIR;
 				HusbSurname = person.Surname;
 				HusbGivenName = person.GivenName;
