@@ -144,8 +144,7 @@ namespace Families.Core.Services.Authentication
             var data = JsonConvert.SerializeObject(new { email, username, password, confirmPassword = password });
             var response = await unhautentifiedClient.PostAsync(request, new StringContent(data, Encoding.UTF8, "application/json"));
             await EnsureResponseMessageStatusCode(response);
-            var root =  JsonConvert.DeserializeObject<Member>(await response.Content.ReadAsStringAsync());
-            return root;
+            return JsonConvert.DeserializeObject<Member>(await response.Content.ReadAsStringAsync());
         }
 
         public async Task<Profil> GetProfilAsync()
