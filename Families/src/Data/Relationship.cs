@@ -1945,18 +1945,18 @@ namespace Families.Data {
           return "";
         }
         string[] array = relationship.Path.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-        int personIsMale;
+        int personGender;
         if (relationship.RelKind == Kind.Spouse || relationship.RelKind == Kind.SpouseHalf) {
           int rsID = int.Parse(array.Last());
           // For spouses, the path of the married blood relative is used instead, taken from
           // RelationshipDictionary keyed by that relative's IDIR.
           array = AppContext.DB.RelationshipDictionary[rsID].Path.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-          // personIsMale holds a Gender value, not a bool. A spouse is assumed to have the gender
+          // personGender holds a Gender value, not a bool. A spouse is assumed to have the gender
           // opposite the relative's.
-          personIsMale = 1 ^ starting.Gender;
+          personGender = 1 ^ starting.Gender;
         }
         else {
-          personIsMale = starting.Gender;
+          personGender = starting.Gender;
         }
         int relIdir = GetRelationshipTarget();
         StringBuilder sb = new StringBuilder();
@@ -2012,20 +2012,20 @@ namespace Families.Data {
           Person uncle = db.GetPerson(int.Parse(array[1]));
           if (array.Length == 3) {
             if (uncle.Gender != Person.FEMALE) {
-              sb.Append(personIsMale == Person.FEMALE ? "Faster" : "Farbror");
+              sb.Append(personGender == Person.FEMALE ? "Faster" : "Farbror");
             }
             else {
-              sb.Append(personIsMale == Person.FEMALE ? "Moster" : "Morbror");
+              sb.Append(personGender == Person.FEMALE ? "Moster" : "Morbror");
             }
           }
           else if (array.Length == 4) {
             sb.Append(uncle.Gender != Person.FEMALE ? "Fars " : "Mors ");
             Person auncle = db.GetPerson(int.Parse(array[2]));
             if (auncle.Gender != Person.FEMALE) {
-              sb.Append(personIsMale == Person.FEMALE ? "faster" : "farbror");
+              sb.Append(personGender == Person.FEMALE ? "faster" : "farbror");
             }
             else {
-              sb.Append(personIsMale == Person.FEMALE ? "moster" : "morbror");
+              sb.Append(personGender == Person.FEMALE ? "moster" : "morbror");
             }
           }
           else if (array.Length == 5) {
@@ -2034,25 +2034,25 @@ namespace Families.Data {
             sb.Append(parent.Gender == Person.FEMALE ? "mors " : "fars ");
             parent = db.GetPerson(int.Parse(array[3]));
             if (parent.Gender != Person.FEMALE) {
-              sb.Append(personIsMale == Person.FEMALE ? "faster" : "farbror");
+              sb.Append(personGender == Person.FEMALE ? "faster" : "farbror");
             }
             else {
-              sb.Append(personIsMale == Person.FEMALE ? "moster" : "morbror");
+              sb.Append(personGender == Person.FEMALE ? "moster" : "morbror");
             }
           }
           else {
             sb.Append($"{relationship.D2 - 1}:e gen anas ");
-            sb.Append(personIsMale == Person.FEMALE ? "syster" : "bror");
+            sb.Append(personGender == Person.FEMALE ? "syster" : "bror");
           }
         }
         else if (text == "svNephew") {
           Person niblet = db.GetPerson(int.Parse(array[1]));
           if (array.Length == 3) {
             if (niblet.Gender != Person.FEMALE) {
-              sb.Append(personIsMale == Person.FEMALE ? "Brorsdotter" : "Brorson");
+              sb.Append(personGender == Person.FEMALE ? "Brorsdotter" : "Brorson");
             }
             else {
-              sb.Append(personIsMale == Person.FEMALE ? "Systerdotter" : "Systerson");
+              sb.Append(personGender == Person.FEMALE ? "Systerdotter" : "Systerson");
             }
           }
           else if (array.Length == 4) {
@@ -2079,7 +2079,7 @@ namespace Families.Data {
               else {
                 sb.Append(anan.Gender == Person.FEMALE ? "Mosters " : "Morbrors ");
               }
-              sb.Append(personIsMale == Person.FEMALE ? "dotter" : "son");
+              sb.Append(personGender == Person.FEMALE ? "dotter" : "son");
             }
             else if (relationship.D1 <= 10) {
               sb.Append(textStyle.ToTitleCase(cousins[relationship.D1 - 2]));
@@ -2097,7 +2097,7 @@ namespace Families.Data {
               sb.Append(par.Gender == Person.FEMALE ? "Mosters " : "Morbrors ");
             }
             sb.Append(grandPar.Gender == Person.FEMALE ? "dotter" : "son");
-            sb.Append(personIsMale == Person.FEMALE ? "dotter" : "son");
+            sb.Append(personGender == Person.FEMALE ? "dotter" : "son");
           }
           else if (relationship.D1 - relationship.D2 == 1) {
             // nibling
@@ -2119,7 +2119,7 @@ namespace Families.Data {
             sb.Append(parent.Gender != Person.FEMALE ? "Far" : "Mor");
             sb.Append(gp.Gender == Person.FEMALE ? "mors " : "fars ");
             sb.Append(pg.Gender == Person.FEMALE ? "syster" : "bror");
-            sb.Append(personIsMale == Person.FEMALE ? "dotter" : "son");
+            sb.Append(personGender == Person.FEMALE ? "dotter" : "son");
           }
           else if (relationship.D2 - relationship.D1 == 1) {
             // cousin once removed - generation below us
