@@ -2020,8 +2020,8 @@ namespace Families.Data {
           }
           else if (array.Length == 4) {
             sb.Append(uncle.Gender != Person.FEMALE ? "Fars " : "Mors ");
-            Person auncle = db.GetPerson(int.Parse(array[2]));
-            if (auncle.Gender != Person.FEMALE) {
+            Person grandparent = db.GetPerson(int.Parse(array[2]));
+            if (grandparent.Gender != Person.FEMALE) {
               sb.Append(personGender == Person.FEMALE ? "faster" : "farbror");
             }
             else {
