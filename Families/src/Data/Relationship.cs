@@ -2046,9 +2046,9 @@ namespace Families.Data {
           }
         }
         else if (text == "svNephew") {
-          Person niblet = db.GetPerson(int.Parse(array[1]));
+          Person sibling = db.GetPerson(int.Parse(array[1]));
           if (array.Length == 3) {
-            if (niblet.Gender != Person.FEMALE) {
+            if (sibling.Gender != Person.FEMALE) {
               sb.Append(personGender == Person.FEMALE ? "Brorsdotter" : "Brorson");
             }
             else {
@@ -2056,7 +2056,7 @@ namespace Families.Data {
             }
           }
           else if (array.Length == 4) {
-            sb.Append(niblet.Gender != Person.FEMALE ? "Brors " : "Systers ");
+            sb.Append(sibling.Gender != Person.FEMALE ? "Brors " : "Systers ");
             for (int i = 2; i < array.Length; i++) {
               string s = array[i];
               Person parent = db.GetPerson(int.Parse(s));
@@ -2064,7 +2064,7 @@ namespace Families.Data {
             }
           }
           else {
-            sb.Append(niblet.Gender != Person.FEMALE ? "Brors " : "Systers ");
+            sb.Append(sibling.Gender != Person.FEMALE ? "Brors " : "Systers ");
             sb.Append($"{relationship.D1 - 1}:e generations barn");
           }
         }
