@@ -2072,12 +2072,12 @@ namespace Families.Data {
           if (relationship.D1 == relationship.D2) {
             if (array.Length == 4) {
               Person p = db.GetPerson(int.Parse(array[1]));
-              Person anan = db.GetPerson(int.Parse(array[2]));
+              Person auntOrUncle = db.GetPerson(int.Parse(array[2]));
               if (p.Gender != Person.FEMALE) {
-                sb.Append(anan.Gender == Person.FEMALE ? "Fasters " : "Farbrors ");
+                sb.Append(auntOrUncle.Gender == Person.FEMALE ? "Fasters " : "Farbrors ");
               }
               else {
-                sb.Append(anan.Gender == Person.FEMALE ? "Mosters " : "Morbrors ");
+                sb.Append(auntOrUncle.Gender == Person.FEMALE ? "Mosters " : "Morbrors ");
               }
               sb.Append(personGender == Person.FEMALE ? "dotter" : "son");
             }
