@@ -2087,16 +2087,16 @@ namespace Families.Data {
           }
           else if (relationship.D1 == 3 && relationship.D2 == 2) {
             // special case - our second cousins
-            Person niblet = db.GetPerson(int.Parse(array[1]));
-            Person par = db.GetPerson(int.Parse(array[2]));
-            Person grandPar = db.GetPerson(int.Parse(array[3]));
-            if (niblet.Gender != Person.FEMALE) {
-              sb.Append(par.Gender == Person.FEMALE ? "Fasters " : "Farbrors ");
+            Person parent = db.GetPerson(int.Parse(array[1]));
+            Person auntOrUncle = db.GetPerson(int.Parse(array[2]));
+            Person cousin = db.GetPerson(int.Parse(array[3]));
+            if (parent.Gender != Person.FEMALE) {
+              sb.Append(auntOrUncle.Gender == Person.FEMALE ? "Fasters " : "Farbrors ");
             }
             else {
-              sb.Append(par.Gender == Person.FEMALE ? "Mosters " : "Morbrors ");
+              sb.Append(auntOrUncle.Gender == Person.FEMALE ? "Mosters " : "Morbrors ");
             }
-            sb.Append(grandPar.Gender == Person.FEMALE ? "dotter" : "son");
+            sb.Append(cousin.Gender == Person.FEMALE ? "dotter" : "son");
             sb.Append(personGender == Person.FEMALE ? "dotter" : "son");
           }
           else if (relationship.D1 - relationship.D2 == 1) {
