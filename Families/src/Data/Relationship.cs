@@ -2252,8 +2252,8 @@ namespace Families.Data {
             }
             else
             {
-              Person uncle = db.GetPerson(int.Parse(array[2]));
-              sb.Append(uncle.Gender == Person.FEMALE ? "eno" : "setä");
+              Person grandparent = db.GetPerson(int.Parse(array[2]));
+              sb.Append(grandparent.Gender == Person.FEMALE ? "eno" : "setä");
             }
           }
           else if (relationship.D2 == 4)
