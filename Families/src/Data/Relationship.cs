@@ -1159,13 +1159,13 @@ namespace Families.Data {
         bool plural = translationKey.EndsWith("o");
         bool greatN = translationKey.EndsWith("N");
         bool greatG = translationKey.EndsWith("G");
-        bool bestef = translationKey.EndsWith("K");
-        bool anan = translationKey.EndsWith("B");
+        bool tipRepeats = translationKey.EndsWith("K");
+        bool tippRepeats = translationKey.EndsWith("B");
         bool ordinal = translationKey.EndsWith("E");
         // SP is tested before the stripping, but since it does not end in any single-letter marker
         // it is left intact.
         bool specialIndiv = translationKey.EndsWith("SP");
-        if (plural || greatN || greatG || bestef || anan || ordinal) {
+        if (plural || greatN || greatG || tipRepeats || tippRepeats || ordinal) {
           translationKey = translationKey.Substring(0, translationKey.Length - 1);
         }
         int which = 0;
@@ -1200,7 +1200,7 @@ namespace Families.Data {
             word = string.Format(greats.Last(), which - 2);
           }
         }
-        else if (bestef) {
+        else if (tipRepeats) {
           if (which == 1) {
             word = "Tip";
           }
@@ -1211,7 +1211,7 @@ namespace Families.Data {
             word = $"{which}x tip";
           }
         }
-        else if (anan) {
+        else if (tippRepeats) {
           if (which == 1) {
             word = "Tipp";
           }
