@@ -354,7 +354,7 @@ namespace Families
             foreach (var nameEntry in Query<NameRecord>("SELECT * FROM tblNX WHERE OrderX = -1 AND Surname LIKE ? Order by Givenname COLLATE NOCASE", surname))
             {
                 var indexEntry = Query<PersonIndexRecord>("SELECT IDIR,Surname,GivenName,Prefix,Title,Gender,BirthD,DeathD FROM tblIR WHERE IDIR = ? LIMIT 1", nameEntry.IDIR).FirstOrDefault();
-                if (indexEntry != null && indexEntry.Gender == 1)
+                if (indexEntry != null && indexEntry.Gender == Person.FEMALE)
                 {
                     // The § prefix marks an entry found through a married surname.
                     // CompareIndexRecords strips it so these sort with the plain surname.

@@ -529,13 +529,13 @@ namespace Families
             {
                 // Gender 1 chooses the wording for adding a spouse, and AddSpouse uses the same
                 // test to add a husband.
-                string[] select = { SR.Get("AddEvent"), SR.GetForGender("XAddSpouse", person.Gender == 1) };
+                string[] select = { SR.Get("AddEvent"), SR.GetForGender("XAddSpouse", person.Gender == Person.FEMALE) };
                 string choice = await DisplayActionSheet("", SR.Get("Cancel"), null, select);
                 if (choice == SR.Get("Cancel"))
                     return;
                 if (choice == SR.Get("AddEvent"))
                     await AddNewEvent();
-                else if (choice == SR.GetForGender("XAddSpouse", person.Gender == 1))
+                else if (choice == SR.GetForGender("XAddSpouse", person.Gender == Person.FEMALE))
                     await AddSpouse();
             };
 
@@ -661,8 +661,8 @@ namespace Families
 
         public async Task AddSpouse()
         {
-            string action = SR.GetForGender("XAddSpouse", person.Gender == 1);
-            Person.Action spouseAction = person.Gender == 1 ? Person.Action.AddHusband : Person.Action.AddWife;
+            string action = SR.GetForGender("XAddSpouse", person.Gender == Person.FEMALE);
+            Person.Action spouseAction = person.Gender == Person.FEMALE ? Person.Action.AddHusband : Person.Action.AddWife;
             string[] select = Util.GetAddButtons();
             string choice = await DisplayActionSheet(action, SR.Get("Cancel"), null, select);
             if (choice == null || choice == SR.Get("Cancel"))

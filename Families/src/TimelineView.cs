@@ -262,7 +262,7 @@ namespace Families
 					{
 						// Gender 0 is treated as male here. DescendantView matches its spouse on a
 						// Gender value of 1.
-						bool male = child.Gender == 0;
+						bool male = child.Gender == Person.MALE;
 
 						AddTimelineEvent(SR.GetForGender("XBirthOfChild", male), child.ToString(false), child.BirthD, child.BirthSD, child.LocationBirth);
 
