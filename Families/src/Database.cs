@@ -2266,7 +2266,7 @@ namespace Families
             Event evt = new Event();
             // Types 0 and 20 point at real tblER rows. Types 1 to 4 and 21 are built here from
             // fields on the person or couple row.
-            if (eventLink.IDERType == 0 || eventLink.IDERType == 20)
+            if (eventLink.IDERType == (int)EventIdType.Individual || eventLink.IDERType == (int)EventIdType.Marriage)
             {
                 evt = GetEvent(eventLink.IDER);
                 evt.IDEX = eventLink.IDEX;
@@ -2286,13 +2286,13 @@ namespace Families
                 // under.
                 evt.Shared = !(evt.IDIR == eventLink.IDIR);
             }
-            else if (eventLink.IDERType <= 4)
+            else if (eventLink.IDERType <= (int)EventIdType.Buried)
             {
                 // Shared Birth, Christening, Death or Buried
                 evt.Shared = true;
                 Person person = GetPersonById(eventLink.IDER);
                 evt.IDEX = eventLink.IDEX;
-                if (eventLink.IDERType <= 1)
+                if (eventLink.IDERType <= (int)EventIdType.Birth)
                 {
                     evt.IDIR = person.IDIR;
                     // This encodes the person's row ID and the event slot into one negative number
@@ -2311,7 +2311,7 @@ namespace Families
                     evt.Desc = person.BirthNote;
                     evt.IDAR = person.IDARBirth;
                 }
-                else if (eventLink.IDERType == 2)
+                else if (eventLink.IDERType == (int)EventIdType.Chris)
                 {
                     evt.IDIR = person.IDIR;
                     evt.IDER = -(person.ID * 4 + 1);
@@ -2324,7 +2324,7 @@ namespace Families
                     evt.Desc = person.ChrisNote;
                     evt.IDAR = person.IDARChris;
                 }
-                else if (eventLink.IDERType == 3)
+                else if (eventLink.IDERType == (int)EventIdType.Death)
                 {
                     evt.IDIR = person.IDIR;
                     evt.IDER = -(person.ID * 4 + 2);
@@ -2338,7 +2338,7 @@ namespace Families
                     evt.IDAR = person.IDARDeath;
                     evt.DeathCause = person.DeathCause;
                 }
-                else if (eventLink.IDERType == 4)
+                else if (eventLink.IDERType == (int)EventIdType.Buried)
                 {
                     evt.IDIR = person.IDIR;
                     evt.IDER = -(person.ID * 4 + 3);
@@ -2353,7 +2353,7 @@ namespace Families
                     evt.Cremated = person.Cremated;
                 }
             }
-            else if (eventLink.IDERType == 21)
+            else if (eventLink.IDERType == (int)EventIdType.MarriageVitalEvent)
             {
                 // Shared Marriage event
                 evt.Shared = true;

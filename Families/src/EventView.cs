@@ -1192,7 +1192,7 @@ namespace Families
 		void GetIds(Data.Event evt, Data.EventLink eventLink)
 		{
 			// Owner id
-			if ((eventLink.IDERType == 0) || (eventLink.IDERType == 20))
+			if ((eventLink.IDERType == (int)Database.EventIdType.Individual) || (eventLink.IDERType == (int)Database.EventIdType.Marriage))
 			{
 				ownerIDIMD = evt.IDIDOwner;
 				if (evt.IDType == 0)
@@ -1206,13 +1206,13 @@ namespace Families
 					ownerIDIMR = db.GetMarriageById(ownerIDIMD).IDMR;
 				}
 			}
-			else if ((eventLink.IDERType == 1) || (eventLink.IDERType == 2) || (eventLink.IDERType == 3) || (eventLink.IDERType == 4))
+			else if ((eventLink.IDERType == (int)Database.EventIdType.Birth) || (eventLink.IDERType == (int)Database.EventIdType.Chris) || (eventLink.IDERType == (int)Database.EventIdType.Death) || (eventLink.IDERType == (int)Database.EventIdType.Buried))
 			{
 				ownerIDType = 0;
 				ownerIDIMD = eventLink.IDER;
 				ownerIDIMR = db.GetPersonById(ownerIDIMD).IDIR;
 			}
-			else if (eventLink.IDERType == 21)
+			else if (eventLink.IDERType == (int)Database.EventIdType.MarriageVitalEvent)
 			{
 				ownerIDType = 20;
 				ownerIDIMD = eventLink.IDER;
@@ -1264,7 +1264,7 @@ namespace Families
 			var eventLink = CustomExtensions.CustomExtensions.InsertDefault<Data.EventLink>(db);
 			if (evt.IDER == -1) // marriage event
 			{
-				eventLink.IDERType = 21;
+				eventLink.IDERType = (int)Database.EventIdType.MarriageVitalEvent;
 				Data.Couple couple = db.GetMarriage(evt.IDIR);
 				eventLink.IDER = couple.ID;
 			}

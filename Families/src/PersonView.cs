@@ -1011,7 +1011,7 @@ namespace Families
 
                     // Link type 21 means the owner is a marriage, so evt.IDIR is used as a
                     // marriage ID here. Any other type treats it as a person ID.
-                    if (eventLink.IDERType == 21)
+                    if (eventLink.IDERType == (int)Database.EventIdType.MarriageVitalEvent)
                     {
                         Couple couple = db.GetMarriage(evt.IDIR);
                         sb.Insert(0, couple.ToString(0) + "\n");
@@ -1042,12 +1042,12 @@ namespace Families
                     if (eventRole != null)
                         label += $" ({eventRole.Role})";
 
-                    if (eventLink.IDERType == 0)
+                    if (eventLink.IDERType == (int)Database.EventIdType.Individual)
                     {
                         Person pers = db.GetPerson(evt.IDIR);
                         sb.Insert(0, pers.ToString(false) + "\n");
                     }
-                    else if (eventLink.IDERType == 20)
+                    else if (eventLink.IDERType == (int)Database.EventIdType.Marriage)
                     {
                         Couple couple = db.GetMarriage(evt.IDIR);
                         sb.Insert(0, couple.ToString(0) + "\n");

@@ -130,7 +130,7 @@ namespace Families
                         int index = 0;
 						// IDERType 0 or 20 takes the event's owner as the identity. In that case
 						// IDType chooses between a person (0) and a marriage.
-						if (link.IDERType == 0 || link.IDERType == 20)
+						if (link.IDERType == (int)Database.EventIdType.Individual || link.IDERType == (int)Database.EventIdType.Marriage)
 						{
 							id = e.IDIDOwner;
 							if (e.IDType == 0)
@@ -144,13 +144,13 @@ namespace Families
 								index = db.GetMarriageById(id).IDMR;
 							}
 						}
-						else if (link.IDERType == 1 || link.IDERType == 2 || link.IDERType == 3 || link.IDERType == 4)
+						else if (link.IDERType == (int)Database.EventIdType.Birth || link.IDERType == (int)Database.EventIdType.Chris || link.IDERType == (int)Database.EventIdType.Death || link.IDERType == (int)Database.EventIdType.Buried)
 						{
 							elType = 0;
 							id = link.IDER;
 							index = db.GetPersonById(id).IDIR;
 						}
-						else if (link.IDERType == 21)
+						else if (link.IDERType == (int)Database.EventIdType.MarriageVitalEvent)
 						{
 							elType = 20;
 							id = link.IDER;
