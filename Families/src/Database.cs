@@ -1135,7 +1135,7 @@ namespace Families
                             if (itemEvent != null)
                             {
                                 // In 8+ files only IDType 0 events are followed to an owner.
-                                if (itemEvent.IDType == 0)
+                                if (itemEvent.IDType == (int)EventIdType.Individual)
                                 {
                                     Person person = GetPersonById(itemEvent.IDIDOwner);
                                     if (person != null)
@@ -1206,7 +1206,7 @@ namespace Families
             foreach (var itemEvent in rows)
             {
                 // IDType 20 events belong to a couple, so both spouses are collected.
-                if (itemEvent.IDType == 20)
+                if (itemEvent.IDType == (int)EventIdType.Marriage)
                 {
                     int idmr = itemEvent.IDIR;
                     Couple couple = GetMarriage(idmr);
@@ -2271,7 +2271,7 @@ namespace Families
                 evt = GetEvent(eventLink.IDER);
                 evt.IDEX = eventLink.IDEX;
                 int idir;
-                if (evt.IDType == 0)
+                if (evt.IDType == (int)EventIdType.Individual)
                 {
                     // For individual events IDIDOwner holds the owner's tblIR row ID, which is
                     // mapped back to the IDIR that callers use.

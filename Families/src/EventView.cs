@@ -719,7 +719,7 @@ namespace Families
 				{
 					// Only person links (IDType 0) other than the person being viewed are listed.
 					// A link with IDIR 0 holds a typed-in name, not a person record.
-					if ((eventLink.IDType == 0) && (eventLink.IDIR != idimr))
+					if ((eventLink.IDType == (int)Database.EventIdType.Individual) && (eventLink.IDIR != idimr))
 					{
 						if (eventLink.IDIR == 0)
 						{
@@ -977,7 +977,7 @@ namespace Families
 
 			foreach (Data.EventLink eventLink in GetEventLinks(evt))
 			{
-				if (eventLink.IDType == 0)
+				if (eventLink.IDType == (int)Database.EventIdType.Individual)
 				{
 					Data.Person person = null;
 					if (eventLink.IDIR != 0)
@@ -1144,7 +1144,7 @@ namespace Families
 
 			foreach (Data.EventLink eventLink in eventLinks)
 			{
-				if ((eventLink.IDType == 0) && (eventLink.IDIR != 0))
+				if ((eventLink.IDType == (int)Database.EventIdType.Individual) && (eventLink.IDIR != 0))
 				{
 					Data.Person eventLinkPerson = db.GetPerson(eventLink.IDIR);
 					eventLink.Surname = eventLinkPerson.Surname;
@@ -1160,12 +1160,12 @@ namespace Families
 				GetIds(evt, eventLinks[0]);
 
 				OwnerText = "";
-				if (ownerIDType == 0)
+				if (ownerIDType == (int)Database.EventIdType.Individual)
 				{
 					Data.Person owner = db.GetPersonById(ownerIDIMD);
 					OwnerText = owner.ToString(true);
 				}
-				else if (ownerIDType == 20)
+				else if (ownerIDType == (int)Database.EventIdType.Marriage)
 				{
 					Data.Couple owner = db.GetMarriageById(ownerIDIMD);
 					OwnerText = owner.ToString(0);
@@ -1195,26 +1195,26 @@ namespace Families
 			if ((eventLink.IDERType == (int)Database.EventIdType.Individual) || (eventLink.IDERType == (int)Database.EventIdType.Marriage))
 			{
 				ownerIDIMD = evt.IDIDOwner;
-				if (evt.IDType == 0)
+				if (evt.IDType == (int)Database.EventIdType.Individual)
 				{
-					ownerIDType = 0;
+					ownerIDType = (int)Database.EventIdType.Individual;
 					ownerIDIMR = db.GetPersonById(ownerIDIMD).IDIR;
 				}
 				else
 				{
-					ownerIDType = 20;
+					ownerIDType = (int)Database.EventIdType.Marriage;
 					ownerIDIMR = db.GetMarriageById(ownerIDIMD).IDMR;
 				}
 			}
 			else if ((eventLink.IDERType == (int)Database.EventIdType.Birth) || (eventLink.IDERType == (int)Database.EventIdType.Chris) || (eventLink.IDERType == (int)Database.EventIdType.Death) || (eventLink.IDERType == (int)Database.EventIdType.Buried))
 			{
-				ownerIDType = 0;
+				ownerIDType = (int)Database.EventIdType.Individual;
 				ownerIDIMD = eventLink.IDER;
 				ownerIDIMR = db.GetPersonById(ownerIDIMD).IDIR;
 			}
 			else if (eventLink.IDERType == (int)Database.EventIdType.MarriageVitalEvent)
 			{
-				ownerIDType = 20;
+				ownerIDType = (int)Database.EventIdType.Marriage;
 				ownerIDIMD = eventLink.IDER;
 				ownerIDIMR = db.GetMarriageById(ownerIDIMD).IDMR;
 			}
@@ -1302,7 +1302,7 @@ namespace Families
 			// LayoutEvent, which normally sets it.
 			eventTypeName = GetEventTypeName(evt);
 			eventLink.IDRO = db.GetDefaultRoleForEventType(eventTypeName).IDRO;
-			eventLink.IDType = 0;
+			eventLink.IDType = (int)Database.EventIdType.Individual;
 
 			List<Data.EventRole> roles = db.GetRolesForEventType(eventTypeName);
 

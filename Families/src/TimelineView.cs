@@ -133,7 +133,7 @@ namespace Families
 						if (link.IDERType == (int)Database.EventIdType.Individual || link.IDERType == (int)Database.EventIdType.Marriage)
 						{
 							id = e.IDIDOwner;
-							if (e.IDType == 0)
+							if (e.IDType == (int)Database.EventIdType.Individual)
 							{
 								elType = 0;
 								index = db.GetPersonById(id).IDIR;
