@@ -1080,7 +1080,7 @@ namespace Families
                 {
                     // Source Type values follow IdType. 0 to 9 are person-level, and the LDS
                     // ordinances 15, 16, 26 and 27 count only when LDS is enabled.
-                    if (source.Type <= 9 || (AppContext.AppSettings.Lds && (source.Type == 15 || source.Type == 16 || source.Type == 26 || source.Type == 27)))
+                    if (source.Type <= (int)IdType.DeathCause || (AppContext.AppSettings.Lds && (source.Type == (int)IdType.LDSBaptism || source.Type == (int)IdType.LDSEndowment || source.Type == (int)IdType.LDSConfirmation || source.Type == (int)IdType.LDSInitiatory)))
                     {
                         // This is an individual source
                         if (!idirs.Contains(source.IDIME))
@@ -1088,7 +1088,7 @@ namespace Families
                             idirs.Add(source.IDIME);
                         }
                     }
-                    else if (source.Type == 10)
+                    else if (source.Type == (int)IdType.AltName)
                     {
                         NameRecord nameRecord = GetName(source.IDIME);
                         if (nameRecord != null)
@@ -1099,7 +1099,7 @@ namespace Families
                             }
                         }
                     }
-                    else if (source.Type == 11 || source.Type == 12 || source.Type == 13 || (AppContext.AppSettings.Lds && source.Type == 17))
+                    else if (source.Type == (int)IdType.Status || source.Type == (int)IdType.RelationToFather || source.Type == (int)IdType.RelationToMother || (AppContext.AppSettings.Lds && source.Type == (int)IdType.LDSSealedToParents))
                     {
                         Child child = GetChild(source.IDIME);
                         if (child != null)
@@ -1110,7 +1110,7 @@ namespace Families
                             }
                         }
                     }
-                    else if (source.Type == 19 || source.Type == 20 || source.Type == 21 || source.Type == 22 || source.Type == 23 || (AppContext.AppSettings.Lds && source.Type == 18))
+                    else if (source.Type == (int)IdType.NeverMarried || source.Type == (int)IdType.Marriage || source.Type == (int)IdType.MarriageNote || source.Type == (int)IdType.DidNotMarry || source.Type == (int)IdType.HadNoChildren || (AppContext.AppSettings.Lds && source.Type == (int)IdType.LDSSealedToSpouse))
                     {
                         // A couple
                         Couple marriage = GetMarriage(source.IDIME);
@@ -1126,7 +1126,7 @@ namespace Families
                             }
                         }
                     }
-                    else if (source.Type == 30)
+                    else if (source.Type == (int)IdType.IndividualEvent)
                     {
                         // GetEvent returns an empty Event, not null, when the key is missing.
                         Event itemEvent = GetEvent(source.IDIME);
@@ -1159,7 +1159,7 @@ namespace Families
                             }
                         }
                     }
-                    else if (source.Type == 31)
+                    else if (source.Type == (int)IdType.MarriageEvent)
                     {
                         Event itemEvent = GetEvent(source.IDIME);
                         if (itemEvent != null)
@@ -1179,7 +1179,7 @@ namespace Families
                             }
                         }
                     }
-                    else if (source.Type == 40)
+                    else if (source.Type == (int)IdType.ToDo)
                     {
                         // ToDo
                         ToDo todo = GetToDo(source.IDIME);
