@@ -101,7 +101,7 @@ namespace Families
       string picSoundName;
       // Media webpage?
       var imageInfo = mediaInfoList[index];
-      if (imageInfo.PicType == 4)
+      if (imageInfo.PicType == (int)Database.MediaType.Url)
       {
         picSoundName = imageInfo.PicSoundNameURL;
         if (!picSoundName.StartsWith("http://") && !picSoundName.StartsWith("https://"))

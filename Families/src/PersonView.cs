@@ -337,7 +337,7 @@ namespace Families
                 });
             }
 
-            List<ImageInfo> documentInfoList = db.GetMedia(3, person.IDIR, Database.MediaIdType.Person);
+            List<ImageInfo> documentInfoList = db.GetMedia((int)Database.MediaType.Document, person.IDIR, Database.MediaIdType.Person);
             if (editing || documentInfoList.Count > 0)
             {
                 LabelValueCell documentsCell = new LabelValueCell(this, SR.Get("Documents"), "", documentInfoList.Count, true);
@@ -349,7 +349,7 @@ namespace Families
                 ts.Add(documentsCell);
             }
 
-            List<ImageInfo> audioInfoList = db.GetMedia(1, person.IDIR, Database.MediaIdType.Person);
+            List<ImageInfo> audioInfoList = db.GetMedia((int)Database.MediaType.Audio, person.IDIR, Database.MediaIdType.Person);
             if (editing || audioInfoList.Count > 0)
             {
                 LabelValueCell audioCell = new LabelValueCell(this, SR.Get("Audio"), "", audioInfoList.Count, true);
@@ -361,7 +361,7 @@ namespace Families
                 ts.Add(audioCell);
             }
 
-            List<ImageInfo> videoInfoList = db.GetMedia(2, person.IDIR, Database.MediaIdType.Person);
+            List<ImageInfo> videoInfoList = db.GetMedia((int)Database.MediaType.Video, person.IDIR, Database.MediaIdType.Person);
             if (editing || videoInfoList.Count > 0)
             {
                 LabelValueCell videoCell = new LabelValueCell(this, SR.Get("Video"), "", videoInfoList.Count, true);
