@@ -337,7 +337,7 @@ namespace Families
 							// When the new text makes the cell taller, the whole page is rebuilt
 							// so the row height is updated.
 							if (Util.CellHeightIncreased(this, descriptionCell, text)) Layout();
-							update(evt, 1);
+							update(evt, UpdateType.Rename);
 						}));
 					};
 				}
@@ -397,7 +397,7 @@ namespace Families
 						}
 						db.UpdatePerson(person);
 					}
-					update(evt, 1);
+					update(evt, UpdateType.Rename);
 				});
 			}
 
@@ -445,7 +445,7 @@ namespace Families
 						}
 						db.UpdatePerson(person);
 					}
-					update(evt, 1);
+					update(evt, UpdateType.Rename);
 				});
 			}
 
@@ -883,7 +883,7 @@ namespace Families
 			// clamped. Deleting the last event moves back one; an empty list closes the page.
 			db.DeleteEvent(evt);
 			eventIds.RemoveAt(index);
-			update(index, 0);
+			update(index, UpdateType.Delete);
 
 			if (index > eventIds.Count - 1)
 			{
