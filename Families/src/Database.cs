@@ -2914,8 +2914,7 @@ namespace Families
             {
                 return (Query<ToDo>("SELECT * FROM tblTD WHERE IDIR >= 0"));
             }
-            var required = Query<ToDo>("SELECT * FROM tblTD WHERE IDIR = ?", IDIR).ToList();
-            return required;
+            return Query<ToDo>("SELECT * FROM tblTD WHERE IDIR = ?", IDIR).ToList();
         }
 
         public ToDo GetToDo(int IDTD)
