@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -111,29 +110,9 @@ namespace Families.Core.Services
 
         public async Task<Picture> UploadPictureAsync (int albumId, PictureInfo pictureInfo)
         {
-            var authenticatedClient = await GetAuthenticatedClient ();            
             var uploadUri = $"{this.ApiBase}api/albums/{albumId}";
 
-            // The picture stream is not disposed here, and it is always sent as JPEG whatever the
-            // file name says.
-            byte[] pictureBytes;
-            using (var buffer = new MemoryStream ())
-            {
-                await pictureInfo.Stream.CopyToAsync (buffer).ConfigureAwait (false);
-                pictureBytes = buffer.ToArray ();
-            }
-
-            // The picture is read once and a fresh content object is built for every attempt.
-            var response = await this.ExecuteRetryRequest(() =>
-            {
-                var streamContent = new ByteArrayContent (pictureBytes);
-                streamContent.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue ("image/jpeg");
-
-                var content = new MultipartFormDataContent ();
-                content.Add (streamContent, "attachment", pictureInfo.FileName);
-
-                return authenticatedClient.PostAsync(new Uri(uploadUri), content);
-            }).ConfigureAwait(false);
+            var response = await PostPictureAsync(uploadUri, pictureInfo);
 
             // Checked before reading the body, so an error response never reaches deserialization.
             await EnsureResponseMessageStatusCode (response);

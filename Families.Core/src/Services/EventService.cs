@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -205,26 +204,8 @@ namespace Families.Core.Services
 
 		public async Task<Picture> UploadPictureAsync(int eventId, PictureInfo pictureInfo)
 		{
-			var authenticatedClient = await GetAuthenticatedClient();
 		    var uploadUri = $"{ApiBase}api/{ResourceName}/{eventId}";
-
-			// The picture is always sent as JPEG in the "attachment" form field. The stream is read
-			// once, and each attempt builds its own content from those bytes.
-			byte[] pictureBytes;
-			using (var memoryStream = new MemoryStream())
-			{
-				await pictureInfo.Stream.CopyToAsync(memoryStream).ConfigureAwait(false);
-				pictureBytes = memoryStream.ToArray();
-			}
-			var response =
-                await ExecuteRetryRequest(() =>
-                {
-                    var streamContent = new ByteArrayContent(pictureBytes);
-                    streamContent.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
-                    var content = new MultipartFormDataContent {{streamContent, "attachment", pictureInfo.FileName}};
-                    return authenticatedClient.PostAsync(new Uri(uploadUri), content);
-                })
-					.ConfigureAwait(false);
+			var response = await PostPictureAsync(uploadUri, pictureInfo);
 			await EnsureResponseMessageStatusCode(response);
 			var responseAsString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 			var result = JsonConvert.DeserializeObject<Picture>(responseAsString);
