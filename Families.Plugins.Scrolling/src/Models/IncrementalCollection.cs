@@ -144,7 +144,7 @@ namespace Families.Plugins.Scrolling.Models
             {
                 IsLoading = false;
                 _suppressNotification = false;
-                // Posts stays null when the first fetch fails, and then no Add event is raised.
+                // Posts stays null when any fetch fails, and then no Add event is raised.
                 if (posts != null)
                 {
                     OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, posts.Payload));
