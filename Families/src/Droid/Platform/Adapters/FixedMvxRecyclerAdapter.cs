@@ -58,11 +58,6 @@ namespace Families.Droid.Platform.Adapters
             }
         }
 
-        private int GetViewPosition(object item)
-        {
-            return ItemsSource.GetPosition(item);
-        }
-
         private int GetViewPosition(int position)
         {
             return position;
