@@ -314,11 +314,11 @@ namespace Families
 			searchDataList.Add(new SearchData() { Name = "ChildStatus", Joins = new List<string> { "join tblCR on tblCR.IDIR = tblIR.IDIR" }, Comparison = SearchData.ComparisonType.EqualToChildStatusComparison, Test = "tblCR.IDCS", Values = AppContext.DB.GetChildStatusNames().ToArray() });
 			if (this.db.LegacyVersion >= 7)
 			{
-				searchDataList.Add(new SearchData() { Name = "FamilySearchID", Joins = new List<string>() { "join tblFS on tblFS.IDIR = tblIR.IDIR" }, NullJoins = new List<string>() { "left join tblFS on (tblFS.IDIR = tblIR.IDIR and tblFS.FSID = '' or not exists (select tblFS.IDIR from tblFS where tblIR.IDIR = tblFS.IDIR))" }, Comparison = SearchData.ComparisonType.TextComparison, Test = "tblFS.FSID", MaximumLength = 8 });
+				searchDataList.Add(new SearchData() { Name = "FamilySearchID", Joins = new List<string>() { "join tblFS on tblFS.IDIR = tblIR.IDIR" }, NullJoins = new List<string>() { "left join tblFS on (tblFS.IDIR = tblIR.IDIR and tblFS.FSID = '' or not exists (select tblFS.IDIR from tblFS where tblIR.IDIR = tblFS.IDIR))" }, NullTest = " or not exists (select tblFS.IDIR from tblFS where tblIR.IDIR = tblFS.IDIR)", Comparison = SearchData.ComparisonType.TextComparison, Test = "tblFS.FSID", MaximumLength = 8 });
 			}
 			if (this.db.LegacyVersion >= 9)
 			{
-				searchDataList.Add(new SearchData() { Name = "FindAGraveID", Joins = new List<string>() { "join tblIV on tblIV.ID = tblIR.ID and tblIV.Kind = 1" }, NullJoins = new List<string>() { "left join tblIV on (tblIV.ID = tblIR.ID and tblIV.Kind = 1 and tblIV.Value = '' or not exists (select tblIV.ID from tblIV where tblIR.ID = tblIV.ID and tblIV.Kind = 1))" }, Comparison = SearchData.ComparisonType.TextComparison, Test = "tblIV.Value", MaximumLength = 255 });
+				searchDataList.Add(new SearchData() { Name = "FindAGraveID", Joins = new List<string>() { "join tblIV on tblIV.ID = tblIR.ID and tblIV.Kind = 1" }, NullJoins = new List<string>() { "left join tblIV on (tblIV.ID = tblIR.ID and tblIV.Kind = 1 and tblIV.Value = '' or not exists (select tblIV.ID from tblIV where tblIR.ID = tblIV.ID and tblIV.Kind = 1))" }, NullTest = " or not exists (select tblIV.ID from tblIV where tblIR.ID = tblIV.ID and tblIV.Kind = 1)", Comparison = SearchData.ComparisonType.TextComparison, Test = "tblIV.Value", MaximumLength = 255 });
 				searchDataList.Add(new SearchData() { Name = "Hashtag", Joins = new List<string>() { "join tblGX on tblGX.IndiID = tblIR.ID", "join tblGP on tblGP.IDGP = tblGX.IDGP" }, Comparison = SearchData.ComparisonType.EqualNotEqualComparison, Test = "tblGP.GroupName", MaximumLength = 50, Values = AppContext.DB.GetHashTagNames().ToArray() });
 			}
 			searchDataList.Add(new SearchData() { Name = "NeverMarried", Comparison = SearchData.ComparisonType.EqualToComparison, Test = "tblIR.NeverMarried", Values = CheckedValues });
@@ -422,9 +422,17 @@ namespace Families
 					tableSection.Add(cell);
 				}
 
-				// FieldName and SubfieldName are looked up by their untranslated names. A name
-				// that no longer exists gives index -1, and the catch below then leaves the
-				// section partly built.
+				// FieldName and SubfieldName are looked up by their untranslated names. A field that
+				// this file lacks (a search saved with a newer file) starts again as the first
+				// field, as choosing another field does.
+				if (DetailedSearchView.SearchCondition.FieldNames.IndexOf(this.searchConditions[index].FieldName) < 0)
+				{
+					this.searchConditions[index].FieldName = DetailedSearchView.SearchCondition.FieldNames[0];
+					this.searchConditions[index].SubfieldName = this.searchDataList[0].SubData?[0].Name;
+					this.searchConditions[index].ComparisonIndex = 0;
+					this.searchConditions[index].ValueText = string.Empty;
+				}
+
 				string fieldName = this.searchConditions[index].FieldName;
 				string subfieldName = this.searchConditions[index].SubfieldName;
 				int fieldIndex = DetailedSearchView.SearchCondition.FieldNames.IndexOf(fieldName);
@@ -865,7 +873,7 @@ namespace Families
 				string where = this.searchConditions[i].Where;
 				// The Hashtag NotEqualTo condition has no where text. It is skipped here, but it
 				// still closes a bracket that the previous condition opened.
-				if ((fieldname == "Hashtag") && (this.hashtagNotEqualValue != null))
+				if ((fieldname == "Hashtag") && (equalNotEqualConditions[condition.ComparisonIndex] == "NotEqualTo"))
 				{
 					if (i == (openParen + 1))
 					{
@@ -1031,8 +1039,8 @@ namespace Families
 			catch (Exception e)
 			{
 				TraceIt.WriteException(e);
-				this.db = null;
-				this.db.GetType();
+				await this.DisplayAlert(SR.Get("Error"), e.Message, SR.Get("OK"));
+				return;
 			}
 
 			// In AddToList mode the view is shown the whole stored list, sorted by surname, rather
@@ -1084,9 +1092,9 @@ namespace Families
 				return;
 			}
 
-			// An "EqualTo" test on an empty value uses NullJoins where the field has them, and
-			// adds no where clause. The left join with "not exists" then matches people with no
-			// row or an empty value.
+			// An "EqualTo" test on an empty value uses NullJoins where the field has them. The left
+			// join filters nothing, so the where clause keeps people with an empty value or, by
+			// the field's NullTest, no row.
 			if ((conditionValue == "EqualTo") && string.IsNullOrEmpty(condition.ValueText))
 			{
 				if (data.NullJoins != null)
@@ -1096,6 +1104,7 @@ namespace Families
 						condition.Joins.Add(join);
 					}
 
+					condition.Where = "(" + test + " = ''" + data.NullTest + ") ";
 					return;
 				}
 			}
@@ -1240,12 +1249,10 @@ namespace Families
 						reader.DtdProcessing = DtdProcessing.Prohibit;
 						XmlSerializer xs =
 							new XmlSerializer(typeof(SearchCondition[]));
-						// Loading each file for validation also overwrites the current conditions.
-						// The last valid file loaded is what remains.
-						this.searchConditions = (SearchCondition[])xs.Deserialize(reader);
+						var conditions = (SearchCondition[])xs.Deserialize(reader);
 						// A file whose first condition has Version below 1, or which fails to
 						// load, is deleted and dropped from the list.
-						if (this.searchConditions[0].Version < 1)
+						if (conditions[0].Version < 1)
 						{
 							error = true;
 						}

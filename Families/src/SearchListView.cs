@@ -109,8 +109,9 @@ namespace Families
             };
 
             // SearchListIndex is a position in the list built on an earlier visit. The options
-            // popup, which can hide married or alternate names and so shorten the list, resets it.
-            if (AppContext.SearchListIndex >= 0)
+            // popup, which can hide married or alternate names and so shorten the list, resets it;
+            // a list that is shorter for another reason (such as another file's) selects nothing.
+            if (AppContext.SearchListIndex >= 0 && AppContext.SearchListIndex < items.Count)
             {
                 listView.SelectedItem = items[AppContext.SearchListIndex];
                 listView.ScrollTo(listView.SelectedItem, ScrollToPosition.MakeVisible, false);
@@ -197,12 +198,11 @@ namespace Families
 
                 string result = await DisplayActionSheet(SR.Get("SortBy"), SR.Get("Cancel"), null, buttons);
 
-                if (result == SR.Get("Cancel"))
+                // A sheet dismissed without Cancel gives null, which keeps the order too.
+                if (result == SR.Get("Cancel") || result == null)
                     return;
 
                 // The chosen label's position in buttons maps straight back to the SortBy value.
-                // If the sheet is dismissed without Cancel and result matches no button, IndexOf
-                // gives -1.
                 AppContext.SearchListSortBy = (Database.SortBy)buttons.ToList().IndexOf(result);
 
                 // Clearing personList forces SetupList to query the database again in the new

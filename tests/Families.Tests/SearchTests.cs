@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml.Serialization;
 using Xunit;
 
 namespace Families.Tests
@@ -118,6 +119,16 @@ namespace Families.Tests
                 Search(app, "SearchList");
                 Assert.Contains("George", app.Text);
                 Assert.DoesNotContain("John", app.Text);
+                // The last pick's place is past the end of another file's list (George alone).
+                File.Copy(Path.Combine(AppContext.DocumentsRoot, "family.sqlite"), Path.Combine(AppContext.DocumentsRoot, "other.sqlite"));
+                app.Run("back");
+                Search(app, "SurnameList");
+                app.Do("tap", "Smith");
+                app.Do("tap", "Robert SMITH");
+                app.Run("back");
+                app.Do("tap", "other");
+                Search(app, "SearchList");
+                Assert.Contains("1 " + SR.Get("Individual") + " ", app.Text);
             }
         }
 
@@ -135,6 +146,7 @@ namespace Families.Tests
                 ("hashtag", "Hashtag", null, null, "Veterans", new[] { 4 }),
                 ("no hashtag", "Hashtag", null, "NotEqualTo", "Veterans", new[] { 1, 2, 3, 5 }),
                 ("joined table", "Event", "Name", "Contains", "resid", new[] { 1, 2 }),
+                ("no Find a Grave id", "FindAGraveID", null, null, "", new[] { 1, 2, 3, 5 }),
             };
             using (var app = new FamiliesApp())
             {
@@ -157,7 +169,22 @@ namespace Families.Tests
             using (var app = new FamiliesApp())
             {
                 app.Do("tap", "family");
+                AppContext.DB.Execute("INSERT INTO tblGP (GroupName) VALUES ('Farmers'), ('Sailors')");
+                AppContext.DB.Execute("INSERT INTO tblGX (IDGP, IndiID) VALUES (2, 3), (3, 4)");
                 Search(app, "DetailedSearch");
+                // A veteran who is no farmer (Mary farms, Robert sails): the hashtag that must be there still counts.
+                Condition(app, 0, null, "Hashtag", null, null, "Veterans");
+                Condition(app, 1, "And", "Hashtag", null, "NotEqualTo", "Farmers");
+                app.Do("tap", SR.Get("CreateList"));
+                Assert.Equal(new[] { 4 }, Found());
+                app.Run("back");
+                // A search the file refuses (one table joined twice) is told, and the page stays.
+                Condition(app, 0, null, "FindAGraveID", null, null, "");
+                Condition(app, 1, null, "FindAGraveID", null, "StartsWith", "1");
+                app.Do("tap", SR.Get("CreateList"));
+                Assert.Contains(SR.Get("Error"), app.Text);
+                app.Answer(SR.Get("OK"));
+                Assert.IsType<DetailedSearchView>(app.Page);
                 // (born before 1931 and female) or RIN 3
                 Condition(app, 0, null, "Birth", "Date", "Before", "1 Jan 1931");
                 Condition(app, 1, "And", "Gender", null, null, SR.Get("Female"));
@@ -191,6 +218,30 @@ namespace Families.Tests
         }
 
         [Fact]
+        public void ASavedSearchOfAFieldTheFileLacksStartsAgainFromTheFirstField()
+        {
+            // A file of version 8 has no stories; the search was saved with a newer file.
+            using (var app = new FamiliesApp("family.sqlite", path =>
+            {
+                FamiliesApp.BuildSample(path);
+                using (var db = new SQLite.SQLiteConnection(path))
+                    db.Execute("UPDATE tblHR SET Setting = '8.0' WHERE Item = 'LegacyVer'");
+            }))
+            {
+                var story = new DetailedSearchView.SearchCondition(DetailedSearchView.SearchCondition.ActionType.And, "Story", "Title", 0, "Elm", "");
+                var none = new DetailedSearchView.SearchCondition(DetailedSearchView.SearchCondition.ActionType.None, "Surname", "", 0, "", "");
+                using (var file = File.Create(Path.Combine(AppContext.DocumentsRoot, "Stories.search")))
+                    new XmlSerializer(typeof(DetailedSearchView.SearchCondition[])).Serialize(file, new[] { story, none, none });
+                app.Do("tap", "family");
+                Search(app, "DetailedSearch");
+                app.Do("tap", SR.Get("Load"));
+                app.Do("tap", "Stories");
+                app.Do("tap", SR.Get("CreateList"));
+                Assert.IsType<SearchListView>(app.Page);
+            }
+        }
+
+        [Fact]
         public void ASearchIsSavedToAFileLoadedAndDeleted()
         {
             using (var app = new FamiliesApp())
@@ -205,6 +256,12 @@ namespace Families.Tests
                 Assert.Contains("<ValueText>Jones</ValueText>", File.ReadAllText(file));
 
                 Condition(app, 0, null, "RIN", null, null, "1");
+                // Leaving the saved searches without a pick keeps the conditions shown.
+                app.Do("tap", SR.Get("Load"));
+                app.Run("back");
+                app.Do("tap", SR.Get("CreateList"));
+                Assert.Equal(new[] { 1 }, Found());
+                app.Run("back");
                 app.Do("tap", SR.Get("Load"));
                 Assert.IsType<SavedSearchesView>(app.Page);
                 app.Do("tap", "Joneses");
