@@ -509,6 +509,10 @@ namespace Families
                         {
                             noTypeObject = new EvtType() { EventType = entry };
                         }
+                        else if (listType == typeof(Hashtag))
+                        {
+                            noTypeObject = new Hashtag() { GroupName = entry };
+                        }
                         else if (listType == typeof(MarriageStatus))
                         {
                             noTypeObject = new MarriageStatus() { MarStatus = entry };
