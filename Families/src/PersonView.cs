@@ -310,7 +310,14 @@ namespace Families
                 }
                 if (await DisplayAlert("", message, SR.Get("OK"), SR.Get("Cancel")))
                 {
-                    await SetRelationships();
+                    try
+                    {
+                        await SetRelationships();
+                    }
+                    catch (Exception ex)
+                    {
+                        await DisplayAlert(SR.Get("Error"), ex.Message, SR.Get("OK"));
+                    }
                     relationshipCell.SetText(Relationship.GetRelationship(person.IDIR));
                 }
             };

@@ -119,6 +119,30 @@ namespace Families.Tests
         }
 
         [Fact]
+        public void ARelationshipRunThatFailsIsTold()
+        {
+            // George's parents' couple names a father the file lacks.
+            using (var app = new FamiliesApp("family.sqlite", path =>
+            {
+                FamiliesApp.BuildSample(path);
+                using (var db = new SQLite.SQLiteConnection(path))
+                {
+                    db.Execute("INSERT INTO tblMR (ID, IDMR, IDIRHusb) VALUES (4, 3, 9)");
+                    db.Execute("INSERT INTO tblCR (IDCR, IDMR, IDIR) VALUES (3, 3, 4)");
+                }
+            }))
+            {
+                app.Do("tap", "family");
+                app.Do("tap", "John");
+                app.Do("tap", SR.Get("Relationship"));
+                app.Answer(SR.Get("OK"));
+                Assert.Contains(SR.Get("Error"), app.Text);
+                app.Answer(SR.Get("OK"));
+                Assert.IsType<PersonView>(app.Page);
+            }
+        }
+
+        [Fact]
         public void EachNewPersonAndMarriageTakesTheNextNumberOfItsCounter()
         {
             // The marriage counter row is found by IDMR 0, whatever its row ID.

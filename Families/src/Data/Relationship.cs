@@ -98,6 +98,7 @@ namespace Families.Data {
       relationships.Clear();
       relationCount = 0;
       maxCousinDistance = AppContext.AppSettings.MaxCousinDistance;
+      Exception failure = null;
       try {
         relationIds.Clear();
         updateRelationIds = true;
@@ -160,13 +161,21 @@ namespace Families.Data {
         TraceIt.WriteLine("Writing relationships to database");
         AppContext.DB.WriteRelationships(relationships, startingId);
       }
-      catch (Exception) {
+      catch (Exception e) {
+        // A cancel ends here and writes nothing; any other failure reaches the caller once the
+        // working state is cleared.
+        if (e.Message != "Cancelled") {
+          failure = e;
+        }
       }
       idStack.Clear();
       relationIds.Clear();
       gotDescendants.Clear();
       relationships.Clear();
       TraceIt.Memory("After Relationships");
+      if (failure != null) {
+        throw failure;
+      }
     }
 
     /// <summary>
@@ -267,8 +276,8 @@ namespace Families.Data {
       }
       relationCount++;
       // Progress is reported on every tenth accepted relation. A true return from the callback
-      // means cancel, and the exception unwinds the whole recursion to the empty catch in
-      // Calculate, so nothing gets written to the database.
+      // means cancel, and the exception unwinds the whole recursion to the catch in Calculate,
+      // so nothing gets written to the database.
       if (((relationCount % 10) == 0) && progress(SR.Get("CalculatingRelationships") + ": " + relationCount, relationCount)) {
         throw new Exception("Cancelled");
       }
