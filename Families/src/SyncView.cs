@@ -433,13 +433,20 @@ namespace Families
             catch (System.Exception ex)
             {
                 ExceptionTrace.Append(ex);
-                StringBuilder builder = new StringBuilder();
-                builder.Append("<html><head><title>Error</title></head");
-                builder.Append(string.Format("<body>{0}</body></html>", ex.Message));
-                byte[] data = System.Text.Encoding.UTF8.GetBytes(builder.ToString());
-                response.ContentLength64 = data.Length;
-                response.OutputStream.Write(data, 0, data.Length);
-                response.OutputStream.Close();
+                // After the headers went out (a download cut off midway) no error page can be
+                // sent; the alert below still tells of the failure.
+                try
+                {
+                    StringBuilder builder = new StringBuilder();
+                    builder.Append("<html><head><title>Error</title></head");
+                    builder.Append(string.Format("<body>{0}</body></html>", ex.Message));
+                    byte[] data = System.Text.Encoding.UTF8.GetBytes(builder.ToString());
+                    response.ContentLength64 = data.Length;
+                    response.OutputStream.Write(data, 0, data.Length);
+                    response.OutputStream.Close();
+                }
+                catch (System.Exception)
+                { }
 
                 Device.BeginInvokeOnMainThread(() =>
                 {

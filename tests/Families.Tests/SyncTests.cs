@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -57,6 +59,31 @@ namespace Families.Tests
                 Assert.Contains(string.Format(SR.Get("ReadFromPC"), "copy"), app.Screen.Render());
                 app.Run("back");
                 Assert.Contains("copy", app.Text);
+            }
+        }
+
+        [Fact]
+        public void ADownloadCutOffMidwayIsTold()
+        {
+            using (var app = new FamiliesApp())
+            {
+                // A file far larger than the connection holds, and a PC that goes away after its start.
+                using (var file = File.Create(Path.Combine(AppContext.DocumentsRoot, "big.sqlite")))
+                    file.SetLength(256L * 1024 * 1024);
+                app.Do("tap", SR.Get("Sync"));
+                Get("");
+                using (var pc = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    pc.Connect(IPAddress.Loopback, 5050);
+                    pc.Send(Encoding.ASCII.GetBytes("GET /big.sqlite HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n"));
+                    pc.Receive(new byte[4096]);
+                    pc.LingerState = new LingerOption(true, 0);
+                }
+                for (int i = 0; i < 100 && !app.Run("help").Contains("Exception while transferring file"); i++)
+                    Thread.Sleep(100);
+                Assert.Contains("Exception while transferring file", app.Text);
+                app.Answer(SR.Get("OK"));
+                app.Run("back");
             }
         }
 
