@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using Android.App;
 using System.Threading.Tasks;
 using Families.Core.ViewModels;
 using Xunit;
@@ -63,6 +65,15 @@ namespace FamiliesPhotos.Tests
             await app.Until(() => detail.Item.ThumbailUrl != null);
             Assert.Equal(picture.Id, album.CoverId);
             Assert.EndsWith($"/api/documents/pictures/{picture.Id}/stream/miniature", detail.Item.ThumbailUrl.AbsoluteUri);
+
+            // A photo gone from the library before it is sent is reported; the other still goes.
+            await app.Do("back");
+            app.PhotoInLibrary("gone.jpg");
+            await app.Do("run ImportImages");
+            File.Delete(Path.Combine(app.Device, "sdcard", "DCIM", "Camera", "gone.jpg"));
+            await app.Do("select Pictures.1", "select Pictures.2", "run SelectPictures");
+            await app.Until(() => NotificationManager.FromContext(null).Posted.TryGetValue(album.Id, out var shown) && shown.Text.Contains("could not be sent"));
+            Assert.Equal(2, album.Pictures.Count);
         }
 
         [Fact]

@@ -94,9 +94,9 @@ namespace Families.Droid.Platform.Services
 
             for (int i = 0; i < localPicturesToUpload.Count(); i++)
             {
-                using (var pictureToUpload = await _pictureService.GetPictureInfoFromLocalAsync(localPicturesToUpload[i]))
+                try
                 {
-                    try
+                    using (var pictureToUpload = await _pictureService.GetPictureInfoFromLocalAsync(localPicturesToUpload[i]))
                     {
                         // Progress is advanced before the upload, so the bar counts pictures
                         // started, not pictures finished.
@@ -104,12 +104,13 @@ namespace Families.Droid.Platform.Services
                         var picture = await uploadable.UploadPictureAsync(PictureContainerId, pictureToUpload);
                         PictureAdded?.Invoke(this, new PictureUploadedEventArgs(picture));
                     }
-                    catch (Exception ex)
-                    {
-                        // One failing picture does not stop the batch. It is collected and
-                        // returned so a retry can resend only the failures.
-                        failedPictures.Add(localPicturesToUpload[i]);
-                    }
+                }
+                catch (Exception ex)
+                {
+                    // One failing picture, one that can no longer be read included, does not
+                    // stop the batch. It is collected and returned so a retry can resend only the
+                    // failures.
+                    failedPictures.Add(localPicturesToUpload[i]);
                 }
             }
             
